@@ -8,7 +8,6 @@ using Brimeto.SCS900.Framework.WorkflowArgs;
 using Brimeto.SCS900.Map;
 using Brimeto.SCS900.UI;
 using Brimeto.SCS900.Resources;
-using Brimeto.SCS900.Data.ProData;
 
 internal abstract class MapOptionTaskBase : WorkflowPanelTask
 {

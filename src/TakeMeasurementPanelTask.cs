@@ -1,5 +1,6 @@
 using Brimeto.Notelib;
 using Brimeto.SCS900.Framework;
+using Brimeto.SCS900.Map;
 using Brimeto.SCS900.Framework.Workflow;
 using Brimeto.SCS900.Resources;
 using Brimeto.SCS900.UI;

@@ -3,8 +3,6 @@ using Brimeto.SCS900.UI;
 using Brimeto.SCS900.Framework;
 using Brimeto.SCS900.Framework.Data;
 using Brimeto.SCS900.Framework.Map;
-using Brimeto.SCS900.Framework.Map.Events;
-using Brimeto.SCS900.Framework.Map.Events.Args;
 using Brimeto.SCS900.Framework.WorkflowArgs;
 using Brimeto.SCS900.Resources;
 using Brimeto.Notelib;

@@ -9,7 +9,6 @@ using Brimeto.SCS900.Framework.Map;
 using Brimeto.SCS900.Framework.Workflow;
 using Brimeto.SCS900.Framework.WorkflowArgs;
 using Brimeto.SCS900.UI;
-using Brimeto.SCS900.Data.ProData;
 using Brimeto.SCS900.Data.DataManagement;
 
 namespace Brimeto.SCS900.Map

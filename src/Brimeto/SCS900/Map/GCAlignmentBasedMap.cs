@@ -12,7 +12,6 @@ using Brimeto.Notelib.Units;
 using Brimeto.SCS900.UI;
 using Brimeto.SCS900.Resources;
 using System.Windows.Forms;
-using Brimeto.Notelib.MAPDataBase.DataComponents;
 using SCS900DxfUnmanaged;
 using SCS900MapUnmanaged;
 

@@ -6,16 +6,11 @@ using SCS900MapUnmanaged;
 using Brimeto.Notelib;
 using Brimeto.SCS900.BlueBerryTask;
 using Brimeto.SCS900.Data.DataManagement;
-using Brimeto.SCS900.Data.ProData;
 using Brimeto.SCS900.Framework.Data;
-using Brimeto.SCS900.Framework.Logging.ErrorReportingTools;
 using Brimeto.SCS900.Framework.Map;
 using Brimeto.SCS900.Framework.WorkflowArgs;
 using Brimeto.SCS900.UI;
 using Brimeto.SCS900.Framework.Converter;
-using Brimeto.SCS900.Framework.Resources.Strings;
-using Brimeto.SCS900.Resources.Strings;
-using Brimeto.SCS900.Framework.State;
 
 namespace Brimeto.SCS900.Map
 {

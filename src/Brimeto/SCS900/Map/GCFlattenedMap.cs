@@ -1,4 +1,3 @@
-using Brimeto.SCS900.BlueBerry.MapRenderer;
 using Brimeto.SCS900.Framework.Map;
 
 namespace Brimeto.SCS900.Map

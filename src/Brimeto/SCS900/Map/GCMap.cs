@@ -10,12 +10,9 @@ using Brimeto.SCS900.Framework.Map;
 
 using Brimeto.Notelib;
 using Brimeto.SCS900.UI;
-using Brimeto.SCS900.Utility;
 using NLLocation = Brimeto.Notelib.NLLocation;
 using Brimeto.SCS900.BlueBerryTask;
 using SCS900MapUnmanaged;
-using __DP_Base;
-using Brimeto.SCS900.DCNotification;
 
 namespace Brimeto.SCS900.Map
 {

@@ -5,9 +5,7 @@ using SCS900MapUnmanaged;
 using Brimeto.SCS900.Framework.Map;
 using Brimeto.SCS900.BlueBerryTask;
 using System.Drawing;
-using Brimeto.SCS900.Tasks;
 using Brimeto.SCS900.UI;
-using Brimeto.SCS900.CoreMap.BlueBerryTasks;
 
 namespace Brimeto.SCS900.Map
 {

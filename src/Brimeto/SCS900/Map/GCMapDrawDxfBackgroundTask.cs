@@ -9,17 +9,12 @@ namespace Brimeto.SCS900.Map
 	using SCS900DxfUnmanaged;
 	using SCS900MapUnmanaged;
 	using Brimeto.Notelib;
-	using Brimeto.Notelib.Coordinates;
 	using Brimeto.Notelib.Units;
 	using Brimeto.SCS900.UI;
 	using Brimeto.SCS900.BlueBerryTask;
-	using Brimeto.SCS900.Data;
-	using Brimeto.SCS900.Data.ProData;
 	using Brimeto.SCS900.Framework;
 	using Brimeto.SCS900.Framework.Map;
-	using Brimeto.SCS900.Framework.Resources;
 	using Brimeto.SCS900.Framework.WorkflowArgs;
-	using Brimeto.SCS900.Workflows;
 	using Brimeto.SCS900.Framework.Data;
 
 	/// <summary>

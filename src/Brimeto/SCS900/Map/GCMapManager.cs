@@ -133,7 +133,7 @@ namespace Brimeto.SCS900.Map
         {
             Application = application;
             {
-                GCMapBasicDrawer.Initialize();
+                GCMapBasicDrawer.InitializeFonts();
                 foreach (GCMap map in MapInstanceArray)
                 {
                     map.Initialize();
@@ -155,7 +155,7 @@ namespace Brimeto.SCS900.Map
                 map.CancelDrawing();
                 map.Unintialize();
             }
-            GCMapBasicDrawer.Dispose();
+            GCMapBasicDrawer.DisposeFonts();
         }
 
 
@@ -378,6 +378,33 @@ namespace Brimeto.SCS900.Map
             }
         }
 
+        #endregion
+
+        #region Colours and formats of the drawing tasks
+        public Color BG_COLOR { get { return WhiteColor; } }
+        public Color BackgroundColor { get { return WhiteColor; } }
+        public Color MapBackground { get { return WhiteColor; } }
+        public Color ColorFromMapTemplateBGColor { get { return WhiteColor; } }
+        public Color ColorInLandscape { get { return WhiteColor; } }
+        public Color imgDrawable { get { return WhiteColor; } }
+        public Color li { get { return WhiteColor; } }
+        public Color DesignBackgroundColor { get { return WhiteColor; } }
+        public Color ls { get { return DarkCyanColor; } }
+        public Color DesignLineColor { get { return CrimsonColor; } }
+        public Color InspectionLineColor { get { return DarkRedColor; } }
+        public Color ColorCoverageCutBg { get { return RedColor; } }
+        public Color ColorCoverageCutInterval1 { get { return ShadeRed195; } }
+        public Color ColorCoverageCutInterval2 { get { return ShadeRed155; } }
+        public Color ColorCoverageCutInterval3 { get { return ShadeRed105; } }
+        public Color ColorCoverageFillBg { get { return BlueColor; } }
+        public Color ColorCoverageFillInterval1 { get { return ShadeBlue104; } }
+        public Color ColorCoverageFillInterval2 { get { return ShadeBlue87; } }
+        public Color ColorCoverageFillInterval3 { get { return ShadeBlue67; } }
+        public Color LIGHTGRAY { get { return Color.LightGray; } }
+        public Color LIGHTBLUE { get { return Color.LightBlue; } }
+        public string ELEVATION_FORMAT { get { return ElevationLabel + "{0}"; } }
+        public string CUT_FORMAT { get { return CutLabel + "{0}"; } }
+        public string FILL_FORMAT { get { return FillLabel + "{0}"; } }
         #endregion
     }
 }

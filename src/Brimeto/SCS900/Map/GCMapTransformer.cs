@@ -3,7 +3,7 @@ using Brimeto.Notelib;
 using Brimeto.SCS900.Data.DataManagement;
 using Brimeto.SCS900.Framework.Map;
 using System.Drawing;
-using Brimeto.SCS900.Map.SCS900MapUnmanaged;
+using SCS900MapUnmanaged;
 
 namespace Brimeto.SCS900.Map
 {

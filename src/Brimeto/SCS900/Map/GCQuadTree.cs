@@ -11,6 +11,13 @@ namespace Brimeto.SCS900.Map
         protected double m_dMinNodeAreaSize;
         protected int m_iMaxBucketSize;
 
+        public GCQuadTree(NLExtents extents, double dMinNodeAreaSize, int iMaxBucketSize)
+        {
+            m_extents = extents;
+            m_dMinNodeAreaSize = dMinNodeAreaSize;
+            m_iMaxBucketSize = iMaxBucketSize;
+        }
+
         public NLExtents Extent
         {
             get { return m_extents; }

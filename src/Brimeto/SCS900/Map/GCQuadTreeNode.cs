@@ -14,6 +14,15 @@ namespace Brimeto.SCS900.Map
         private List<T> m_listItems;
         private List<GCQuadTreeNode<T>> m_listNodes;
 
+        public GCQuadTreeNode(NLExtents extents, double dMinNodeAreaSize, int iMaxBucketSize)
+        {
+            m_nodeExtents = extents;
+            m_dMinNodeAreaSize = dMinNodeAreaSize;
+            m_iMaxBucketSize = iMaxBucketSize;
+            m_listItems = new List<T>();
+            m_listNodes = new List<GCQuadTreeNode<T>>();
+        }
+
         public bool IsEmpty
         {
             get

@@ -1,4 +1,3 @@
-using Brimeto.SCS900.BlueBerry.MapRenderer;
 using Brimeto.SCS900.BlueBerryTask;
 using Brimeto.SCS900.Framework.Map;
 

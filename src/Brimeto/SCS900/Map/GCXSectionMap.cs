@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using Brimeto.Notelib;
-using Brimeto.SCS900.BlueBerry.MapRenderer;
 using Brimeto.SCS900.BlueBerryTask;
 using Brimeto.SCS900.Framework.Data;
 using Brimeto.SCS900.Framework.Map;
-using Brimeto.SCS900.Map.AlignmentAlgorithms;
-using Brimeto.SCS900.Map.AlignmentPointFilters;
 
 namespace Brimeto.SCS900.Map
 {

@@ -1,4 +1,3 @@
-using Brimeto.SCS900.Base;
 using Brimeto.Notelib;
 using Brimeto.SCS900.Framework.Map;
 

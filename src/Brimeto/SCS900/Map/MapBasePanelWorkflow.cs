@@ -6,6 +6,13 @@ namespace Brimeto.SCS900.Map
 {
     public abstract class MapBasePanelWorkflow: PanelBasedWorkflow
     {
+        /// <summary>Workflow data key of the map a workflow works on.</summary>
+        public const string GCAlignmentBasedMapID = "Map";
+        /// <summary>Workflow data key of the working alignment.</summary>
+        public const string GCAlignmentID = "IGCAlignment";
+        /// <summary>Workflow data key of the reference alignment.</summary>
+        public const string GCReferenceAlignmentID = "ReferenceAlignment";
+
         public MapBasePanelWorkflow(IWorkflowArgs args) : base(args) { }
 
         protected override void OnRightfunctionKey(object sender, EventArgs args)

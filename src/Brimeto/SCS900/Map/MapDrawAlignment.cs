@@ -2,12 +2,6 @@ using System.Collections.Generic;
 using Brimeto.Notelib;
 
 using Brimeto.SCS900.Framework.Data;
-using Brimeto.SCS900.Interface;
-using Brimeto.SCS900.Framework.Interface;
-using Brimeto.SCS900.Framework.Rendering;
-using Brimeto.SCS900.Application;
-using Brimeto.SCS900.Framework.Presenter;
-using Brimeto.SCS900.Framework.Persistence;
 
 namespace Brimeto.SCS900.Map
 {

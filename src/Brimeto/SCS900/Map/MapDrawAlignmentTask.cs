@@ -11,8 +11,6 @@ using Brimeto.SCS900.Framework.Map;
 using Brimeto.SCS900.Framework.Data;
 using Brimeto.Notelib;
 using Brimeto.SCS900.UI;
-using Brimeto.SCS900.Framework.Data.CheckData;
-using Brimeto.SCS900.DataManagement;
 using Brimeto.SCS900.Framework;
 using Brimeto.SCS900.Framework.Converter;
 

@@ -5,8 +5,6 @@ using System.Drawing;
 using Brimeto.SCS900.Framework.Map;
 using Brimeto.SCS900.Framework.Data;
 using Brimeto.Notelib;
-using Brimeto.SCS900.Resources.Strings;
-using Brimeto.SCS900.Framework.Converter.Formatters;
 using Brimeto.SCS900.Framework;
 using Brimeto.SCS900.Framework.Converter;
 using Brimeto.SCS900.Framework.WorkflowArgs;

@@ -1,19 +1,11 @@
 using System;
 using System.Windows.Forms;
 using Brimeto.SCS900.BlueBerryTask;
-using Brimeto.SCS900.Schema;
-using Brimeto.SCS900.Drawing;
-using Brimeto.SCS900.Interfaces;
-using Brimeto.SCS900.Guidance;
 using Brimeto.SCS900.Framework.WorkflowArgs;
-using Brimeto.SCS900.Framework.Framework;
-using Brimeto.SCS900.Resources.Strings;
 using Brimeto.Notelib;
 using SCS900DxfUnmanaged;
 using SCS900MapUnmanaged;
-using Brimeto.SCS900.DataManagement;
 using Brimeto.SCS900.UI;
-using Brimeto.SCS900.Driver.GPS.Schema;
 
 namespace Brimeto.SCS900.Map
 {
@@ -241,7 +233,7 @@ namespace Brimeto.SCS900.Map
 				return;
 			}
 			// Any frequency other than High runs as Low.
-			_nativeTask.ExecuteOneStep(frequency == BlueBerryTaskFrequency.High ? NativeBlueBerryTaskFrequency.High : NativeBlueBerryTaskFrequency.Low);
+			_nativeTask.ExecuteOneStep(frequency == BlueBerryTaskFrequency.High ? NativeBlueBerryTaskFrequency.blueberry_high : NativeBlueBerryTaskFrequency.blueberry_low);
 		}
 
 		public int GPSPositionUpdated(NLLocation location)

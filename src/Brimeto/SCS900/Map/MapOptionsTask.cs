@@ -12,7 +12,6 @@ using Brimeto.SCS900.UI;
 using Brimeto.SCS900.Resources;
 using Brimeto.SCS900.Workflow;
 using Brimeto.SCS900.Data.DataManagement;
-using Brimeto.SCS900.Data.ProData;
 using Brimeto.SCS900.Driver.Instrument;
 using Brimeto.SCS900.Driver.GPS;
 
@@ -176,7 +175,7 @@ namespace Brimeto.SCS900.Map
                 guideIndex++;
             }
 
-            IGCAlignmentBasedMap map = base.Args.GetData("IGCAlignmentBasedMap") as IGCAlignmentBasedMap;
+            IGCAlignmentBasedMap map = base.Args.GetData(MapBasePanelWorkflow.GCAlignmentBasedMapID) as IGCAlignmentBasedMap;
             map.CancelDrawing();
 
             return true;

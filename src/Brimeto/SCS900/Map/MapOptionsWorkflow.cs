@@ -2,11 +2,9 @@ using Brimeto.SCS900.Framework.Data;
 using Brimeto.SCS900.Framework.Settings;
 using Brimeto.SCS900.Framework.Workflow;
 using Brimeto.SCS900.Framework.WorkflowArgs;
-using Brimeto.SCS900.Framework.Localization;
 
 using Brimeto.SCS900.Resources;
 using Brimeto.SCS900.UI;
-using Brimeto.Notelib.Collections;
 using Brimeto.SCS900.Framework.Map;
 using Brimeto.SCS900.Map;
 

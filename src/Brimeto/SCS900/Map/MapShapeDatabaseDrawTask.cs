@@ -12,7 +12,6 @@ using Brimeto.SCS900.Framework.Data;
 using Brimeto.SCS900.Framework.Map;
 using Brimeto.SCS900.Framework.Settings;
 using Brimeto.SCS900.Framework.WorkflowArgs;
-using Brimeto.SCS900.Resources.Strings;
 using Brimeto.SCS900.UI;
 using SCS900MapUnmanaged;
 
@@ -64,6 +63,16 @@ namespace Brimeto.SCS900.Map
 		public MapShapeDatabaseSpatialIndexTask SpatialIndexTask
 		{
 			set { _spatialIndexTask = value; }
+		}
+
+		public MapShapeDatabaseDrawTask(GCMap map)
+		{
+			_map = map;
+			_mapActiveChecker = new GCMapTaskStartChecker(_map);
+			m_PeekMessage = new NativePeekMessage();
+			_graphicDrawer = new GCMapGraphicDrawer();
+			_pen = new Pen(Color.Black);
+			_logger = GCDocumentManager.Instance.TaskLogger as IApplicationLogger;
 		}
 
 		protected override void Dispose(bool isDisposing)

@@ -1,11 +1,11 @@
 using Brimeto.Notelib;
-using Brimeto.TELMELIX.Framework.Map;
-namespace Brimeto.TELMELIX.Framework.Map
+using Brimeto.SCS900.Framework.Map;
+namespace Brimeto.SCS900.Framework.Map
 {
 	/// <summary>
 	/// Every field is readonly, so the settings stay fixed once built.
 	/// </summary>
-	internal class CoverageMapParameters : Brimeto.TELMELIX.Framework.Map.IGCCoverageMapParameters
+	internal class CoverageMapParameters : Brimeto.SCS900.Framework.Map.IGCCoverageMapParameters
 	{
 		private readonly Brimeto.Notelib.NLExtents extents;
 		private readonly int width;

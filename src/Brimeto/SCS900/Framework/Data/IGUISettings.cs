@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using Brimeto.Notelib;
+using Brimeto.Notelib.Units;
+using Brimeto.SCS900.BlueBerryTask;
+using Brimeto.SCS900.Data.DataManagement;
+using Brimeto.SCS900.Framework;
+using Brimeto.SCS900.Framework.Application;
+using Brimeto.SCS900.Framework.Converter;
+using Brimeto.SCS900.Framework.Data;
+using Brimeto.SCS900.Framework.Map;
+using Brimeto.SCS900.Framework.Workflow;
+using Brimeto.SCS900.Framework.WorkflowArgs;
+using Brimeto.SCS900.UI;
+using SCS900DxfUnmanaged;
+using SCS900MapUnmanaged;
+
+namespace Brimeto.SCS900.Framework.Data
+{
+    public interface IGUISettings
+    {
+        void DrawRotatedText(string text, Graphics g, Font font, Brush brush, StringFormat format, int x, int y, double angle);
+        NLSmartBitmap GetCLImage();
+        Icon GetCheckedFailedFlag();
+        Icon GetCheckedPassedFlag();
+        Icon GetCheckedReInspectFlag();
+        Icon GetCheckedUnknownFlag();
+        Icon GetFittingIcon();
+        Icon GetHeadwallIcon();
+        Icon GetJobCurvePointIcon(jobPointRecType recType, jobDataGroup dataGroup);
+        Icon GetJobPointIcon(jobPointRecType recType, jobDataGroup dataGroup);
+        Icon GetJobPointSolidIcon(jobPointRecType recType, jobDataGroup dataGroup);
+        Icon GetJunctionBoxIcon();
+        Icon GetManholeIcon();
+        Font GetMapFont();
+        Icon GetStakeoutInToleranceFlag();
+        Icon GetStakeoutIndeterminateToleranceFlag();
+        Icon GetStakeoutOutOfToleranceFlag();
+        Font GetTurnArrowFont();
+        bool IsOnCEDevice();
+        bool ShouldEnlargeFonts();
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using Brimeto.Notelib;
+using Brimeto.Notelib.Units;
+using Brimeto.SCS900.BlueBerryTask;
+using Brimeto.SCS900.Data.DataManagement;
+using Brimeto.SCS900.Framework;
+using Brimeto.SCS900.Framework.Application;
+using Brimeto.SCS900.Framework.Converter;
+using Brimeto.SCS900.Framework.Data;
+using Brimeto.SCS900.Framework.Map;
+using Brimeto.SCS900.Framework.Workflow;
+using Brimeto.SCS900.Framework.WorkflowArgs;
+using Brimeto.SCS900.UI;
+using SCS900DxfUnmanaged;
+using SCS900MapUnmanaged;
+
+namespace SCS900MapUnmanaged
+{
+    public class NativeDeviceContext : IDisposable
+    {
+        public NativeDeviceContext()
+        {
+            throw new NotImplementedException(); // GEN
+        }
+        public virtual void Dispose()
+        {
+            throw new NotImplementedException(); // GEN
+        }
+        public IntPtr m_hDC;
+        public void Attach(IntPtr hdc)
+        {
+            throw new NotImplementedException(); // GEN
+        }
+        public void Detach()
+        {
+            throw new NotImplementedException(); // GEN
+        }
+        public bool BitBlt(int x, int y, int width, int height, IntPtr srcDC, int srcX, int srcY, uint rop)
+        {
+            throw new NotImplementedException(); // GEN
+        }
+    }
+}

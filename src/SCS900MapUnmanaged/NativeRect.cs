@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using Brimeto.Notelib;
+using Brimeto.Notelib.Units;
+using Brimeto.SCS900.BlueBerryTask;
+using Brimeto.SCS900.Data.DataManagement;
+using Brimeto.SCS900.Framework;
+using Brimeto.SCS900.Framework.Application;
+using Brimeto.SCS900.Framework.Converter;
+using Brimeto.SCS900.Framework.Data;
+using Brimeto.SCS900.Framework.Map;
+using Brimeto.SCS900.Framework.Workflow;
+using Brimeto.SCS900.Framework.WorkflowArgs;
+using Brimeto.SCS900.UI;
+using SCS900DxfUnmanaged;
+using SCS900MapUnmanaged;
+
+namespace SCS900MapUnmanaged
+{
+    public class NativeRect : IDisposable
+    {
+        public NativeRect()
+        {
+            throw new NotImplementedException(); // GEN
+        }
+        public NativeRect(IntPtr cPtr, bool cMemoryOwn)
+        {
+            throw new NotImplementedException(); // GEN
+        }
+        public static IntPtr getCPtr(NativeRect obj)
+        {
+            throw new NotImplementedException(); // GEN
+        }
+        public virtual void Dispose()
+        {
+            throw new NotImplementedException(); // GEN
+        }
+        public int left { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } } // GEN
+        public int top { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } } // GEN
+        public int right { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } } // GEN
+        public int bottom { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } } // GEN
+    }
+}
