@@ -7,6 +7,21 @@ namespace Brimeto.SCS900.Framework.Data
 {
     public class SCS900Polyline : IGCPolyline
     {
+        /// <summary>An empty polyline; its stations start at 0.</summary>
+        public SCS900Polyline()
+        {
+            throw new NotImplementedException(); // GEN
+        }
+        /// <summary>Appends a straight segment from v1 to v2.</summary>
+        public void AddLineSegment(NLLocation v1, NLLocation v2)
+        {
+            throw new NotImplementedException(); // GEN
+        }
+        /// <summary>Appends an arc from v1 to v2 about radiusPoint; bLeft: it turns left (counter-clockwise).</summary>
+        public void AddArcSegment(NLLocation v1, NLLocation v2, NLLocation radiusPoint, bool bLeft)
+        {
+            throw new NotImplementedException(); // GEN
+        }
         public IGCLayer GetLayer()
         {
             throw new NotImplementedException(); // GEN
