@@ -1,364 +1,282 @@
 using System;
+using System.Diagnostics;
+using System.Runtime.InteropServices;
+using Brimeto.Notelib;
+using Brimeto.SCS900.Map;
 
 namespace SCS900MapUnmanaged
 {
-    public static class NativeBridge
+    /// <summary>
+    /// The native side of the map wrappers, written in C#. An object the wrappers hold is a
+    /// managed object behind a GCHandle: new_X returns the handle as a pointer, delete_X frees it
+    /// and the other functions act on its target.
+    /// </summary>
+    internal static partial class NativeBridge
     {
-        public static void NativeExtents_AddPoint__SWIG_0(IntPtr self, IntPtr loc)
+        #region Handles
+        /// <summary>A device point.</summary>
+        private class PointObject
         {
-            throw new NotImplementedException(); // GEN
+            public int x;
+            public int y;
         }
-        public static void NativeExtents_AddPoint__SWIG_1(IntPtr self, double x, double y, double z)
+
+        internal static IntPtr NewObject(object target)
         {
-            throw new NotImplementedException(); // GEN
+            return GCHandle.ToIntPtr(GCHandle.Alloc(target));
         }
-        public static void NativeExtents_AdjustBorder(IntPtr self, double dValue)
+
+        internal static T GetObject<T>(IntPtr self) where T : class
         {
-            throw new NotImplementedException(); // GEN
+            return self == IntPtr.Zero ? null : (T)GCHandle.FromIntPtr(self).Target;
         }
-        public static void NativeExtents_AdjustMins(IntPtr self, double dX, double dY)
+
+        internal static void DeleteObject(IntPtr self)
         {
-            throw new NotImplementedException(); // GEN
+            if (self != IntPtr.Zero)
+                GCHandle.FromIntPtr(self).Free();
         }
-        public static void NativeExtents_DeflateExtents(IntPtr self, double dX, double dY)
+
+        private static NLLocation Location(IntPtr self)
         {
-            throw new NotImplementedException(); // GEN
+            return GetObject<NLLocation>(self);
         }
-        public static IntPtr NativeExtents_GetBottomLeft(IntPtr self)
+
+        private static NLExtents Extents(IntPtr self)
         {
-            throw new NotImplementedException(); // GEN
+            return GetObject<NLExtents>(self);
         }
-        public static IntPtr NativeExtents_GetBottomRight(IntPtr self)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeExtents_GetExtent(IntPtr self, out double dLeft, out double dTop, out double dRight, out double dBottom)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static IntPtr NativeExtents_GetTopLeft(IntPtr self)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static IntPtr NativeExtents_GetTopRight(IntPtr self)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeExtents_InflateExtents(IntPtr self, double dX, double dY)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static bool NativeExtents_IsEmpty(IntPtr self)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static bool NativeExtents_IsPointWithinExtents__SWIG_0(IntPtr self, double dx, double dy)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static bool NativeExtents_IsPointWithinExtents__SWIG_1(IntPtr self, IntPtr loc)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static bool NativeExtents_IsPointWithinExtents__SWIG_2(IntPtr self, IntPtr loc, double dFudgeFactor)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static bool NativeExtents_IsPointWithinExtents__SWIG_3(IntPtr self, IntPtr loc, double x, double y)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeExtents_SetExtents(IntPtr self, double top, double bottom, double left, double right)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeExtents_UnionExtents(IntPtr self, IntPtr newExtents)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeLocation_GetPosition(IntPtr self, out double dX, out double dY, out double dZ)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeLocation_Invalidate(IntPtr self)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeLocation_SetLocation__SWIG_0(IntPtr self, double vx, double vy, double vz)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeLocation_SetLocation__SWIG_1(IntPtr self, IntPtr location)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_BufferRatio(IntPtr self, double dValue)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static bool NativeMapTransformer_ClipViewLine(IntPtr self, double dInputX1, double dInputY1, double dInputX2, double dInputY2, out double dX1, out double dY1, out double dX2, out double dY2)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static bool NativeMapTransformer_ClipWorldLine(IntPtr self, double dInputX1, double dInputY1, double dInputX2, double dInputY2, out double dX1, out double dY1, out double dX2, out double dY2)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_DeviceToView__SWIG_0(IntPtr self, int iX, int iY, out double dX, out double dY)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_DeviceToView__SWIG_1(IntPtr self, IntPtr point, out double dX, out double dY)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_DeviceToView__SWIG_2(IntPtr self, IntPtr point, out double dX, out double dY)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static IntPtr NativeMapTransformer_DeviceToWorld__SWIG_0(IntPtr self, int iX, int iY)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static IntPtr NativeMapTransformer_DeviceToWorld__SWIG_1(IntPtr self, IntPtr point)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static IntPtr NativeMapTransformer_DeviceToWorld__SWIG_2(IntPtr self, IntPtr point)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_GetAdjustedDeviceRect(IntPtr self, IntPtr deviceRect)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static int NativeMapTransformer_GetBufferDeviceX(IntPtr self)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static int NativeMapTransformer_GetBufferDeviceY(IntPtr self)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_GetClipExtent(IntPtr self, out double dMinViewX, out double dMaxViewX, out double dMinViewY, out double dMaxViewY)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_GetViewExtent(IntPtr self, out double dMinViewX, out double dMaxViewX, out double dMinViewY, out double dMaxViewY)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static bool NativeMapTransformer_IsInViewClipRect(IntPtr self, IntPtr loc, double dCushionRatio)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static bool NativeMapTransformer_IsInView__SWIG_0(IntPtr self, IntPtr loc, double dCushionRatio)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static bool NativeMapTransformer_IsInView__SWIG_1(IntPtr self, IntPtr box)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static bool NativeMapTransformer_IsInitialized(IntPtr self)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_MirrorX(IntPtr self, bool bMirror)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_MirrorY(IntPtr self, bool bMirror)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_Pan(IntPtr self, IntPtr deviceRect, double right, double up)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_ResetView(IntPtr self, IntPtr deviceRect, double dMinX, double dMaxX, double dMinY, double dMaxY)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_ResetWithOffset(IntPtr self, IntPtr deviceRect, IntPtr point1, IntPtr point2)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_SetProjectionTransformer(IntPtr self, CoordinateTransformDelegate plane2geoFunc, CoordinateTransformDelegate geo2planeFunc)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_SetRotation(IntPtr self, bool bRotate)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_SetRotationAngle(IntPtr self, double dAng, double x, double y)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_SetViewInGeodeticCoord(IntPtr self, bool bViewInGeodeticCoord)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_UnInitialize(IntPtr self)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static int NativeMapTransformer_ViewToDeviceHeight(IntPtr self, double dHeight)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static int NativeMapTransformer_ViewToDeviceWidth(IntPtr self, double dWidth)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_ViewToDevice__SWIG_0(IntPtr self, IntPtr point, out int iX, out int iY)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static IntPtr NativeMapTransformer_ViewToDevice__SWIG_1(IntPtr self, IntPtr point)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_ViewToDevice__SWIG_2(IntPtr self, double dX, double dY, out int iX, out int iY)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static IntPtr NativeMapTransformer_ViewToDevice__SWIG_3(IntPtr self, double dX, double dY)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static IntPtr NativeMapTransformer_ViewToDevice__SWIG_4(IntPtr self, IntPtr extents)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static IntPtr NativeMapTransformer_ViewToWorld(IntPtr self, double dX, double dY)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static bool NativeMapTransformer_WorldIsInView(IntPtr self, IntPtr loc)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static bool NativeMapTransformer_WorldToDeviceLineX__SWIG_0(IntPtr self, double dLoc1X, double dLoc1Y, double dLoc2X, double dLoc2Y, out int iX1, out int iY1, out int iX2, out int iY2, bool bClip)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static bool NativeMapTransformer_WorldToDeviceLineX__SWIG_1(IntPtr self, IntPtr loc1, IntPtr loc2, out int iX1, out int iY1, out int iX2, out int iY2, bool bClip)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_WorldToDevice__SWIG_0(IntPtr self, double pointX, double pointY, out int iX, out int iY)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_WorldToDevice__SWIG_1(IntPtr self, IntPtr point, out int iX, out int iY)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static IntPtr NativeMapTransformer_WorldToDevice__SWIG_2(IntPtr self, IntPtr point)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_WorldToView(IntPtr self, IntPtr worldCoord, IntPtr viewCoord)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_ZoomIn(IntPtr self, IntPtr deviceRect, double scale)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_ZoomOut(IntPtr self, IntPtr deviceRect, double scale)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativeMapTransformer_ZoomRect(IntPtr self, IntPtr deviceRect, IntPtr extents)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static bool NativePeekMessage_PeekMessage(IntPtr self)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void NativePeekMessage_Reset(IntPtr self)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void delete_NativeExtents(IntPtr self)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void delete_NativeLocation(IntPtr self)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void delete_NativeMapTransformer(IntPtr self)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void delete_NativePeekMessage(IntPtr self)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static IntPtr dr()
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void ds(IntPtr self)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void dt(IntPtr self, int value)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static int du(IntPtr self)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static void dv(IntPtr self, int value)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static int dw(IntPtr self)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static IntPtr new_NativeExtents__SWIG_0()
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static IntPtr new_NativeExtents__SWIG_1(double top, double bottom, double left, double right)
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public static IntPtr new_NativeExtents__SWIG_2(IntPtr arg0)
-        {
-            throw new NotImplementedException(); // GEN
-        }
+        #endregion
+
+        #region NativeLocation
         public static IntPtr new_NativeLocation__SWIG_0(double vx, double vy, double vz)
         {
-            throw new NotImplementedException(); // GEN
+            return NewObject(new NLLocation(vx, vy, vz));
         }
+
         public static IntPtr new_NativeLocation__SWIG_1()
         {
-            throw new NotImplementedException(); // GEN
+            return NewObject(NLLocation.GetInvalidLoc());
         }
+
         public static IntPtr new_NativeLocation__SWIG_2(IntPtr location)
         {
-            throw new NotImplementedException(); // GEN
+            NLLocation other = Location(location);
+            return NewObject(new NLLocation(other.x, other.y, other.z));
         }
-        public static IntPtr new_NativeMapTransformer__SWIG_0()
+
+        public static void delete_NativeLocation(IntPtr self)
         {
-            throw new NotImplementedException(); // GEN
+            DeleteObject(self);
         }
-        public static IntPtr new_NativeMapTransformer__SWIG_1(IntPtr transformer)
+
+        public static void NativeLocation_GetPosition(IntPtr self, out double dX, out double dY, out double dZ)
         {
-            throw new NotImplementedException(); // GEN
+            NLLocation location = Location(self);
+            dX = location.x;
+            dY = location.y;
+            dZ = location.z;
         }
+
+        public static void NativeLocation_Invalidate(IntPtr self)
+        {
+            NativeLocation_SetLocation__SWIG_0(self, NLConstants.MissingValue, NLConstants.MissingValue, NLConstants.MissingValue);
+        }
+
+        public static void NativeLocation_SetLocation__SWIG_0(IntPtr self, double vx, double vy, double vz)
+        {
+            NLLocation location = Location(self);
+            location.x = vx;
+            location.y = vy;
+            location.z = vz;
+        }
+
+        public static void NativeLocation_SetLocation__SWIG_1(IntPtr self, IntPtr location)
+        {
+            NLLocation other = Location(location);
+            NativeLocation_SetLocation__SWIG_0(self, other.x, other.y, other.z);
+        }
+        #endregion
+
+        #region NativeExtents
+        public static IntPtr new_NativeExtents__SWIG_0()
+        {
+            return NewObject(new NLExtents());
+        }
+
+        public static IntPtr new_NativeExtents__SWIG_1(double top, double bottom, double left, double right)
+        {
+            return NewObject(new NLExtents(top, bottom, left, right));
+        }
+
+        public static IntPtr new_NativeExtents__SWIG_2(IntPtr arg0)
+        {
+            return NewObject(new NLExtents(Extents(arg0)));
+        }
+
+        public static void delete_NativeExtents(IntPtr self)
+        {
+            DeleteObject(self);
+        }
+
+        public static IntPtr NativeExtents_GetTopLeft(IntPtr self)
+        {
+            return new_NativeLocation__SWIG_0(Extents(self).Left, Extents(self).Top, 0.0);
+        }
+
+        public static IntPtr NativeExtents_GetTopRight(IntPtr self)
+        {
+            return new_NativeLocation__SWIG_0(Extents(self).Right, Extents(self).Top, 0.0);
+        }
+
+        public static IntPtr NativeExtents_GetBottomLeft(IntPtr self)
+        {
+            return new_NativeLocation__SWIG_0(Extents(self).Left, Extents(self).Bottom, 0.0);
+        }
+
+        public static IntPtr NativeExtents_GetBottomRight(IntPtr self)
+        {
+            return new_NativeLocation__SWIG_0(Extents(self).Right, Extents(self).Bottom, 0.0);
+        }
+
+        public static void NativeExtents_GetExtent(IntPtr self, out double dLeft, out double dTop, out double dRight, out double dBottom)
+        {
+            NLExtents extents = Extents(self);
+            dLeft = extents.Left;
+            dTop = extents.Top;
+            dRight = extents.Right;
+            dBottom = extents.Bottom;
+        }
+
+        public static void NativeExtents_SetExtents(IntPtr self, double top, double bottom, double left, double right)
+        {
+            NLExtents extents = Extents(self);
+            extents.Top = top;
+            extents.Bottom = bottom;
+            extents.Left = left;
+            extents.Right = right;
+        }
+
+        public static void NativeExtents_UnionExtents(IntPtr self, IntPtr newExtents)
+        {
+            Extents(self).UnionExtents(Extents(newExtents));
+        }
+
+        public static void NativeExtents_AddPoint__SWIG_0(IntPtr self, IntPtr loc)
+        {
+            Extents(self).AddPoint(Location(loc));
+        }
+
+        public static void NativeExtents_AddPoint__SWIG_1(IntPtr self, double x, double y, double z)
+        {
+            Extents(self).AddPoint(new NLLocation(x, y, z));
+        }
+
+        public static void NativeExtents_AdjustBorder(IntPtr self, double dValue)
+        {
+            Extents(self).AdjustBorder(dValue);
+        }
+
+        public static void NativeExtents_AdjustMins(IntPtr self, double dX, double dY)
+        {
+            Extents(self).AdjustMins(dX, dY);
+        }
+
+        public static void NativeExtents_InflateExtents(IntPtr self, double dX, double dY)
+        {
+            Extents(self).InflateExtents(dX, dY);
+        }
+
+        public static void NativeExtents_DeflateExtents(IntPtr self, double dX, double dY)
+        {
+            Extents(self).DeflateExtents(dX, dY);
+        }
+
+        public static bool NativeExtents_IsEmpty(IntPtr self)
+        {
+            return Extents(self).IsEmpty();
+        }
+
+        public static bool NativeExtents_IsPointWithinExtents__SWIG_0(IntPtr self, double dx, double dy)
+        {
+            return Extents(self).IsPointWithinExtents(new NLLocation(dx, dy));
+        }
+
+        public static bool NativeExtents_IsPointWithinExtents__SWIG_1(IntPtr self, IntPtr loc)
+        {
+            return Extents(self).IsPointWithinExtents(Location(loc));
+        }
+
+        public static bool NativeExtents_IsPointWithinExtents__SWIG_2(IntPtr self, IntPtr loc, double dFudgeFactor)
+        {
+            return Extents(self).IsPointWithinExtents(Location(loc), dFudgeFactor);
+        }
+
+        /// <summary>The location within the extent widened by x on the left and right and y at the top and bottom.</summary>
+        public static bool NativeExtents_IsPointWithinExtents__SWIG_3(IntPtr self, IntPtr loc, double x, double y)
+        {
+            NLExtents widened = new NLExtents(Extents(self));
+            widened.InflateExtents(x, y);
+            return widened.IsPointWithinExtents(Location(loc));
+        }
+        #endregion
+
+        #region NativePoint
+        public static IntPtr dr()
+        {
+            return NewObject(new PointObject());
+        }
+
+        public static void ds(IntPtr self)
+        {
+            DeleteObject(self);
+        }
+
+        public static void dt(IntPtr self, int value)
+        {
+            GetObject<PointObject>(self).x = value;
+        }
+
+        public static int du(IntPtr self)
+        {
+            return GetObject<PointObject>(self).x;
+        }
+
+        public static void dv(IntPtr self, int value)
+        {
+            GetObject<PointObject>(self).y = value;
+        }
+
+        public static int dw(IntPtr self)
+        {
+            return GetObject<PointObject>(self).y;
+        }
+        #endregion
+
+        #region NativePeekMessage
+        /// <summary>
+        /// The interruption timer of the drawing threads: PeekMessage is true once
+        /// MainMapClass.MapThreadQuantumForCe milliseconds have passed since the last Reset.
+        /// </summary>
         public static IntPtr new_NativePeekMessage()
         {
-            throw new NotImplementedException(); // GEN
+            return NewObject(Stopwatch.StartNew());
         }
+
+        public static void delete_NativePeekMessage(IntPtr self)
+        {
+            DeleteObject(self);
+        }
+
+        public static void NativePeekMessage_Reset(IntPtr self)
+        {
+            GetObject<Stopwatch>(self).Restart();
+        }
+
+        public static bool NativePeekMessage_PeekMessage(IntPtr self)
+        {
+            return GetObject<Stopwatch>(self).ElapsedMilliseconds >= MainMapClass.MapThreadQuantumForCe;
+        }
+        #endregion
     }
 }
