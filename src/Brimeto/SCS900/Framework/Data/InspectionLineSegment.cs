@@ -1,9 +1,16 @@
-using System;
+using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Framework.Data
 {
-    public class InspectionLineSegment : SCS900PLineSegment
+    /// <summary>A straight segment of an inspection line; tangent segments get no marker.</summary>
+    public class InspectionLineSegment : NLLineSegment
     {
-        public bool IsTangentSegment { get { throw new NotImplementedException(); } } // GEN
+        public InspectionLineSegment(NLLocation v1, NLLocation v2, bool bTangentSegment)
+            : base(v1, v2)
+        {
+            IsTangentSegment = bTangentSegment;
+        }
+
+        public bool IsTangentSegment { get; private set; }
     }
 }

@@ -1,12 +1,17 @@
-using System;
-using System.Drawing;
 using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Framework.Data
 {
+    /// <summary>A location on an alignment and its station.</summary>
     public class StationPoint
     {
-        public NLLocation Point { get { throw new NotImplementedException(); } } // GEN
-        public double Station { get { throw new NotImplementedException(); } } // GEN
+        public StationPoint(NLLocation point, double station)
+        {
+            Point = point;
+            Station = station;
+        }
+
+        public NLLocation Point { get; private set; }
+        public double Station { get; private set; }
     }
 }

@@ -1,15 +1,11 @@
-using System;
 using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Framework.Map
 {
-    public class MapLineSegment
+    /// <summary>A straight segment of a map polyline.</summary>
+    public class MapLineSegment : IMapLineSegment
     {
-        public MapLineSegment()
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public NLLocation Location1 { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } } // GEN
-        public NLLocation Location2 { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } } // GEN
+        public NLLocation Location1 { get; set; }
+        public NLLocation Location2 { get; set; }
     }
 }

@@ -1,22 +1,40 @@
-using System;
+using System.Drawing;
 using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Framework.Map
 {
-    public class MapPoint : IMapObject
+    /// <summary>A plain point of the map: a small black circle without a name.</summary>
+    public class MapPoint : IMapObject, IMapPoint
     {
-        public MapPoint()
-        {
-            throw new NotImplementedException(); // GEN
-        }
-        public NLLocation Location { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } } // GEN
+        public NLLocation Location { get; set; }
+        public bool AlwaysDrawFlag { get { return false; } }
+        public Bitmap Bitmap { get { return null; } }
+        public Color Color { get { return Color.Black; } }
+        public Icon Icon { get { return null; } }
+        public bool IsFilled { get { return false; } }
+        public string Name { get { return null; } }
+        public int PointWidth { get { return 2; } }
+        public bool SelectFlag { get { return false; } }
+        public int SelectedWidth { get { return 2; } }
+
         public MapObjectType GetMapObjectType()
         {
-            throw new NotImplementedException(); // GEN
+            return MapObjectType.POINT;
         }
+
+        /// <summary>Widens the extents to hold the location; true when they had to grow.</summary>
         public bool UpdateExtents(NLExtents extents)
         {
-            throw new NotImplementedException(); // GEN
+            return Widen(extents, Location);
+        }
+
+        /// <summary>Widens the extents to hold a valid location; true when they had to grow.</summary>
+        internal static bool Widen(NLExtents extents, NLLocation location)
+        {
+            if (location == null || !location.IsValid() || extents.IsPointWithinExtents(location))
+                return false;
+            extents.AddPoint(location);
+            return true;
         }
     }
 }
