@@ -75,7 +75,7 @@ namespace SCS900Map.Tests
         }
 
         [Fact]
-        public void StationAndOffsetLocationsGoRightAndGiveTheRightVectorNorthThenEast()
+        public void StationAndOffsetLocationsGoRightAndGiveTheLeftVectorNorthThenEast()
         {
             NLLocation before, after;
             double dDeltaX, dDeltaY;
@@ -85,7 +85,7 @@ namespace SCS900Map.Tests
             Assert.Equal(2, after.x, 9);
             Assert.Equal(4, after.y, 9);
             Assert.Equal(0, dDeltaX, 9);
-            Assert.Equal(1, dDeltaY, 9);
+            Assert.Equal(-1, dDeltaY, 9);
         }
 
         [Fact]

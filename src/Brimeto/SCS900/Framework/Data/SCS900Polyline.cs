@@ -187,8 +187,9 @@ namespace Brimeto.SCS900.Framework.Data
         /// <summary>
         /// locBeforeProj: the location at the station, at the elevation; locAfterProj: that
         /// location moved offset to the right. dDeltaX and dDeltaY are the north and east parts of
-        /// the unit vector to the right of the line there (missing for an empty polyline). The
-        /// flag b does not change the result.
+        /// the unit vector to the left of the line there (missing for an empty polyline), so that
+        /// atan2(dDeltaY, dDeltaX) + π/2 is the azimuth of the line, as the map's alignment
+        /// rotation takes it. The flag b does not change the result.
         /// </summary>
         public void GetStationAndOffsetLocations(double station, double offset, double elevation, bool b, out NLLocation locBeforeProj, out NLLocation locAfterProj, out double dDeltaX, out double dDeltaY)
         {
@@ -202,8 +203,8 @@ namespace Brimeto.SCS900.Framework.Data
             }
             locBeforeProj.z = elevation;
             locAfterProj = locBeforeProj.Traverse2D(azimuth + NLMath.PI_DIV_2, offset);
-            dDeltaX = -Math.Sin(azimuth);
-            dDeltaY = Math.Cos(azimuth);
+            dDeltaX = Math.Sin(azimuth);
+            dDeltaY = -Math.Cos(azimuth);
         }
 
         /// <summary>
