@@ -1,29 +1,44 @@
 using System;
+using System.Drawing;
 
 namespace SCS900MapUnmanaged
 {
+    /// <summary>
+    /// A device context: an HDC (a Graphics' GetHdc() handle) that Graphics.FromHdc(m_hDC) draws
+    /// into. It never owns the handle: Dispose and Detach only let it go.
+    /// </summary>
     public class NativeDeviceContext : IDisposable
     {
+        public IntPtr m_hDC;
+
         public NativeDeviceContext()
         {
-            throw new NotImplementedException(); // GEN
+            m_hDC = IntPtr.Zero;
         }
+
         public virtual void Dispose()
         {
-            throw new NotImplementedException(); // GEN
+            Detach();
         }
-        public IntPtr m_hDC;
+
         public void Attach(IntPtr hdc)
         {
-            throw new NotImplementedException(); // GEN
+            m_hDC = hdc;
         }
+
         public void Detach()
         {
-            throw new NotImplementedException(); // GEN
+            m_hDC = IntPtr.Zero;
         }
+
+        /// <summary>
+        /// Copies the width x height part at (srcX, srcY) of the bitmap behind srcDC (a
+        /// NativeBackgroundBitmap's HDC) to (x, y) here. Only a plain copy (SRCCOPY) is done,
+        /// whatever rop says.
+        /// </summary>
         public bool BitBlt(int x, int y, int width, int height, IntPtr srcDC, int srcX, int srcY, uint rop)
         {
-            throw new NotImplementedException(); // GEN
+            return NativeBridge.DrawHdcBitmap(m_hDC, new Rectangle(x, y, width, height), srcDC, new Rectangle(srcX, srcY, width, height), null);
         }
     }
 }
