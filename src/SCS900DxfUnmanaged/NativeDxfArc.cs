@@ -2,15 +2,19 @@ using System;
 
 namespace SCS900DxfUnmanaged
 {
-    public class NativeDxfArc
+    /// <summary>
+    /// An ARC entity: counter-clockwise from its start angle to its end angle about its centre.
+    /// </summary>
+    public class NativeDxfArc : NativeDxfEntity
     {
-        public NativeDxfArc(IntPtr cPtr, bool cMemoryOwn)
+        public NativeDxfArc(IntPtr cPtr, bool cMemoryOwn) : base(cPtr, cMemoryOwn)
         {
-            throw new NotImplementedException(); // GEN
         }
+
+        /// <summary>The first extended-data string of the entity; empty when it has none.</summary>
         public string GetName()
         {
-            throw new NotImplementedException(); // GEN
+            return m_data.Name;
         }
     }
 }

@@ -2,23 +2,29 @@ using System;
 
 namespace SCS900DxfUnmanaged
 {
-    public class NativeDxfPLine
+    /// <summary>
+    /// A LINE, LWPOLYLINE or POLYLINE entity. A closed polyline repeats its first vertex at the end.
+    /// </summary>
+    public class NativeDxfPLine : NativeDxfEntity
     {
-        public NativeDxfPLine(IntPtr cPtr, bool cMemoryOwn)
+        public NativeDxfPLine(IntPtr cPtr, bool cMemoryOwn) : base(cPtr, cMemoryOwn)
         {
-            throw new NotImplementedException(); // GEN
         }
+
+        /// <summary>The first extended-data string of the entity; empty when it has none.</summary>
         public string GetName()
         {
-            throw new NotImplementedException(); // GEN
+            return m_data.Name;
         }
+
         public int GetVertexCount()
         {
-            throw new NotImplementedException(); // GEN
+            return m_data.Vertices.Count;
         }
+
         public NativeDxfLocation GetVertexWcsLoc(int index)
         {
-            throw new NotImplementedException(); // GEN
+            return new NativeDxfLocation(m_data.Vertices[index]);
         }
     }
 }

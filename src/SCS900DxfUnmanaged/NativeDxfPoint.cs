@@ -2,15 +2,15 @@ using System;
 
 namespace SCS900DxfUnmanaged
 {
-    public class NativeDxfPoint
+    public class NativeDxfPoint : NativeDxfEntity
     {
-        public NativeDxfPoint(IntPtr cPtr, bool cMemoryOwn)
+        public NativeDxfPoint(IntPtr cPtr, bool cMemoryOwn) : base(cPtr, cMemoryOwn)
         {
-            throw new NotImplementedException(); // GEN
         }
+
         public NativeDxfLocation GetLocation()
         {
-            throw new NotImplementedException(); // GEN
+            return new NativeDxfLocation(m_data.Vertices[0]);
         }
     }
 }
