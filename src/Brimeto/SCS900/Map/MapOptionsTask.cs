@@ -131,7 +131,7 @@ namespace Brimeto.SCS900.Map
                 try
                 {
                     double newInterval = Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.NorthingEasting).FromString(this.contourIntervalText.ValueText.ToString());
-                    if (NLConstants.IsMissingValue(MapOptionArgs.IntervalDesignContours.DoubleValue))
+                    if (NLConstants.IsMissingValue(newInterval))
                     {
                         errorMsg = SCS900Strings.Err_ValueCannotBeEmpty;
                         return false;
