@@ -1,25 +1,68 @@
-using System;
 using System.Collections.Generic;
 
 namespace Brimeto.SCS900.BlueBerryTask
 {
+    /// <summary>
+    /// An ordered list of tasks: each step steps all of them, and cancelling it cancels all of
+    /// them (all requests first, then the waits).
+    /// </summary>
     public abstract class BlueBerryCompositeTask : BlueBerryTask
     {
+        private readonly List<IBlueBerryTask> m_tasks = new List<IBlueBerryTask>();
+
+        /// <summary>The tasks in order, as a copy, so the list may change while it is walked.</summary>
         public IEnumerable<IBlueBerryTask> GetTasks()
         {
-            throw new NotImplementedException(); // GEN
+            return m_tasks.ToArray();
         }
+
+        /// <summary>Adds the task at the end.</summary>
         public void InsertTask(IBlueBerryTask task)
         {
-            throw new NotImplementedException(); // GEN
+            InsertTask(task, null);
         }
+
+        /// <summary>Adds the task before insertBefore, or at the end when that is null or not listed.</summary>
         public void InsertTask(IBlueBerryTask task, IBlueBerryTask insertBefore)
         {
-            throw new NotImplementedException(); // GEN
+            int index = insertBefore == null ? -1 : m_tasks.IndexOf(insertBefore);
+            m_tasks.Insert(index < 0 ? m_tasks.Count : index, task);
         }
+
         public void RemoveTask(IBlueBerryTask task)
         {
-            throw new NotImplementedException(); // GEN
+            m_tasks.Remove(task);
+        }
+
+        public override void ExecuteOneStep(BlueBerryTaskFrequency frequency)
+        {
+            base.ExecuteOneStep(frequency);
+            foreach (IBlueBerryTask task in GetTasks())
+                task.ExecuteOneStep(frequency);
+        }
+
+        public override void StartCancelRequest()
+        {
+            foreach (IBlueBerryTask task in GetTasks())
+            {
+                IBlueBerryTaskWithCancelRequest request = task as IBlueBerryTaskWithCancelRequest;
+                if (request != null)
+                    request.StartCancelRequest();
+                else
+                    task.Cancel();
+            }
+            base.StartCancelRequest();
+        }
+
+        public override void WaitForCancelToFinish()
+        {
+            foreach (IBlueBerryTask task in GetTasks())
+            {
+                IBlueBerryTaskWithCancelRequest request = task as IBlueBerryTaskWithCancelRequest;
+                if (request != null)
+                    request.WaitForCancelToFinish();
+            }
+            base.WaitForCancelToFinish();
         }
     }
 }

@@ -1,9 +1,15 @@
-using System;
-
 namespace Brimeto.SCS900.BlueBerryTask
 {
+    /// <summary>
+    /// A hint handed to a task by the BlueBerryHintManager.
+    /// </summary>
     public class BlueBerryHint
     {
-        public int Hint { get { throw new NotImplementedException(); } } // GEN
+        public BlueBerryHint(int hint)
+        {
+            Hint = hint;
+        }
+
+        public int Hint { get; private set; }
     }
 }

@@ -250,7 +250,7 @@ namespace Brimeto.SCS900.Map
 			
 			foreach(IBlueBerryTask task in GetTasks())
 			{
-				if (task.Status != BlueBerryTaskStatus.BLUE_BERRY_TASK_STATUS_FINISHED)
+				if (task.Status != BlueBerryTaskStatus.BLUE_BERRY_TASK_STATUS_FINISHED && task.Status != BlueBerryTaskStatus.Undefined)
 				{
 					bResult = true;
 				}

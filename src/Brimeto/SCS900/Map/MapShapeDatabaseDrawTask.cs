@@ -358,7 +358,7 @@ namespace Brimeto.SCS900.Map
 									{
 										break;
 									}
-									if (!bResume)
+									if (bResume)
 									{
 										this.ThreadWaitForResume(out bCancel);
 										if (bCancel)
@@ -405,7 +405,7 @@ namespace Brimeto.SCS900.Map
 									{
 										break;
 									}
-									if (!bResume)
+									if (bResume)
 									{
 										this.ThreadWaitForResume(out bCancel);
 										if (bCancel)
@@ -465,7 +465,7 @@ namespace Brimeto.SCS900.Map
 							{
 								break;
 							}
-							if (!bResume)
+							if (bResume)
 							{
 								ThreadWaitForResume(out bCancel);
 								if (bCancel)
@@ -584,7 +584,7 @@ namespace Brimeto.SCS900.Map
 									{
 										break;
 									}
-									if (!bResume)
+									if (bResume)
 									{
 										ThreadWaitForResume(out bCancel);
 										if (bCancel)
@@ -653,7 +653,7 @@ namespace Brimeto.SCS900.Map
 							{
 								break;
 							}
-							if (!bResume)
+							if (bResume)
 							{
 								ThreadWaitForResume(out bCancel);
 								if (bCancel)
@@ -788,7 +788,7 @@ namespace Brimeto.SCS900.Map
 									{
 										break;
 									}
-									if (!bResume)
+									if (bResume)
 									{
 										ThreadWaitForResume(out cancel);
 										if (cancel)
@@ -890,7 +890,7 @@ namespace Brimeto.SCS900.Map
 										{
 											break;
 										}
-										if (!bResume)
+										if (bResume)
 										{
 											ThreadWaitForResume(out cancel);
 											if (cancel)
