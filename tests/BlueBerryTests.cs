@@ -147,9 +147,9 @@ namespace SCS900Map.Tests
             composite.InsertTask(b);
             composite.InsertTask(c, b);
             composite.InsertTask(d, null);
-            Assert.Equal(new IBlueBerryTask[] { a, c, b, d }, composite.GetTasks());
+            Assert.Equal(new IBlueBerryTask[] { c, b, a, d }, composite.GetTasks());
             composite.RemoveTask(c);
-            Assert.Equal(new IBlueBerryTask[] { a, b, d }, composite.GetTasks());
+            Assert.Equal(new IBlueBerryTask[] { b, a, d }, composite.GetTasks());
 
             a.Start();
             composite.Cancel();

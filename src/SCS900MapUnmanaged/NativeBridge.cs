@@ -256,7 +256,8 @@ namespace SCS900MapUnmanaged
         #region NativePeekMessage
         /// <summary>
         /// The interruption timer of the drawing threads: PeekMessage is true once
-        /// MainMapClass.MapThreadQuantumForCe milliseconds have passed since the last Reset.
+        /// MainMapClass.MapThreadQuantumForCe milliseconds have passed since the last Reset or
+        /// the last true answer, so a thread looks at its commands once a quantum.
         /// </summary>
         public static IntPtr new_NativePeekMessage()
         {
@@ -275,7 +276,11 @@ namespace SCS900MapUnmanaged
 
         public static bool NativePeekMessage_PeekMessage(IntPtr self)
         {
-            return GetObject<Stopwatch>(self).ElapsedMilliseconds >= MainMapClass.MapThreadQuantumForCe;
+            Stopwatch watch = GetObject<Stopwatch>(self);
+            if (watch.ElapsedMilliseconds < MainMapClass.MapThreadQuantumForCe)
+                return false;
+            watch.Restart();
+            return true;
         }
         #endregion
     }

@@ -16,10 +16,13 @@ namespace Brimeto.SCS900.BlueBerryTask
             return m_tasks.ToArray();
         }
 
-        /// <summary>Adds the task at the end.</summary>
+        /// <summary>
+        /// Adds the task at the front. The map draws its layers in list order, so the layers a
+        /// map adds one after another lie each below the ones before it.
+        /// </summary>
         public void InsertTask(IBlueBerryTask task)
         {
-            InsertTask(task, null);
+            m_tasks.Insert(0, task);
         }
 
         /// <summary>Adds the task before insertBefore, or at the end when that is null or not listed.</summary>

@@ -80,10 +80,9 @@ namespace Brimeto.SCS900.Map
             #endregion
 
             _bitmapBuffer.Erase();
+            base.Start();
             if (_commandTask != null)
                 _commandTask.Start();
-            else
-                base.Start();
         }
         public void OutputToDeviceContext(NativeBackgroundBitmap backgroundBitmap)
         {
