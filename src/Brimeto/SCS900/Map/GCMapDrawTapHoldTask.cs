@@ -92,9 +92,9 @@ namespace Brimeto.SCS900.Map
                 _commandTask.AddUpdateRectangle(invalidRect);
             }
             this._commandTask.Start();
-            // The action runs only when the hold ends before the loop reports completion, so a
-            // hold that reaches full size does not trigger it.
-            if (false == IsFinished && null != m_action && null != this._commandTask._transformer)
+            // The action runs only when the hold reaches full size; a hold cancelled before the
+            // loop reports completion does not trigger it.
+            if (IsFinished && null != m_action && null != this._commandTask._transformer)
             {
                 Point pt = new Point(_tappedPoint.X, _tappedPoint.Y);
                 NLLocation loc;
