@@ -1,5 +1,8 @@
 namespace Brimeto.SCS900.Framework.Data
 {
+    /// <summary>
+    /// The state the workflows share with the map.
+    /// </summary>
     public static class GlobalData
     {
         public static IGCAlignment ReferenceAlignment;
