@@ -1,7 +1,8 @@
 namespace Brimeto.SCS900.Data.DataManagement
 {
     /// <summary>
-    /// The data group a job point was measured in.
+    /// The data group a job point was measured in. jobMeasuredPoint and tbmMeasuredPoints are
+    /// one group: the coverage command and the coverage layer name it each their own way.
     /// </summary>
     public enum jobDataGroup
     {
@@ -11,13 +12,13 @@ namespace Brimeto.SCS900.Data.DataManagement
         jobShotPoint,
         jobStaticVector,
         jobSwingPoint,
-        tbmMeasuredPoints,
         tbmGCSetupPoints,
         tbmGPSSetupPoints,
         tbmLocalSetupPoints,
         JD_DG_GPS_STAKEOUT_BASE,
         JD_DG_GPS_STAKEOUT_ROVER,
         JD_DG_STAKE_FLAG,
-        JD_DG_STAKE_IO
+        JD_DG_STAKE_IO,
+        tbmMeasuredPoints = jobMeasuredPoint
     }
 }

@@ -1,7 +1,8 @@
 namespace Brimeto.SCS900.Framework.Map
 {
     /// <summary>
-    /// What a coverage map shows. Several members are other names of one type.
+    /// What a coverage map shows. Several members are other names of one type; eCutFillSurface
+    /// and eDepthCoverage are both the cut/fill between the two design surfaces.
     /// </summary>
     public enum eCoverageType
     {
@@ -12,7 +13,7 @@ namespace Brimeto.SCS900.Framework.Map
         eElevation,
         eElevationCoverage = eElevation,
         eCutFillSurface,
-        eDepthCoverage,
+        eDepthCoverage = eCutFillSurface,
         eGradeCoverage
     }
 }

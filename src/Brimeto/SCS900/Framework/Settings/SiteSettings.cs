@@ -1,7 +1,8 @@
 namespace Brimeto.SCS900.Framework.Settings
 {
     /// <summary>
-    /// The settings of the site the job belongs to. The program opens files, not a site.
+    /// The settings of the site the job belongs to. The program works in the site of the files
+    /// it opens, so a site is always specified.
     /// </summary>
     public class SiteSettings
     {
@@ -12,10 +13,9 @@ namespace Brimeto.SCS900.Framework.Settings
             get { return s_instance; }
         }
 
-        /// <summary>False: no site is specified.</summary>
         public bool IsSiteSpecified()
         {
-            return false;
+            return true;
         }
     }
 }
