@@ -199,7 +199,6 @@ public class MapGUISettings : IGUISettings
             case jobDataGroup.jobShotPoint:
             case jobDataGroup.jobStaticVector:
             case jobDataGroup.jobSwingPoint:
-            case jobDataGroup.tbmMeasuredPoints:
                 return Color.Black;
             default:
                 return Color.DimGray;
