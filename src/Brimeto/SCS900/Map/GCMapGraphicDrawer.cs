@@ -21,6 +21,12 @@ namespace Brimeto.SCS900.Map
                 protected System.Drawing.Rectangle _rect;
                 protected System.Drawing.Graphics _g;
 
+                public GCMapGraphicDrawer()
+                {
+                    _drawOperations = new List<IGCMapGraphicDrawOperations>();
+                    _drawTempOperations = new List<IGCMapGraphicDrawOperations>();
+                }
+
                 /// <summary>
                 /// Evaluated lazily, so changing the operation list while enumerating throws.
                 /// </summary>

@@ -34,7 +34,7 @@ namespace Brimeto.SCS900.Data.DataManagement
         private List<JobPolyline> m_lines = new List<JobPolyline>();
         private readonly Dictionary<IGCPoint, double> m_designElevations = new Dictionary<IGCPoint, double>();
         private readonly InspectionDataManager m_inspectionDataManager = new InspectionDataManager();
-        private IDesignSurface m_designSurface;
+        private IDesignSurface m_designSurface = DesignSurface.Unloaded;
         private IDesignSurface m_secondSurface = DesignSurface.Unloaded;
         #endregion
 

@@ -8,7 +8,7 @@ namespace Brimeto.SCS900.Framework.Map
     {
         public NLLocation Location { get; set; }
         public bool AlwaysDrawFlag { get { return false; } }
-        public Bitmap Bitmap { get { return null; } }
+        public Bitmap Bitmap { get; set; }
         public Color Color { get { return Color.Black; } }
         public Icon Icon { get { return null; } }
         public bool IsFilled { get { return false; } }
