@@ -141,6 +141,7 @@ public class frmMain : Form
     private Point m_pressPoint;
     private bool m_bPressed;
     private bool m_bDragging;
+    private bool m_bCrossSectionDrawn;
     #endregion
 
     public frmMain(string[] args)
@@ -207,6 +208,7 @@ public class frmMain : Form
         m_mapControl.MouseMove += OnMapMouseMove;
         m_mapControl.MouseUp += OnMapMouseUp;
         m_mapControl.MouseWheel += OnMapMouseWheel;
+        m_mapControl.MouseEnter += delegate { m_mapControl.Focus(); };
 
         MenuStrip menu = new MenuStrip();
         ToolStripMenuItem view = new ToolStripMenuItem("&View");
@@ -238,10 +240,25 @@ public class frmMain : Form
 
         m_taskTimer = new Timer();
         m_taskTimer.Interval = 20;
-        m_taskTimer.Tick += delegate { BlueBerryTaskManager.GetInstance().Execute(15); };
+        m_taskTimer.Tick += delegate { OnTaskTimer(); };
         m_trackTimer = new Timer();
         m_trackTimer.Interval = 1000;
         m_trackTimer.Tick += delegate { NextTrackPosition(); };
+    }
+
+    /// <summary>
+    /// Steps the map tasks. The cross-section layer takes a section only once its map has drawn
+    /// (before that it has no transformer), so the first section is set after the first step of
+    /// the shown cross-section view.
+    /// </summary>
+    private void OnTaskTimer()
+    {
+        BlueBerryTaskManager.GetInstance().Execute(15);
+        if (!m_bCrossSectionDrawn && m_activeMap == m_mapManager.GetXSectionMap())
+        {
+            m_bCrossSectionDrawn = true;
+            UpdateCrossSection();
+        }
     }
 
     /// <summary>Hands the program's data to the map and sets the maps going.</summary>
@@ -551,7 +568,7 @@ public class frmMain : Form
     /// <summary>The cross-section of the design surface across the working alignment at the station of the position.</summary>
     private void UpdateCrossSection()
     {
-        if (m_alignment == null || m_lastPosition == null)
+        if (m_alignment == null || m_lastPosition == null || !m_bCrossSectionDrawn)
             return;
         double station, offset;
         NLLocation projected;

@@ -164,8 +164,8 @@ namespace SCS900Map.Tests
             Assert.Equal(4, points.Count);
             Assert.Equal(2.5, points[0].Location.x, 9);
             Assert.Equal(7.5, points[0].Location.y, 9);
-            Assert.Equal(0.75, points[0].Location.z, 9);
-            Assert.Equal(0.25, points[3].Location.z, 9);
+            Assert.Equal(-0.75, points[0].Location.z, 9);
+            Assert.Equal(-0.25, points[3].Location.z, 9);
 
             double recommended;
             Assert.True(manager.VerifyGridSize(1, out recommended));

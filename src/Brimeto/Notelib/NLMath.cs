@@ -90,14 +90,15 @@ namespace Brimeto.Notelib
         }
 
         /// <summary>
-        /// Cut and fill of a measured elevation against the design: design less measured, so cut
-        /// (ground above design) is negative. Missing when either is.
+        /// Cut and fill of a measured elevation against the design: measured less design, so cut
+        /// (ground above design) is positive and fill negative, as the coverage map colours them.
+        /// Missing when either is.
         /// </summary>
         public static double ComputeCutFill(double designElevation, double elevation)
         {
             if (NLConstants.IsMissingValue(designElevation) || NLConstants.IsMissingValue(elevation))
                 return NLConstants.MissingValue;
-            return designElevation - elevation;
+            return elevation - designElevation;
         }
 
         /// <summary>

@@ -340,7 +340,7 @@ namespace Brimeto.SCS900.Map
                     }
                 }
                 double cutFill = NLMath.ComputeCutFill(dz2, z1);
-                string txt = (cutFill != -9.99e+27 && !(cutFill >= 0)) ? (string.Format(MainMapClass.theMaps.CUT_FORMAT, Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.DFT_NON_LOC_UNIT).ToString(cutFill, false, false, MapOptionArgs.CutFillPrecision.IntValue + 1))) :
+                string txt = (cutFill != -9.99e+27 && cutFill >= 0) ? (string.Format(MainMapClass.theMaps.CUT_FORMAT, Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.DFT_NON_LOC_UNIT).ToString(cutFill, false, false, MapOptionArgs.CutFillPrecision.IntValue + 1))) :
                     (string.Format(MainMapClass.theMaps.FILL_FORMAT, Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.DFT_NON_LOC_UNIT).ToString(cutFill, false, false, MapOptionArgs.CutFillPrecision.IntValue + 1)));
                 g.DrawString(txt, font, brShadow, p.X + 8, ypos, fmt);
                 ypos += yInc;

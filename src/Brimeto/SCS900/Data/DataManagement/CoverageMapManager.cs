@@ -9,7 +9,7 @@ namespace Brimeto.SCS900.Data.DataManagement
 {
     /// <summary>
     /// The coverage map between two surfaces: the design surface (A) and the second surface (B).
-    /// A grid point's elevation is the cut/fill of B against A (A less B, as NLMath.ComputeCutFill
+    /// A grid point's elevation is the cut/fill of B against A (B less A, as NLMath.ComputeCutFill
     /// gives it for a measured point against the design).
     /// </summary>
     public class CoverageMapManager : IGCCoverageMapManager
