@@ -578,7 +578,7 @@ public class frmMain : Form
             return;
         GCXSectionMap xsectionMap = (GCXSectionMap)m_mapManager.GetXSectionMap();
         xsectionMap.SetXSection(new DesignXSection(m_alignment, station, m_designSurface));
-        xsectionMap.Redraw();
+        xsectionMap.ZoomFull();
     }
     #endregion
 }

@@ -139,7 +139,7 @@ namespace Brimeto.SCS900.Framework.WorkflowArgs
         public static DoubleParam IntervalDesignContours { get; } = new DoubleParam(1.0);
         public static BoolParam ShowRoadway { get; } = new BoolParam(true);
         public static BoolParam ShowCrossSectionLine { get; } = new BoolParam(false);
-        public static BoolParam ShowCrossSectionSlope { get; } = new BoolParam(true);
+        public static BoolParam ShowCrossSectionSlope { get; } = new BoolParam(false);
         public static BoolParam ShowLightBar { get; } = new BoolParam(false);
         public static BoolParam PlayLightBar { get; } = new BoolParam(false);
         public static BoolParam ShowEbubble { get; } = new BoolParam(false);
