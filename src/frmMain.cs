@@ -376,12 +376,16 @@ public class frmMain : Form
         m_mapControl.Invalidate();
     }
 
-    /// <summary>Runs a workflow of the map menu on the map the user works on.</summary>
+    /// <summary>Runs a workflow of the map menu on the map the user works on, and redraws that map when it was accepted.</summary>
     internal bool RunWorkflow(WORKFLOW_TYPE type)
     {
+        GCAlignmentBasedMap map = AlignmentMap;
         IWorkflow workflow = WorkflowManager.Instance.CreateWorkflow(type);
-        workflow.Args.SetData(MapBasePanelWorkflow.GCAlignmentBasedMapID, AlignmentMap);
-        return WorkflowManager.Instance.RunWorkflow(workflow, this);
+        workflow.Args.SetData(MapBasePanelWorkflow.GCAlignmentBasedMapID, map);
+        if (!WorkflowManager.Instance.RunWorkflow(workflow, this))
+            return false;
+        map.Redraw();
+        return true;
     }
     #endregion
 
@@ -419,7 +423,7 @@ public class frmMain : Form
     }
 
     /// <summary>A press starts the tap and hold circle; moving on turns it into a drag.</summary>
-    private void OnMapMouseDown(object sender, MouseEventArgs e)
+    internal void OnMapMouseDown(object sender, MouseEventArgs e)
     {
         if (e.Button != MouseButtons.Left || m_activeMap == null)
             return;
@@ -430,7 +434,7 @@ public class frmMain : Form
         m_activeMap.DrawTapAndHoldCircle(e.Location, OnTapAndHold);
     }
 
-    private void OnMapMouseMove(object sender, MouseEventArgs e)
+    internal void OnMapMouseMove(object sender, MouseEventArgs e)
     {
         if (m_activeMap == null)
             return;
@@ -445,7 +449,7 @@ public class frmMain : Form
     }
 
     /// <summary>The end of a drag pans the map by the drag; the end of a press clears the circle.</summary>
-    private void OnMapMouseUp(object sender, MouseEventArgs e)
+    internal void OnMapMouseUp(object sender, MouseEventArgs e)
     {
         if (!m_bPressed || m_activeMap == null)
             return;
@@ -462,7 +466,7 @@ public class frmMain : Form
     }
 
     /// <summary>The wheel zooms in or out, keeping the location under the pointer in place.</summary>
-    private void OnMapMouseWheel(object sender, MouseEventArgs e)
+    internal void OnMapMouseWheel(object sender, MouseEventArgs e)
     {
         if (m_activeMap == null || e.Delta == 0)
             return;

@@ -1,0 +1,329 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Brimeto.Notelib;
+using Brimeto.SCS900.BlueBerryTask;
+using Brimeto.SCS900.Data.DataManagement;
+using Brimeto.SCS900.Framework.Map;
+using Brimeto.SCS900.Framework.Workflow;
+using Brimeto.SCS900.Framework.WorkflowArgs;
+using Brimeto.SCS900.Map;
+using Brimeto.SCS900.Resources;
+using Brimeto.SCS900.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SCS900Map.Tests
+{
+    /// <summary>
+    /// The jobs of the program, run through the main window as a user runs them, on the files of
+    /// tests/data: design lines on two layers with a sloping surface and an arc, a site map, a job,
+    /// a track and an avoidance zone.
+    /// </summary>
+    public class MainWindowTests
+    {
+        #region Opening, stepping and looking at the window
+        private static readonly string DataDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
+
+        /// <summary>The window of the options (file names in tests/data), shown and drawn; its messages land in messages.</summary>
+        private static frmMain Open(List<string> messages, params string[] args)
+        {
+            WorkflowMessageBox.Show = delegate (string text, MessageBoxButtons b, MessageBoxIcon i)
+            {
+                messages.Add(text);
+                return DialogResult.OK;
+            };
+            frmMain form = new frmMain(args.Select(a => a.StartsWith("--") ? a : Path.Combine(DataDir, a)).ToArray());
+            form.Show();
+            Step(form);
+            return form;
+        }
+
+        private static frmMain Open(params string[] args)
+        {
+            return Open(new List<string>(), args);
+        }
+
+        /// <summary>Steps the window and the map tasks until the maps have drawn.</summary>
+        private static void Step(frmMain form)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            do
+            {
+                Application.DoEvents();
+                BlueBerryTaskManager.GetInstance().Execute(15);
+            }
+            while ((watch.ElapsedMilliseconds < 400 || form.MapManager.IsDrawing()) && watch.ElapsedMilliseconds < 8000);
+        }
+
+        private static GCAlignmentBasedMap PlanMap(frmMain form)
+        {
+            return (GCAlignmentBasedMap)form.MapManager.GetPlanMap();
+        }
+
+        /// <summary>The window pixel of a world location.</summary>
+        private static Point PixelOf(frmMain form, double x, double y)
+        {
+            Point device;
+            IGCMapTransformer transformer = form.ActiveMap.GetTransformer();
+            transformer.WorldToDevice(new NLLocation(x, y), out device);
+            return new Point(device.X - transformer.GetBufferDeviceX(), device.Y - transformer.GetBufferDeviceY());
+        }
+
+        /// <summary>True when the map shows something other than its background at or next to the world location.</summary>
+        private static bool IsDrawnAt(frmMain form, double x, double y)
+        {
+            Size size = form.MapWindow.ClientSize;
+            using (Bitmap bitmap = new Bitmap(size.Width, size.Height))
+            {
+                using (Graphics g = Graphics.FromImage(bitmap))
+                    form.ActiveMap.OutputBitmap(g, 0, 0);
+                Point pixel = PixelOf(form, x, y);
+                for (int dx = -1; dx <= 1; dx++)
+                    for (int dy = -1; dy <= 1; dy++)
+                        if (bitmap.GetPixel(pixel.X + dx, pixel.Y + dy).ToArgb() != Color.White.ToArgb())
+                            return true;
+                return false;
+            }
+        }
+
+        /// <summary>Runs a workflow of the map menu, ticking the check boxes of the labels on its dialog and pressing OK.</summary>
+        private static bool RunWorkflow(frmMain form, WORKFLOW_TYPE type, params string[] checkLabels)
+        {
+            WorkflowDialog.Opened = delegate (WorkflowDialog dialog)
+            {
+                foreach (string label in checkLabels)
+                    FindCheckBox(dialog, label).Checked = true;
+                dialog.PressOk();
+            };
+            try
+            {
+                bool accepted = form.RunWorkflow(type);
+                Step(form);
+                return accepted;
+            }
+            finally
+            {
+                WorkflowDialog.Opened = null;
+            }
+        }
+
+        private static CheckBox FindCheckBox(Control parent, string label)
+        {
+            foreach (Control control in parent.Controls)
+            {
+                CheckBox box = control as CheckBox ?? FindCheckBox(control, label);
+                if (box != null && box.Text == label)
+                    return box;
+            }
+            return null;
+        }
+
+        private static void Press(frmMain form, Point point, Point release, int holdMilliseconds)
+        {
+            form.OnMapMouseDown(null, new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0));
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < holdMilliseconds)
+            {
+                Application.DoEvents();
+                BlueBerryTaskManager.GetInstance().Execute(15);
+            }
+            form.OnMapMouseMove(null, new MouseEventArgs(MouseButtons.Left, 0, release.X, release.Y, 0));
+            form.OnMapMouseUp(null, new MouseEventArgs(MouseButtons.Left, 1, release.X, release.Y, 0));
+            Step(form);
+        }
+        #endregion
+
+        [Fact]
+        public void StartDrawsTheFilesOfTheOptionsAndReportsAMissingOne()
+        {
+            List<string> messages = new List<string>();
+            using (frmMain form = Open(messages, "--design", "design.dxf", "--site", "site.dxf", "--job", "job.csv", "--design", "nothere.dxf"))
+            {
+                Assert.Contains(messages, m => m.Contains("nothere.dxf"));
+                Assert.True(IsDrawnAt(form, 30, 50));
+                Assert.True(IsDrawnAt(form, 0, 30));
+                Assert.True(IsDrawnAt(form, 35, 81));
+                Assert.False(IsDrawnAt(form, 75, 60));
+            }
+        }
+
+        [Fact]
+        public void ZoomAndDragChangeTheView()
+        {
+            using (frmMain form = Open("--design", "design.dxf"))
+            {
+                NLExtents full = form.ActiveMap.GetCurrentMapExtent();
+                form.ActiveMap.ZoomIn();
+                NLExtents zoomed = form.ActiveMap.GetCurrentMapExtent();
+                Assert.Equal(full.Width * 0.75, zoomed.Width, 6);
+
+                double metresPerPixel = zoomed.Width / form.MapWindow.ClientSize.Width;
+                Press(form, new Point(300, 300), new Point(340, 300), 0);
+                Assert.Equal(zoomed.Left - 40 * metresPerPixel, form.ActiveMap.GetCurrentMapExtent().Left, 6);
+                Assert.NotSame(form.MapManager.GetMap(eMapViewMode.PlanView), form.MapManager.GetMap(eMapViewMode.XSectionView));
+            }
+        }
+
+        [Fact]
+        public void OptionsWorkflowAppliesCoverageGridAndContours()
+        {
+            try
+            {
+                using (frmMain form = Open("--design", "design.dxf", "--job", "job.csv"))
+                {
+                    Assert.False(IsDrawnAt(form, 50, 25));
+                    Assert.True(RunWorkflow(form, WORKFLOW_TYPE.MAP_OPTIONS, SCS900Strings.Item_CoverageGrid.ToString(), SCS900Strings.Item_DesignContours.ToString()));
+                    Assert.Equal(eCoverageType.eCutFill, PlanMap(form).GetCoverageType());
+                    Assert.True(IsDrawnAt(form, 50, 25));
+                }
+            }
+            finally
+            {
+                MapOptionArgs.ShowGrid.BoolValue = false;
+                MapOptionArgs.ShowDesignContours.BoolValue = false;
+            }
+        }
+
+        [Fact]
+        public void LayerWorkflowHidesDxfAndJobLayers()
+        {
+            try
+            {
+                using (frmMain form = Open("--design", "design.dxf", "--job", "job.csv"))
+                {
+                    MapOptionArgs.ShowLayers["Curb"].BoolValue = false;
+                    MapOptionArgs.ShowLayers["Edge"].BoolValue = false;
+                    Assert.True(RunWorkflow(form, WORKFLOW_TYPE.MAP_SET_LAYER_VISIBILITY));
+                    Assert.True(PlanMap(form).GetDxfLayers().Single(l => l.LayerName() == "Curb").m_bFrozen);
+                    Assert.False(PlanMap(form).GetDxfLayers().Single(l => l.LayerName() == "Road").m_bFrozen);
+                    Assert.False(SCS900ShapeObjectDB.Instance.GetPolylines().Single().IsVisible());
+                    Assert.False(IsDrawnAt(form, 30, 44));
+                }
+            }
+            finally
+            {
+                MapOptionArgs.ShowLayers["Curb"].BoolValue = true;
+                MapOptionArgs.ShowLayers["Edge"].BoolValue = true;
+            }
+        }
+
+        [Fact]
+        public void CoverageMapComputesCutFillCellsOfMeasuredPoints()
+        {
+            using (frmMain form = Open("--design", "design.dxf", "--job", "job.csv"))
+            {
+                GCCoverageMapCache.Cache.Clear();
+                Assert.True(RunWorkflow(form, WORKFLOW_TYPE.COMPUTE_COVERAGE_MAP));
+                Assert.False(GCCoverageMapCache.Cache.IsEmpty());
+                Assert.Equal(eCoverageType.eCutFill, PlanMap(form).GetCoverageType());
+            }
+        }
+
+        [Fact]
+        public void CoverageMapHasNoCellsWithoutSurfaceAndReportsTooLargeGrid()
+        {
+            bool cutFill = MapOptionArgs.ShowCutFillGrid.BoolValue;
+            double gridSize = MeasurementSettingBaseArgs.GridSize.DoubleValue;
+            try
+            {
+                using (frmMain form = Open("--job", "job.csv"))
+                {
+                    GCCoverageMapCache.Cache.Clear();
+                    Assert.True(RunWorkflow(form, WORKFLOW_TYPE.COMPUTE_COVERAGE_MAP));
+                    Assert.True(GCCoverageMapCache.Cache.IsEmpty());
+                }
+
+                List<string> messages = new List<string>();
+                MapOptionArgs.ShowCutFillGrid.BoolValue = false;
+                MapOptionArgs.ShowCutFillSurfaceGrid.BoolValue = true;
+                MeasurementSettingBaseArgs.GridSize.DoubleValue = 0.05;
+                using (frmMain form = Open(messages, "--design", "design.dxf", "--second-surface", "second.dxf"))
+                {
+                    RunWorkflow(form, WORKFLOW_TYPE.COMPUTE_COVERAGE_MAP);
+                    Assert.Contains(SCS900Strings.Warn_CoverageGridTooLarge.ToString(), messages);
+                }
+            }
+            finally
+            {
+                MapOptionArgs.ShowCutFillGrid.BoolValue = cutFill;
+                MapOptionArgs.ShowCutFillSurfaceGrid.BoolValue = false;
+                MeasurementSettingBaseArgs.GridSize.DoubleValue = gridSize;
+            }
+        }
+
+        [Fact]
+        public void TrackPositionsMoveTheMapAndReportTheAvoidanceZone()
+        {
+            using (frmMain form = Open("--design", "design.dxf", "--avoidance", "avoidance.dxf", "--track", "track.csv"))
+            {
+                for (int i = 0; i < 4; i++)
+                    form.ActiveMap.ZoomIn();
+                Step(form);
+                NLLocation position = null;
+                for (int i = 0; i < 15 && (position == null || position.x < 65); i++)
+                {
+                    form.NextTrackPosition();
+                    position = form.ActiveMap.GetCurrentLocation();
+                }
+                Assert.Equal(65, position.x, 9);
+                Assert.True(form.ActiveMap.GetCurrentMapExtent().IsPointWithinExtents(position));
+                Assert.Equal(2, PlanMap(form).GPSPositionUpdated(position));
+                Assert.Equal(0, PlanMap(form).GPSPositionUpdated(new NLLocation(20, 35)));
+            }
+        }
+
+        [Fact]
+        public void TapAndHoldOnALineMakesItTheWorkingAlignmentAndShowsItsCrossSection()
+        {
+            using (frmMain form = Open("--design", "design.dxf", "--track", "track.csv"))
+            {
+                Point onRoad = PixelOf(form, 30, 50);
+                Press(form, onRoad, onRoad, 800);
+                Assert.NotNull(form.WorkingAlignment);
+                NLExtents extents = form.WorkingAlignment.GetExtents();
+                Assert.Equal(10, extents.Left, 6);
+                Assert.Equal(90, extents.Right, 6);
+                Assert.Equal(50, extents.Top, 6);
+
+                form.NextTrackPosition();
+                form.ShowMap(eMapViewMode.XSectionView);
+                Step(form);
+                Step(form);
+                NLExtents section = form.ActiveMap.GetMapExtents();
+                Assert.InRange(section.Bottom, 100.0, 101.0);
+                Assert.InRange(section.Top, 102.0, 103.0);
+            }
+        }
+
+        [Fact]
+        public void MapColoursAndTheGeodeticViewAreSetThroughTheManager()
+        {
+            using (frmMain form = Open("--design", "design.dxf"))
+            {
+                form.MapManager.SetMapColor(GCMapColorTypes.DesignCutLine, Color.Orange);
+                Assert.Equal(Color.Orange, form.MapManager.GetMapColor(GCMapColorTypes.DesignCutLine));
+                Assert.Equal(Color.Orange, form.MapManager.ColorCoverageCutInterval2);
+                Assert.Throws<ArgumentOutOfRangeException>(() => form.MapManager.GetMapColor((GCMapColorTypes)99));
+
+                PlaneToGeoDelegate planeToGeo = delegate (double n, double e, double h, out double lat, out double lon, out double ht)
+                {
+                    lat = n / 1e5; lon = e / 1e5; ht = h;
+                    return true;
+                };
+                GeoToPlaneDelegate geoToPlane = delegate (double lat, double lon, double ht, out double n, out double e, out double h)
+                {
+                    n = lat * 1e5; e = lon * 1e5; h = ht;
+                    return true;
+                };
+                form.MapManager.SetViewInGeodeticCoord(planeToGeo, geoToPlane);
+                Assert.True(((GCMapTransformer)form.ActiveMap.GetTransformer()).IsViewInGeodeticCoord());
+            }
+        }
+    }
+}
