@@ -92,13 +92,16 @@ namespace SCS900Map.Tests
             }
         }
 
-        /// <summary>Runs a workflow of the map menu, ticking the check boxes of the labels on its dialog and pressing OK.</summary>
-        private static bool RunWorkflow(frmMain form, WORKFLOW_TYPE type, params string[] checkLabels)
+        /// <summary>Runs a workflow of the map menu, clicking the check boxes whose labels start so on its dialog and pressing OK.</summary>
+        private static bool RunWorkflow(frmMain form, WORKFLOW_TYPE type, params string[] clickLabels)
         {
             WorkflowDialog.Opened = delegate (WorkflowDialog dialog)
             {
-                foreach (string label in checkLabels)
-                    FindCheckBox(dialog, label).Checked = true;
+                foreach (string label in clickLabels)
+                {
+                    CheckBox box = FindCheckBox(dialog, label);
+                    box.Checked = !box.Checked;
+                }
                 dialog.PressOk();
             };
             try
@@ -117,8 +120,10 @@ namespace SCS900Map.Tests
         {
             foreach (Control control in parent.Controls)
             {
-                CheckBox box = control as CheckBox ?? FindCheckBox(control, label);
-                if (box != null && box.Text == label)
+                CheckBox box = control as CheckBox;
+                if (box == null || !box.Text.StartsWith(label))
+                    box = FindCheckBox(control, label);
+                if (box != null)
                     return box;
             }
             return null;
@@ -187,6 +192,25 @@ namespace SCS900Map.Tests
             {
                 MapOptionArgs.ShowGrid.BoolValue = false;
                 MapOptionArgs.ShowDesignContours.BoolValue = false;
+            }
+        }
+
+        [Fact]
+        public void OptionsLayerTabUnchecksALayerAndFreezesIt()
+        {
+            try
+            {
+                using (frmMain form = Open("--design", "design.dxf"))
+                {
+                    Assert.True(RunWorkflow(form, WORKFLOW_TYPE.MAP_OPTIONS, "Curb"));
+                    Assert.False(MapOptionArgs.ShowLayers["Curb"].BoolValue);
+                    Assert.True(PlanMap(form).GetDxfLayers().Single(l => l.LayerName() == "Curb").m_bFrozen);
+                    Assert.False(PlanMap(form).GetDxfLayers().Single(l => l.LayerName() == "Road").m_bFrozen);
+                }
+            }
+            finally
+            {
+                MapOptionArgs.ShowLayers["Curb"].BoolValue = true;
             }
         }
 
