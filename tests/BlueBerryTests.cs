@@ -179,10 +179,15 @@ namespace SCS900Map.Tests
         }
 
         [Fact]
-        public void ManagerRunsEachDrawDelegateOnce()
+        public void ManagerRunsEachDrawDelegateOnceAndADrawOfAllCoversTheTemporaryObjects()
         {
             int all = 0, temp = 0;
             Manager.StartDrawAllTasksDelegate = () => all++;
+            Manager.StartDrawTempObjectTaskDelegate = () => temp++;
+            Manager.Execute(0);
+            Assert.Equal(1, all);
+            Assert.Equal(0, temp);
+
             Manager.StartDrawTempObjectTaskDelegate = () => temp++;
             Manager.Execute(0);
             Manager.Execute(0);

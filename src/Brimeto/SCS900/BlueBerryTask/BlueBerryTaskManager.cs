@@ -7,8 +7,8 @@ namespace Brimeto.SCS900.BlueBerryTask
 {
     /// <summary>
     /// The scheduler the main window pumps from a timer on the UI thread: each pass hands out the
-    /// pending hints, runs the start-drawing delegates that were set since the last pass (once
-    /// each), and steps the appended tasks in order.
+    /// pending hints, runs the start-drawing delegate set since the last pass (once; drawing all
+    /// layers stands for drawing the temporary objects), and steps the appended tasks in order.
     /// </summary>
     public class BlueBerryTaskManager
     {
@@ -70,12 +70,14 @@ namespace Brimeto.SCS900.BlueBerryTask
         {
             BlueBerryHintManager.GetInstance().ProcessHints();
 
-            Action startDraw = Interlocked.Exchange(ref m_startDrawAllTasks, null);
-            if (startDraw != null)
-                startDraw();
-            startDraw = Interlocked.Exchange(ref m_startDrawTempObjectTask, null);
-            if (startDraw != null)
-                startDraw();
+            // Drawing all the layers starts the temporary objects' layer too; starting it a second
+            // time in the same pass would cancel that run and drop the buffer it draws into.
+            Action startDrawAll = Interlocked.Exchange(ref m_startDrawAllTasks, null);
+            Action startDrawTemp = Interlocked.Exchange(ref m_startDrawTempObjectTask, null);
+            if (startDrawAll != null)
+                startDrawAll();
+            else if (startDrawTemp != null)
+                startDrawTemp();
 
             IBlueBerryTask[] tasks;
             lock (m_tasks)
