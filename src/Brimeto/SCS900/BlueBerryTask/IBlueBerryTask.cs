@@ -1,5 +1,8 @@
 namespace Brimeto.SCS900.BlueBerryTask
 {
+    /// <summary>
+    /// A task the BlueBerry scheduler steps and controls.
+    /// </summary>
     public interface IBlueBerryTask
     {
         BlueBerryTaskStatus Status { get; }

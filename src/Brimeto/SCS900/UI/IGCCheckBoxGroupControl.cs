@@ -2,6 +2,9 @@ using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.UI
 {
+    /// <summary>
+    /// A group of check boxes.
+    /// </summary>
     public interface IGCCheckBoxGroupControl : IGCUIControl
     {
         int AddCheckBox(NLSmartString label);

@@ -2,6 +2,9 @@ using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.UI
 {
+    /// <summary>
+    /// A labelled drop-down list.
+    /// </summary>
     public interface IGCComboBoxControl : IGCUIControl
     {
         void AddItem(object item);

@@ -2,6 +2,9 @@ using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.UI
 {
+    /// <summary>
+    /// A labelled text box.
+    /// </summary>
     public interface IGCEditableTextControl : IGCUIControl
     {
         NLSmartString LabelText { set; }

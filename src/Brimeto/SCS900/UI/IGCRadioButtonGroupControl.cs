@@ -1,5 +1,8 @@
 namespace Brimeto.SCS900.UI
 {
+    /// <summary>
+    /// A group of radio buttons.
+    /// </summary>
     public interface IGCRadioButtonGroupControl : IGCUIControl
     {
         void AddRadioButton(object item);

@@ -3,6 +3,9 @@ using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.UI
 {
+    /// <summary>
+    /// A text label.
+    /// </summary>
     public interface IGCStaticTextControl : IGCUIControl
     {
         NLSmartString StaticText { set; }

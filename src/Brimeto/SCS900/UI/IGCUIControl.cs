@@ -2,6 +2,9 @@ using System.Drawing;
 
 namespace Brimeto.SCS900.UI
 {
+    /// <summary>
+    /// A control of the user interface.
+    /// </summary>
     public interface IGCUIControl
     {
         Rectangle ClientRectangle { get; }

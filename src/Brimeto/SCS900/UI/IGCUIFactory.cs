@@ -2,6 +2,9 @@ using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.UI
 {
+    /// <summary>
+    /// Makes the controls of the workflow panels.
+    /// </summary>
     public interface IGCUIFactory
     {
         IGCBitmapControl CreateBitmapControl();

@@ -3,6 +3,9 @@ using Brimeto.SCS900.Framework.Map;
 
 namespace Brimeto.SCS900.Framework.Data
 {
+    /// <summary>
+    /// A design surface: grades and contours of a triangle net.
+    /// </summary>
     public interface IDesignSurface : IContourGenerator
     {
         string GetDesignName();

@@ -2,6 +2,9 @@ using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Framework.Data
 {
+    /// <summary>
+    /// An arc segment of a job line.
+    /// </summary>
     public interface IGCArcSegment : IGCSegment
     {
         NLLocation RadiusPoint { get; }

@@ -1,5 +1,8 @@
 namespace Brimeto.SCS900.Framework.Data
 {
+    /// <summary>
+    /// A layer of job shapes; hiding it hides its shapes.
+    /// </summary>
     public interface IGCLayer
     {
         string LayerName();

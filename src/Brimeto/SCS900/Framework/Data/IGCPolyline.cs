@@ -3,6 +3,9 @@ using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Framework.Data
 {
+    /// <summary>
+    /// A line of the job, made of segments between its points.
+    /// </summary>
     public interface IGCPolyline : IGCShapeObject
     {
         NLExtents Boundary { get; }

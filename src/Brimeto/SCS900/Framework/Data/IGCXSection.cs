@@ -3,6 +3,9 @@ using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Framework.Data
 {
+    /// <summary>
+    /// A cross-section: the lines across an alignment at a station.
+    /// </summary>
     public interface IGCXSection
     {
         IEnumerable<IGCPolyline> GetBasePolylines(uint filter);

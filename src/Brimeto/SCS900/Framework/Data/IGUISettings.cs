@@ -4,6 +4,9 @@ using Brimeto.SCS900.Data.DataManagement;
 
 namespace Brimeto.SCS900.Framework.Data
 {
+    /// <summary>
+    /// The fonts, symbols and flags the map draws with.
+    /// </summary>
     public interface IGUISettings
     {
         void DrawRotatedText(string text, Graphics g, Font font, Brush brush, StringFormat format, int x, int y, double angle);

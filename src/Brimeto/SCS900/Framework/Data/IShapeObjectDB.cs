@@ -3,6 +3,9 @@ using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Framework.Data
 {
+    /// <summary>
+    /// The job database the map draws and queries.
+    /// </summary>
     public interface IShapeObjectDB
     {
         IEnumerable<IGCPoint> GetAllPoints(NLExtents extents);

@@ -4,6 +4,9 @@ using Brimeto.SCS900.Framework.Data;
 
 namespace Brimeto.SCS900.Framework.Map
 {
+    /// <summary>
+    /// A map of an alignment: the plan and flattened views.
+    /// </summary>
     public interface IGCAlignmentBasedMap
     {
         void CancelDrawing();

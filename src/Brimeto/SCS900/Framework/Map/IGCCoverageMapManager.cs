@@ -4,6 +4,9 @@ using Brimeto.SCS900.Framework.Data;
 
 namespace Brimeto.SCS900.Framework.Map
 {
+    /// <summary>
+    /// Computes coverage grids between the design surfaces.
+    /// </summary>
     public interface IGCCoverageMapManager
     {
         NLExtents GetABSurfaceExtents();

@@ -3,6 +3,9 @@ using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Framework.Map
 {
+    /// <summary>
+    /// A computed coverage grid: its extent, cell size and elevation range.
+    /// </summary>
     public interface IGCCoverageMapParameters
     {
         NLExtents Extents { get; }

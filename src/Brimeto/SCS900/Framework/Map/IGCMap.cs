@@ -2,6 +2,9 @@ using Brimeto.SCS900.UI;
 
 namespace Brimeto.SCS900.Framework.Map
 {
+    /// <summary>
+    /// A map view.
+    /// </summary>
     public interface IGCMap
     {
         void CancelDrawing();

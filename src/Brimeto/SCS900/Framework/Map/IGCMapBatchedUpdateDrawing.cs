@@ -1,5 +1,8 @@
 namespace Brimeto.SCS900.Framework.Map
 {
+    /// <summary>
+    /// Draws a batch of job updates at once.
+    /// </summary>
     public interface IGCMapBatchedUpdateDrawing
     {
 

@@ -3,6 +3,9 @@ using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Framework.Map
 {
+    /// <summary>
+    /// Converts between world, view and device coordinates of a map.
+    /// </summary>
     public interface IGCMapTransformer
     {
         bool IsRotating();

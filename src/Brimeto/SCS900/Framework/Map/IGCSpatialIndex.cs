@@ -4,6 +4,9 @@ using Brimeto.SCS900.Framework.Data;
 
 namespace Brimeto.SCS900.Framework.Map
 {
+    /// <summary>
+    /// An index of the job shapes by location.
+    /// </summary>
     public interface IGCSpatialIndex
     {
         NLExtents Extent { get; }

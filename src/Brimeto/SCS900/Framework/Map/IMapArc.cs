@@ -3,6 +3,9 @@ using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Framework.Map
 {
+    /// <summary>
+    /// An arc map object.
+    /// </summary>
     public interface IMapArc
     {
         Color Color { get; }

@@ -3,6 +3,9 @@ using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Framework.Map
 {
+    /// <summary>
+    /// A ray map object from a start location along an azimuth.
+    /// </summary>
     public interface IMapInfiniteLine
     {
         double Azimuth { get; }

@@ -3,6 +3,9 @@ using System.Drawing.Drawing2D;
 
 namespace Brimeto.SCS900.Framework.Map
 {
+    /// <summary>
+    /// A line map object.
+    /// </summary>
     public interface IMapLine
     {
         Color Color { get; }

@@ -2,6 +2,9 @@ using System.Drawing;
 
 namespace Brimeto.SCS900.Framework.Map
 {
+    /// <summary>
+    /// A line map object labelled along its length.
+    /// </summary>
     public interface IMapLineText
     {
         Color Color { get; }

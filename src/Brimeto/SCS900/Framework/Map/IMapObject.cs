@@ -2,6 +2,9 @@ using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Framework.Map
 {
+    /// <summary>
+    /// An object a map draws.
+    /// </summary>
     public interface IMapObject
     {
         MapObjectType GetMapObjectType();

@@ -3,6 +3,9 @@ using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Framework.Map
 {
+    /// <summary>
+    /// A point map object.
+    /// </summary>
     public interface IMapPoint
     {
         bool AlwaysDrawFlag { get; }

@@ -3,6 +3,9 @@ using System.Drawing;
 
 namespace Brimeto.SCS900.Framework.Map
 {
+    /// <summary>
+    /// A polyline map object.
+    /// </summary>
     public interface IMapPolyLine : IMapObject
     {
         Color Color { get; }

@@ -2,6 +2,9 @@ using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Framework.Map
 {
+    /// <summary>
+    /// A segment of a map polyline.
+    /// </summary>
     public interface IMapSegment
     {
         NLLocation Location1 { get; }

@@ -3,6 +3,9 @@ using Brimeto.Notelib;
 
 namespace Brimeto.SCS900.Framework.Map
 {
+    /// <summary>
+    /// A text map object.
+    /// </summary>
     public interface IMapText
     {
         Point Offset { get; }

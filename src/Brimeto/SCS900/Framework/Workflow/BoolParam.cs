@@ -1,5 +1,8 @@
 namespace Brimeto.SCS900.Framework.Workflow
 {
+    /// <summary>
+    /// A yes or no setting.
+    /// </summary>
     public class BoolParam : WorkflowParam
     {
         private bool m_bValue;

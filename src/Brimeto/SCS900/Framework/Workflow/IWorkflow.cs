@@ -1,5 +1,8 @@
 namespace Brimeto.SCS900.Framework.Workflow
 {
+    /// <summary>
+    /// A workflow the program runs.
+    /// </summary>
     public interface IWorkflow
     {
         IWorkflowArgs Args { get; }

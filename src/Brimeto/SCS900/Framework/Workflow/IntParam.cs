@@ -2,6 +2,9 @@ using System.Globalization;
 
 namespace Brimeto.SCS900.Framework.Workflow
 {
+    /// <summary>
+    /// A whole-number setting.
+    /// </summary>
     public class IntParam : WorkflowParam
     {
         private int m_iValue;
