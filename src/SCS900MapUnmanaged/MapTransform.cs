@@ -322,38 +322,12 @@ namespace SCS900MapUnmanaged
         }
 
         /// <summary>
-        /// Clips the view segment to the view clip (Liang-Barsky); t0 and t1 give the part kept as
-        /// fractions of the segment. False when nothing is left.
+        /// Clips the view segment to the view clip; t0 and t1 give the part kept as fractions of
+        /// the segment. False when nothing is left.
         /// </summary>
         public bool ClipView(double x1, double y1, double x2, double y2, out double t0, out double t1)
         {
-            NLExtents clip = ViewClip();
-            double dx = x2 - x1;
-            double dy = y2 - y1;
-            t0 = 0.0;
-            t1 = 1.0;
-            return ClipEdge(-dx, x1 - clip.Left, ref t0, ref t1) && ClipEdge(dx, clip.Right - x1, ref t0, ref t1)
-                && ClipEdge(-dy, y1 - clip.Bottom, ref t0, ref t1) && ClipEdge(dy, clip.Top - y1, ref t0, ref t1);
-        }
-
-        private static bool ClipEdge(double p, double q, ref double t0, ref double t1)
-        {
-            if (p == 0.0)
-                return q >= 0.0;
-            double t = q / p;
-            if (p < 0.0)
-            {
-                if (t > t1)
-                    return false;
-                t0 = Math.Max(t0, t);
-            }
-            else
-            {
-                if (t < t0)
-                    return false;
-                t1 = Math.Min(t1, t);
-            }
-            return true;
+            return ViewClip().ClipFractions(x1, y1, x2, y2, out t0, out t1);
         }
 
         /// <summary>

@@ -232,19 +232,38 @@ namespace Brimeto.Notelib
         }
 
         /// <summary>
-        /// Cuts the line from pt1 to pt2 to the extent (Liang-Barsky). Returns false, leaving the
-        /// points as they were, when no part of the line is inside.
+        /// Cuts the line from pt1 to pt2 to the extent. Returns false, leaving the points as they
+        /// were, when no part of the line is inside.
         /// </summary>
         public bool ClipLine(ref NLLocation pt1, ref NLLocation pt2)
         {
-            if (IsEmpty())
+            double t0, t1;
+            if (!ClipFractions(pt1.x, pt1.y, pt2.x, pt2.y, out t0, out t1))
                 return false;
             double dx = pt2.x - pt1.x;
             double dy = pt2.y - pt1.y;
-            double t0 = 0.0;
-            double t1 = 1.0;
+            NLLocation start = new NLLocation(pt1.x + t0 * dx, pt1.y + t0 * dy, pt1.z);
+            NLLocation end = new NLLocation(pt1.x + t1 * dx, pt1.y + t1 * dy, pt2.z);
+            pt1 = start;
+            pt2 = end;
+            return true;
+        }
+
+        /// <summary>
+        /// The part of the segment from (x1, y1) to (x2, y2) inside the extent (Liang-Barsky), as
+        /// the fractions t0 and t1 of the segment where it starts and ends; false when no part is
+        /// inside.
+        /// </summary>
+        internal bool ClipFractions(double x1, double y1, double x2, double y2, out double t0, out double t1)
+        {
+            t0 = 0.0;
+            t1 = 1.0;
+            if (IsEmpty())
+                return false;
+            double dx = x2 - x1;
+            double dy = y2 - y1;
             double[] p = { -dx, dx, -dy, dy };
-            double[] q = { pt1.x - m_dLeft, m_dRight - pt1.x, pt1.y - m_dBottom, m_dTop - pt1.y };
+            double[] q = { x1 - m_dLeft, m_dRight - x1, y1 - m_dBottom, m_dTop - y1 };
             for (int i = 0; i < 4; i++)
             {
                 if (p[i] == 0.0)
@@ -267,10 +286,6 @@ namespace Brimeto.Notelib
                     t1 = Math.Min(t1, t);
                 }
             }
-            NLLocation start = new NLLocation(pt1.x + t0 * dx, pt1.y + t0 * dy, pt1.z);
-            NLLocation end = new NLLocation(pt1.x + t1 * dx, pt1.y + t1 * dy, pt2.z);
-            pt1 = start;
-            pt2 = end;
             return true;
         }
         #endregion
