@@ -73,18 +73,19 @@ namespace SCS900DxfUnmanaged
         /// <summary>The plan distance from (x, y) to the entity: to its segments, or to an arc itself.</summary>
         public double DistanceTo(double x, double y)
         {
+            NLLocation location = new NLLocation(x, y);
             if (Type == CPDxfRecType.CPDXFREC_ARC)
             {
                 double dx = x - Vertices[0].x, dy = y - Vertices[0].y;
                 double fromStart = NLMath.Mod2PI(Math.Atan2(dy, dx) - StartAngle);
                 if (fromStart <= Sweep)
                     return Math.Abs(Math.Sqrt(dx * dx + dy * dy) - Radius);
-                return Math.Min(Distance(x, y, ArcPoint(StartAngle)), Distance(x, y, ArcPoint(EndAngle)));
+                return Math.Min(location.Inverse(ArcPoint(StartAngle)), location.Inverse(ArcPoint(EndAngle)));
             }
             List<NLLocation> points = Outline();
-            double distance = points.Count > 0 ? Distance(x, y, points[0]) : double.MaxValue;
+            double distance = points.Count > 0 ? location.Inverse(points[0]) : double.MaxValue;
             for (int i = 1; i < points.Count; i++)
-                distance = Math.Min(distance, SegmentDistance(x, y, points[i - 1], points[i]));
+                distance = Math.Min(distance, NLMath.DistanceToSegment(location, points[i - 1], points[i]));
             return distance;
         }
 
@@ -99,19 +100,6 @@ namespace SCS900DxfUnmanaged
                     inside = !inside;
             }
             return inside;
-        }
-
-        private static double Distance(double x, double y, NLLocation p)
-        {
-            return Math.Sqrt((x - p.x) * (x - p.x) + (y - p.y) * (y - p.y));
-        }
-
-        private static double SegmentDistance(double x, double y, NLLocation a, NLLocation b)
-        {
-            double dx = b.x - a.x, dy = b.y - a.y;
-            double lengthSquared = dx * dx + dy * dy;
-            double t = lengthSquared > 0.0 ? Math.Max(0.0, Math.Min(1.0, ((x - a.x) * dx + (y - a.y) * dy) / lengthSquared)) : 0.0;
-            return Distance(x, y, new NLLocation(a.x + t * dx, a.y + t * dy));
         }
     }
 }

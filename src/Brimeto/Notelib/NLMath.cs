@@ -62,6 +62,17 @@ namespace Brimeto.Notelib
             return Math.Atan2(y, x);
         }
 
+        /// <summary>The horizontal distance from a location to the segment from a to b.</summary>
+        internal static double DistanceToSegment(NLLocation location, NLLocation a, NLLocation b)
+        {
+            double dx = b.x - a.x;
+            double dy = b.y - a.y;
+            double lengthSquared = dx * dx + dy * dy;
+            double t = lengthSquared > 0.0 ? ((location.x - a.x) * dx + (location.y - a.y) * dy) / lengthSquared : 0.0;
+            t = Math.Max(0.0, Math.Min(1.0, t));
+            return location.Inverse(new NLLocation(a.x + t * dx, a.y + t * dy));
+        }
+
         /// <summary>The direction of the line from (x1, y1) to (x2, y2), counter-clockwise from the x axis.</summary>
         public static double LineAngle(double x1, double y1, double x2, double y2)
         {

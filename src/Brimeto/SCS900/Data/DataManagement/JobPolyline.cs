@@ -84,16 +84,7 @@ namespace Brimeto.SCS900.Data.DataManagement
         {
             double best = m_points.Count > 0 ? location.Inverse(m_points[0].Location) : double.MaxValue;
             foreach (JobSegment segment in m_segments)
-            {
-                NLLocation a = segment.Point1.Location;
-                NLLocation b = segment.Point2.Location;
-                double dx = b.x - a.x;
-                double dy = b.y - a.y;
-                double length2 = dx * dx + dy * dy;
-                double t = length2 > 0 ? ((location.x - a.x) * dx + (location.y - a.y) * dy) / length2 : 0;
-                t = Math.Max(0, Math.Min(1, t));
-                best = Math.Min(best, location.Inverse(new NLLocation(a.x + t * dx, a.y + t * dy)));
-            }
+                best = Math.Min(best, NLMath.DistanceToSegment(location, segment.Point1.Location, segment.Point2.Location));
             return best;
         }
     }
