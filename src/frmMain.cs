@@ -188,6 +188,12 @@ public class frmMain : Form
         get { return (GCAlignmentBasedMap)m_mapManager.GetPlanMap(); }
     }
 
+    /// <summary>The maps of the design files and the alignment: the plan and flattened maps.</summary>
+    private GCAlignmentBasedMap[] AlignmentMaps
+    {
+        get { return new[] { PlanMap, (GCAlignmentBasedMap)m_mapManager.GetFlattenedMap() }; }
+    }
+
     /// <summary>The map the workflows work on: the active plan or flattened map, else the plan map.</summary>
     private GCAlignmentBasedMap AlignmentMap
     {
@@ -306,7 +312,7 @@ public class frmMain : Form
             secondSurface = DesignSurface.FromDxfFiles(new[] { m_options.SecondSurfaceFile }, m_messages);
         SCS900ShapeObjectDB.Instance.SetDesignSurfaces(m_designSurface, secondSurface);
 
-        foreach (GCAlignmentBasedMap map in new[] { PlanMap, (GCAlignmentBasedMap)m_mapManager.GetFlattenedMap() })
+        foreach (GCAlignmentBasedMap map in AlignmentMaps)
         {
             foreach (string file in m_options.DesignFiles)
             {
@@ -519,7 +525,7 @@ public class frmMain : Form
         }
         if (alignment.LastSegment != null)
             tangentPoints[new StationPoint(alignment.LastSegment.V2, alignment.GetStationEnd())] = AlignmentPointType.TANGENTPOINT;
-        foreach (GCAlignmentBasedMap map in new[] { PlanMap, (GCAlignmentBasedMap)m_mapManager.GetFlattenedMap() })
+        foreach (GCAlignmentBasedMap map in AlignmentMaps)
         {
             map.SetAlignmentShape(AlignmentIDs.ALIGNMENTID_STN_OFFSET, alignment);
             map.SetAlignmentTangentPoints(AlignmentIDs.ALIGNMENTID_STN_OFFSET, tangentPoints);
@@ -544,8 +550,8 @@ public class frmMain : Form
         double speed = m_lastPosition == null ? NLConstants.MissingValue : m_lastPosition.Inverse(position) / (m_trackTimer.Interval / 1000.0);
         m_lastPosition = position;
 
-        PlanMap.SetCurrentLocation(position, speed);
-        ((GCAlignmentBasedMap)m_mapManager.GetFlattenedMap()).SetCurrentLocation(position, speed);
+        foreach (GCAlignmentBasedMap map in AlignmentMaps)
+            map.SetCurrentLocation(position, speed);
         m_positionMarker.Location = position;
         PlanMap.RedrawTemporaryObjects(Rectangle.Empty, false);
         if (m_target.IsValid())
