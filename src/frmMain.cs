@@ -312,15 +312,17 @@ public class frmMain : Form
             secondSurface = DesignSurface.FromDxfFiles(new[] { m_options.SecondSurfaceFile }, m_messages);
         SCS900ShapeObjectDB.Instance.SetDesignSurfaces(m_designSurface, secondSurface);
 
+        // The site map is opened first: the files are drawn in the order they were opened, the
+        // background under the design. Each file that cannot be read is reported once.
         foreach (GCAlignmentBasedMap map in AlignmentMaps)
         {
+            if (m_options.SiteFile != null && !map.OpenDesignFile(m_options.SiteFile, null, false) && map == PlanMap)
+                m_messages.Add("Cannot read the site map " + m_options.SiteFile);
             foreach (string file in m_options.DesignFiles)
             {
-                if (!map.OpenDesignFile(file, null, true))
+                if (!map.OpenDesignFile(file, null, true) && map == PlanMap)
                     m_messages.Add("Cannot read the design file " + file);
             }
-            if (m_options.SiteFile != null && !map.OpenDesignFile(m_options.SiteFile, null, false))
-                m_messages.Add("Cannot read the site map " + m_options.SiteFile);
         }
         if (m_options.AvoidanceFile != null)
             OpenAvoidanceFile(m_options.AvoidanceFile);
@@ -487,11 +489,14 @@ public class frmMain : Form
     }
 
     /// <summary>
-    /// A completed tap and hold: the location becomes the guide-arrow target, and the line there,
-    /// if any, the working alignment.
+    /// A completed tap and hold on a plan or flattened map: the location becomes the guide-arrow
+    /// target, and the line there, if any, the working alignment.
     /// </summary>
     private void OnTapAndHold(NLLocation location)
     {
+        // The cross-section and profile maps are in their own coordinates, not the world's.
+        if (!(m_activeMap is GCAlignmentBasedMap))
+            return;
         m_tapLabel.Text = string.Format("Tapped E {0:F2}  N {1:F2}", location.x, location.y);
         m_target = location;
         GCAlignmentBasedMap map = AlignmentMap;

@@ -78,7 +78,14 @@ namespace SCS900Map.Tests
         /// <summary>True when the map shows something other than its background at or next to the world location.</summary>
         private static bool IsDrawnAt(frmMain form, double x, double y)
         {
+            return ColoursAt(form, x, y).Any(c => c != Color.White.ToArgb());
+        }
+
+        /// <summary>The colours the map shows at and next to the world location.</summary>
+        private static List<int> ColoursAt(frmMain form, double x, double y)
+        {
             Size size = form.MapWindow.ClientSize;
+            List<int> colours = new List<int>();
             using (Bitmap bitmap = new Bitmap(size.Width, size.Height))
             {
                 using (Graphics g = Graphics.FromImage(bitmap))
@@ -86,10 +93,9 @@ namespace SCS900Map.Tests
                 Point pixel = PixelOf(form, x, y);
                 for (int dx = -1; dx <= 1; dx++)
                     for (int dy = -1; dy <= 1; dy++)
-                        if (bitmap.GetPixel(pixel.X + dx, pixel.Y + dy).ToArgb() != Color.White.ToArgb())
-                            return true;
-                return false;
+                        colours.Add(bitmap.GetPixel(pixel.X + dx, pixel.Y + dy).ToArgb());
             }
+            return colours;
         }
 
         /// <summary>Runs a workflow of the map menu, clicking the check boxes whose labels start so on its dialog and pressing OK.</summary>
@@ -145,14 +151,15 @@ namespace SCS900Map.Tests
         #endregion
 
         [Fact]
-        public void StartDrawsTheFilesOfTheOptionsAndReportsAMissingOne()
+        public void StartDrawsTheFilesOfTheOptionsTheDesignOverTheSiteAndReportsAMissingOne()
         {
             List<string> messages = new List<string>();
             using (frmMain form = Open(messages, "--design", "design.dxf", "--site", "site.dxf", "--job", "job.csv", "--design", "nothere.dxf"))
             {
                 Assert.Contains(messages, m => m.Contains("nothere.dxf"));
                 Assert.True(IsDrawnAt(form, 30, 50));
-                Assert.True(IsDrawnAt(form, 0, 30));
+                Assert.Contains(Color.Gray.ToArgb(), ColoursAt(form, 0, 30));
+                Assert.DoesNotContain(Color.Blue.ToArgb(), ColoursAt(form, 0, 30));
                 Assert.True(IsDrawnAt(form, 35, 81));
                 Assert.False(IsDrawnAt(form, 75, 60));
             }
@@ -303,7 +310,7 @@ namespace SCS900Map.Tests
         }
 
         [Fact]
-        public void TapAndHoldOnALineMakesItTheWorkingAlignmentAndShowsItsCrossSection()
+        public void TapAndHoldOnALineMakesItTheWorkingAlignmentAndShowsItsCrossSectionWhereAHoldChangesNothing()
         {
             using (frmMain form = Open("--design", "design.dxf", "--track", "track.csv"))
             {
@@ -322,6 +329,9 @@ namespace SCS900Map.Tests
                 NLExtents section = form.ActiveMap.GetMapExtents();
                 Assert.InRange(section.Bottom, 100.0, 101.0);
                 Assert.InRange(section.Top, 102.0, 103.0);
+
+                Press(form, new Point(300, 200), new Point(300, 200), 1500);
+                Assert.Equal(30, PlanMap(form).m_GuideArrowLoc.x, 0);
             }
         }
 
