@@ -152,17 +152,6 @@ public class frmMain : Form
         OpenFiles();
     }
 
-    public CommandLineOptions Options
-    {
-        get { return m_options; }
-    }
-
-    /// <summary>The messages of the files that were missing or could not be read.</summary>
-    internal IEnumerable<string> Messages
-    {
-        get { return m_messages; }
-    }
-
     internal GCMapManager MapManager
     {
         get { return m_mapManager; }
@@ -296,7 +285,7 @@ public class frmMain : Form
         return bitmap;
     }
 
-    /// <summary>Opens the files of the options; what cannot be read is kept in Messages.</summary>
+    /// <summary>Opens the files of the options; what cannot be read is reported when the window opens.</summary>
     private void OpenFiles()
     {
         foreach (string file in m_options.MissingFiles)

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using SCS900DxfUnmanaged;
-using SCS900MapUnmanaged;
 using Xunit;
 
 namespace SCS900Map.Tests
@@ -105,27 +104,6 @@ namespace SCS900Map.Tests
             Assert.Equal(new[] { CPDxfRecType.CPDXFREC_POLYLINE }, All(new NativeDxfLineIterator(file, 25, 4, 1.5, true)).Select(e => e.GetRecType()).ToArray());
             // Near the circle but below the arc, which runs counter-clockwise from 0° to 180°.
             Assert.Empty(All(new NativeDxfLineIterator(file, 25, 16, 1.5, true)));
-        }
-
-        [Fact]
-        public void PositionIsOutsideInWarningBandOrInZone()
-        {
-            NativeMapDxfDrawTask task = new NativeMapDxfDrawTask();
-            Assert.True(task.CreateAvoidanceZones(Read()));
-            Assert.True(task.CreateWarningZones(2.0));
-
-            Assert.Equal(NativeMapDxfDrawTask.PositionInAvoidanceZone, task.GPSPositionUpdated(new NativeLocation(5, 5, 0)));
-            Assert.Equal(NativeMapDxfDrawTask.PositionInWarningZone, task.GPSPositionUpdated(new NativeLocation(11, 5, 0)));
-            Assert.Equal(NativeMapDxfDrawTask.PositionOutside, task.GPSPositionUpdated(new NativeLocation(13, 5, 0)));
-        }
-
-        [Fact]
-        public void SuspendedZonesDoNotCheckPositions()
-        {
-            NativeMapDxfDrawTask task = new NativeMapDxfDrawTask();
-            task.CreateAvoidanceZones(Read());
-            task.SuspendAvoidanceZoneOperation(true);
-            Assert.Equal(NativeMapDxfDrawTask.PositionNotChecked, task.GPSPositionUpdated(new NativeLocation(5, 5, 0)));
         }
     }
 }

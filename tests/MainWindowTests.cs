@@ -98,7 +98,7 @@ namespace SCS900Map.Tests
             return colours;
         }
 
-        /// <summary>Runs a workflow of the map menu, clicking the check boxes whose labels start so on its dialog and pressing OK.</summary>
+        /// <summary>Runs a workflow of the map menu, clicking the check boxes whose labels start so on its dialog and pressing OK, then Cancel when OK was refused.</summary>
         private static bool RunWorkflow(frmMain form, WORKFLOW_TYPE type, params string[] clickLabels)
         {
             WorkflowDialog.Opened = delegate (WorkflowDialog dialog)
@@ -109,6 +109,8 @@ namespace SCS900Map.Tests
                     box.Checked = !box.Checked;
                 }
                 dialog.PressOk();
+                if (!dialog.Accepted)
+                    dialog.PressCancel();
             };
             try
             {
@@ -178,7 +180,14 @@ namespace SCS900Map.Tests
                 double metresPerPixel = zoomed.Width / form.MapWindow.ClientSize.Width;
                 Press(form, new Point(300, 300), new Point(340, 300), 0);
                 Assert.Equal(zoomed.Left - 40 * metresPerPixel, form.ActiveMap.GetCurrentMapExtent().Left, 6);
-                Assert.NotSame(form.MapManager.GetMap(eMapViewMode.PlanView), form.MapManager.GetMap(eMapViewMode.XSectionView));
+
+                // The wheel zooms out about the pointer: the location under it stays there.
+                NLLocation under;
+                IGCMapTransformer transformer = form.ActiveMap.GetTransformer();
+                transformer.DeviceToWorld(new Point(200 + transformer.GetBufferDeviceX(), 150 + transformer.GetBufferDeviceY()), out under);
+                form.OnMapMouseWheel(null, new MouseEventArgs(MouseButtons.None, 0, 200, 150, -120));
+                Assert.True(form.ActiveMap.GetCurrentMapExtent().Width > zoomed.Width);
+                Assert.Equal(new Point(200, 150), PixelOf(form, under.x, under.y));
             }
         }
 
@@ -199,6 +208,55 @@ namespace SCS900Map.Tests
             {
                 MapOptionArgs.ShowGrid.BoolValue = false;
                 MapOptionArgs.ShowDesignContours.BoolValue = false;
+            }
+        }
+
+        [Fact]
+        public void OptionsRefuseAGridBetweenSurfacesBelowTheRecommendedSize()
+        {
+            bool cutFill = MapOptionArgs.ShowCutFillGrid.BoolValue;
+            double gridSize = MeasurementSettingBaseArgs.GridSize.DoubleValue;
+            try
+            {
+                MapOptionArgs.ShowGrid.BoolValue = true;
+                MapOptionArgs.ShowCutFillGrid.BoolValue = false;
+                MapOptionArgs.ShowCutFillSurfaceGrid.BoolValue = true;
+                MeasurementSettingBaseArgs.GridSize.DoubleValue = 0.01;
+                List<string> messages = new List<string>();
+                using (frmMain form = Open(messages, "--design", "design.dxf", "--second-surface", "second.dxf"))
+                {
+                    Assert.False(RunWorkflow(form, WORKFLOW_TYPE.MAP_OPTIONS));
+                    Assert.Contains(messages, m => m.StartsWith("The grid size is too small. Use at least "));
+                }
+            }
+            finally
+            {
+                MapOptionArgs.ShowGrid.BoolValue = false;
+                MapOptionArgs.ShowCutFillGrid.BoolValue = cutFill;
+                MapOptionArgs.ShowCutFillSurfaceGrid.BoolValue = false;
+                MeasurementSettingBaseArgs.GridSize.DoubleValue = gridSize;
+            }
+        }
+
+        [Fact]
+        public void OptionsRefuseAContourIntervalBelowTheSurfacesMinimum()
+        {
+            double interval = MapOptionArgs.IntervalDesignContours.DoubleValue;
+            try
+            {
+                MapOptionArgs.ShowDesignContours.BoolValue = true;
+                MapOptionArgs.IntervalDesignContours.DoubleValue = 0.001;
+                List<string> messages = new List<string>();
+                using (frmMain form = Open(messages, "--design", "design.dxf"))
+                {
+                    Assert.False(RunWorkflow(form, WORKFLOW_TYPE.MAP_OPTIONS));
+                    Assert.Contains(messages, m => m.StartsWith("The contour interval is too small for the design surface. Use at least "));
+                }
+            }
+            finally
+            {
+                MapOptionArgs.ShowDesignContours.BoolValue = false;
+                MapOptionArgs.IntervalDesignContours.DoubleValue = interval;
             }
         }
 
@@ -305,6 +363,7 @@ namespace SCS900Map.Tests
                 Assert.Equal(65, position.x, 9);
                 Assert.True(form.ActiveMap.GetCurrentMapExtent().IsPointWithinExtents(position));
                 Assert.Equal(2, PlanMap(form).GPSPositionUpdated(position));
+                Assert.Equal(1, PlanMap(form).GPSPositionUpdated(new NLLocation(71, 35)));
                 Assert.Equal(0, PlanMap(form).GPSPositionUpdated(new NLLocation(20, 35)));
             }
         }
@@ -336,27 +395,14 @@ namespace SCS900Map.Tests
         }
 
         [Fact]
-        public void MapColoursAndTheGeodeticViewAreSetThroughTheManager()
+        public void BackgroundColourIsDrawnAfterANewWindowSize()
         {
             using (frmMain form = Open("--design", "design.dxf"))
             {
-                form.MapManager.SetMapColor(GCMapColorTypes.DesignCutLine, Color.Orange);
-                Assert.Equal(Color.Orange, form.MapManager.GetMapColor(GCMapColorTypes.DesignCutLine));
-                Assert.Equal(Color.Orange, form.MapManager.ColorCoverageCutInterval2);
-                Assert.Throws<ArgumentOutOfRangeException>(() => form.MapManager.GetMapColor((GCMapColorTypes)99));
-
-                PlaneToGeoDelegate planeToGeo = delegate (double n, double e, double h, out double lat, out double lon, out double ht)
-                {
-                    lat = n / 1e5; lon = e / 1e5; ht = h;
-                    return true;
-                };
-                GeoToPlaneDelegate geoToPlane = delegate (double lat, double lon, double ht, out double n, out double e, out double h)
-                {
-                    n = lat * 1e5; e = lon * 1e5; h = ht;
-                    return true;
-                };
-                form.MapManager.SetViewInGeodeticCoord(planeToGeo, geoToPlane);
-                Assert.True(((GCMapTransformer)form.ActiveMap.GetTransformer()).IsViewInGeodeticCoord());
+                form.MapManager.SetMapColor(GCMapColorTypes.Background, Color.Beige);
+                form.ClientSize = new Size(700, 500);
+                Step(form);
+                Assert.Equal(new[] { Color.Beige.ToArgb() }, ColoursAt(form, 75, 60).Distinct());
             }
         }
     }

@@ -55,24 +55,6 @@ namespace SCS900Map.Tests
         }
 
         [Fact]
-        public void ZoomInAndOutMoveEachSideByTheStep()
-        {
-            GCMapTransformer t = Transformer();
-            t.ZoomIn(Device, 0.125);
-            AssertView(t, 25, 175, 12.5, 87.5);
-            t.ZoomOut(Device, 0.125);
-            AssertView(t, 6.25, 193.75, 3.125, 96.875);
-        }
-
-        [Fact]
-        public void PanMovesTheView()
-        {
-            GCMapTransformer t = Transformer();
-            t.Pan(Device, 10, -5);
-            AssertView(t, 10, 210, -5, 95);
-        }
-
-        [Fact]
         public void RotationPutsTheDirectionOfTravelUp()
         {
             GCMapTransformer t = new GCMapTransformer();

@@ -16,7 +16,7 @@ namespace Brimeto.SCS900.Framework.Data
         internal static readonly Color LineColor = Color.Black;
 
         private readonly List<SCS900PLineSegment> m_segments = new List<SCS900PLineSegment>();
-        private double m_dStationOrigin = 0.0;
+        private readonly double m_dStationOrigin = 0.0;
 
         #region Building
         /// <summary>An empty polyline; its stations start at 0.</summary>
@@ -45,19 +45,10 @@ namespace Brimeto.SCS900.Framework.Data
         #endregion
 
         #region Segments and stations
-        /// <summary>The station of the first vertex; setting it moves the stations of every segment.</summary>
+        /// <summary>The station of the first vertex.</summary>
         public double StationOrigin
         {
             get { return m_dStationOrigin; }
-            set
-            {
-                foreach (SCS900PLineSegment segment in m_segments)
-                {
-                    segment.m_dStartStation += value - m_dStationOrigin;
-                    segment.m_dEndStation += value - m_dStationOrigin;
-                }
-                m_dStationOrigin = value;
-            }
         }
 
         /// <summary>Stations always run from the first vertex to the last.</summary>
