@@ -116,7 +116,7 @@ namespace SCS900Map.Tests
             }
         }
 
-        private static CheckBox FindCheckBox(Control parent, string label)
+        internal static CheckBox FindCheckBox(Control parent, string label)
         {
             foreach (Control control in parent.Controls)
             {

@@ -194,6 +194,39 @@ namespace SCS900Map.Tests
         }
 
         [Fact]
+        public void OptionsCancelAfterRefusedOkGivesBackTheSettings()
+        {
+            bool showPointName = MapOptionArgs.ShowPointName.BoolValue;
+            bool showGrid = MapOptionArgs.ShowGrid.BoolValue;
+            double gridSize = MeasurementSettingBaseArgs.GridSize.DoubleValue;
+            try
+            {
+                List<string> messages = new List<string>();
+                bool accepted = Run(WorkflowManager.Instance.CreateWorkflow(WORKFLOW_TYPE.MAP_OPTIONS), delegate (WorkflowDialog dialog)
+                {
+                    MainWindowTests.FindCheckBox(dialog, SCS900Strings.Item_PointNames.ToString()).Checked = !showPointName;
+                    CheckBox grid = MainWindowTests.FindCheckBox(dialog, SCS900Strings.Item_CoverageGrid.ToString());
+                    grid.Checked = true;
+                    grid.Parent.Controls.OfType<IGCEditableTextControl>().Single().ValueText = NLSmartString.Empty;
+                    dialog.PressOk();
+                    dialog.PressCancel();
+                }, messages);
+
+                Assert.False(accepted);
+                Assert.Equal(new[] { SCS900Strings.Err_ValueCannotBeEmpty.ToString() }, messages);
+                Assert.Equal(showPointName, MapOptionArgs.ShowPointName.BoolValue);
+                Assert.Equal(showGrid, MapOptionArgs.ShowGrid.BoolValue);
+                Assert.Equal(gridSize, MeasurementSettingBaseArgs.GridSize.DoubleValue);
+            }
+            finally
+            {
+                MapOptionArgs.ShowPointName.BoolValue = showPointName;
+                MapOptionArgs.ShowGrid.BoolValue = showGrid;
+                MeasurementSettingBaseArgs.GridSize.DoubleValue = gridSize;
+            }
+        }
+
+        [Fact]
         public void RotationTaskStoresChosenCustomBearing()
         {
             int rotationType = MapOptionArgs.MapRotationType.IntValue;

@@ -202,10 +202,18 @@ namespace Brimeto.SCS900.Framework.Workflow
             return OnWorkflowAccept();
         }
 
-        /// <summary>What Cancel does; false keeps the dialog open.</summary>
+        /// <summary>What Cancel does: the params the tasks set get their values back; false keeps the dialog open.</summary>
         internal bool Cancel()
         {
-            return OnWorkflowCancel();
+            if (!OnWorkflowCancel())
+            {
+                return false;
+            }
+            for (int i = m_tasks.Count - 1; i >= 0; i--)
+            {
+                m_tasks[i].RestoreParams();
+            }
+            return true;
         }
         #endregion
     }

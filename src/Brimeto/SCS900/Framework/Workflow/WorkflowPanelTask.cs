@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using Brimeto.Notelib;
 using Brimeto.SCS900.UI;
@@ -13,6 +15,8 @@ namespace Brimeto.SCS900.Framework.Workflow
         private readonly IWorkflowArgs m_args;
         private WorkflowCommand m_postCommand;
         private Control m_panel;
+        /// <summary>Gives the params the task set their values back, the last set first.</summary>
+        private readonly Stack<Action> m_undo = new Stack<Action>();
 
         public WorkflowPanelTask(IWorkflowArgs args)
         {
@@ -72,22 +76,26 @@ namespace Brimeto.SCS900.Framework.Workflow
         #region Settings
         protected void SetBoolParamValue(BoolParam param, bool value)
         {
+            m_undo.Push(param.KeepValue());
             param.BoolValue = value;
         }
 
         protected void SetIntParamValue(IntParam param, int value)
         {
+            m_undo.Push(param.KeepValue());
             param.IntValue = value;
         }
 
         protected void SetDoubleParamValue(DoubleParam param, double value)
         {
+            m_undo.Push(param.KeepValue());
             param.DoubleValue = value;
         }
 
         /// <summary>Sets the param from a text, parsed into the param's type.</summary>
         protected void SetParamValue(WorkflowParam param, NLSmartString value)
         {
+            m_undo.Push(param.KeepValue());
             param.SetValueFromText(value == null ? string.Empty : value.ToString());
         }
         #endregion
@@ -125,6 +133,15 @@ namespace Brimeto.SCS900.Framework.Workflow
         internal bool Act()
         {
             return OnAction();
+        }
+
+        /// <summary>Gives the params the task set the values they had before.</summary>
+        internal void RestoreParams()
+        {
+            while (m_undo.Count > 0)
+            {
+                m_undo.Pop()();
+            }
         }
         #endregion
     }
