@@ -326,6 +326,44 @@ namespace SCS900Map.Tests
         }
 
         [Fact]
+        public void StationArrowsPointAlongTheAlignmentOnAMapTurnedByIt()
+        {
+            int rotation = MapOptionArgs.MapRotationType.IntValue;
+            try
+            {
+                using (frmMain form = Open("--design", "design.dxf", "--track", "track.csv"))
+                {
+                    Point onRoad = PixelOf(form, 30, 50);
+                    Press(form, onRoad, onRoad, 800);
+                    MapOptionArgs.MapRotationType.IntValue = (int)MapRotationTypes.UseStationAsBearing;
+                    Assert.True(RunWorkflow(form, WORKFLOW_TYPE.MAP_OPTIONS));
+                    form.NextTrackPosition();
+                    Step(form);
+                    // The road runs up the window in the direction of stationing, so its arrows point
+                    // up: the wing left of the road drops as it leaves the road.
+                    Point start = PixelOf(form, 10, 50);
+                    Point end = PixelOf(form, 90, 50);
+                    Assert.Equal(start.X, end.X);
+                    Assert.True(end.Y < start.Y);
+                    Size size = form.MapWindow.ClientSize;
+                    using (Bitmap bitmap = new Bitmap(size.Width, size.Height))
+                    {
+                        using (Graphics g = Graphics.FromImage(bitmap))
+                            form.ActiveMap.OutputBitmap(g, 0, 0);
+                        Func<int, double> wingRow = x => Enumerable.Range(end.Y, start.Y - end.Y)
+                            .Where(y => bitmap.GetPixel(x, y).ToArgb() == form.MapManager.DesignLineColor.ToArgb())
+                            .DefaultIfEmpty(-1).Average();
+                        Assert.True(wingRow(start.X - 4) > wingRow(start.X - 2) + 1);
+                    }
+                }
+            }
+            finally
+            {
+                MapOptionArgs.MapRotationType.IntValue = rotation;
+            }
+        }
+
+        [Fact]
         public void MapColoursAndTheGeodeticViewAreSetThroughTheManager()
         {
             using (frmMain form = Open("--design", "design.dxf"))

@@ -15,11 +15,11 @@ namespace SCS900MapUnmanaged
     /// <summary>
     /// The map transformer behind a NativeMapTransformer handle.
     /// World to view: in a geodetic view the world point (x east, y north) becomes the Mercator
-    /// coordinates of its geodetic position (x = longitude, y = ln((1 + sin lat)/(1 - sin lat))/2);
-    /// when rotating, the point is then turned counter-clockwise by (rotation angle - pi) about the
-    /// rotation centre, so the default angle pi means no turn.
-    /// View to device: the view rectangle is fitted to the device rectangle with one scale for x
-    /// and y, widened about its centre in the direction that has room. Device coordinates are
+    /// coordinates of its geodetic position (x = longitude, y = ln((1 + sin lat)/(1 - sin lat))/2).
+    /// View to device: when rotating, the view point is first turned counter-clockwise by (rotation
+    /// angle - pi) about the centre of the view, so the default angle pi means no turn. The view
+    /// rectangle is fitted to the device rectangle with one scale for x and y, widened about its
+    /// centre in the direction that has room. Device coordinates are
     /// those of the buffer bitmap: the device rectangle starts at (BufferX, BufferY) past its own
     /// left and top, the margins being the buffer ratio times the device width and height. Device y
     /// grows downward (view maxY at the top); mirroring reverses x or y inside the device rectangle.
@@ -42,11 +42,6 @@ namespace SCS900MapUnmanaged
         private bool m_mirrorY;
 
         private bool m_rotate;
-        private double m_centerX;
-        private double m_centerY;
-        /// <summary>The rotation centre in view coordinates before the turn.</summary>
-        private double m_pivotX;
-        private double m_pivotY;
         private double m_cos = 1.0;
         private double m_sin;
 
@@ -101,41 +96,27 @@ namespace SCS900MapUnmanaged
             set { m_rotate = value; }
         }
 
-        /// <summary>A missing centre is taken as the origin.</summary>
+        /// <summary>The view turns about its own centre, so the given centre (x, y) is not used.</summary>
         public void SetRotationAngle(double angle, double x, double y)
         {
             m_cos = Math.Cos(angle - Math.PI);
             m_sin = Math.Sin(angle - Math.PI);
-            m_centerX = NLConstants.IsMissingValue(x) ? 0.0 : x;
-            m_centerY = NLConstants.IsMissingValue(y) ? 0.0 : y;
-            UpdatePivot();
         }
 
         public void SetGeodetic(bool geodetic)
         {
             m_geodetic = geodetic;
-            UpdatePivot();
         }
 
         public void SetProjection(CoordinateTransformDelegate planeToGeo, CoordinateTransformDelegate geoToPlane)
         {
             m_planeToGeo = planeToGeo;
             m_geoToPlane = geoToPlane;
-            UpdatePivot();
         }
 
         private bool IsGeodetic
         {
             get { return m_geodetic && m_planeToGeo != null && m_geoToPlane != null; }
-        }
-
-        private void UpdatePivot()
-        {
-            double z = 0.0;
-            m_pivotX = m_centerX;
-            m_pivotY = m_centerY;
-            if (IsGeodetic)
-                Project(ref m_pivotX, ref m_pivotY, ref z);
         }
         #endregion
 
@@ -206,11 +187,13 @@ namespace SCS900MapUnmanaged
             if (!m_rotate && !IsGeodetic)
                 return view;
 
+            RectObject device = new RectObject();
+            GetAdjustedDeviceRect(device);
             NLExtents world = new NLExtents();
-            world.AddPoint(ViewToWorld(view.Left, view.Top));
-            world.AddPoint(ViewToWorld(view.Right, view.Top));
-            world.AddPoint(ViewToWorld(view.Left, view.Bottom));
-            world.AddPoint(ViewToWorld(view.Right, view.Bottom));
+            world.AddPoint(DeviceToWorld(device.left, device.top));
+            world.AddPoint(DeviceToWorld(device.right, device.top));
+            world.AddPoint(DeviceToWorld(device.left, device.bottom));
+            world.AddPoint(DeviceToWorld(device.right, device.bottom));
             return world;
         }
 
@@ -229,15 +212,11 @@ namespace SCS900MapUnmanaged
         {
             if (IsGeodetic)
                 Project(ref x, ref y, ref z);
-            if (m_rotate)
-                Turn(ref x, ref y, m_sin);
         }
 
         public NLLocation ViewToWorld(double x, double y)
         {
             double z = 0.0;
-            if (m_rotate)
-                Turn(ref x, ref y, -m_sin);
             if (!IsGeodetic)
                 return new NLLocation(x, y);
             double north, east;
@@ -255,16 +234,21 @@ namespace SCS900MapUnmanaged
             z = height;
         }
 
+        /// <summary>Turns the view point about the centre of the view (by the angle, or back with -sin).</summary>
         private void Turn(ref double x, ref double y, double sin)
         {
-            double dx = x - m_pivotX;
-            double dy = y - m_pivotY;
-            x = m_pivotX + dx * m_cos - dy * sin;
-            y = m_pivotY + dx * sin + dy * m_cos;
+            double centerX = (m_minX + m_maxX) / 2.0;
+            double centerY = (m_minY + m_maxY) / 2.0;
+            double dx = x - centerX;
+            double dy = y - centerY;
+            x = centerX + dx * m_cos - dy * sin;
+            y = centerY + dx * sin + dy * m_cos;
         }
 
         public void ViewToDevice(double x, double y, out double deviceX, out double deviceY)
         {
+            if (m_rotate)
+                Turn(ref x, ref y, m_sin);
             double u = (x - m_minX) * m_scale;
             double v = (m_maxY - y) * m_scale;
             deviceX = m_left + BufferX + (m_mirrorX ? m_width - u : u);
@@ -285,6 +269,8 @@ namespace SCS900MapUnmanaged
             double v = deviceY - m_top - BufferY;
             x = m_minX + (m_mirrorX ? m_width - u : u) / m_scale;
             y = m_maxY - (m_mirrorY ? m_height - v : v) / m_scale;
+            if (m_rotate)
+                Turn(ref x, ref y, -m_sin);
         }
 
         public void WorldToDevice(double x, double y, out int deviceX, out int deviceY)
@@ -316,17 +302,24 @@ namespace SCS900MapUnmanaged
                 return false;
             double x = location.x, y = location.y, z = location.z;
             WorldToView(ref x, ref y, ref z);
+            if (m_rotate)
+                Turn(ref x, ref y, m_sin);
             NLExtents view = wholeBuffer ? ViewClip() : new NLExtents(m_maxY, m_minY, m_minX, m_maxX);
             view.InflateExtents(view.Width * cushionRatio, view.Height * cushionRatio);
             return view.IsPointWithinExtents(new NLLocation(x, y));
         }
 
         /// <summary>
-        /// Clips the view segment to the view clip; t0 and t1 give the part kept as fractions of
-        /// the segment. False when nothing is left.
+        /// Clips the view segment, turned with the view, to the view clip; t0 and t1 give the part
+        /// kept as fractions of the segment. False when nothing is left.
         /// </summary>
         public bool ClipView(double x1, double y1, double x2, double y2, out double t0, out double t1)
         {
+            if (m_rotate)
+            {
+                Turn(ref x1, ref y1, m_sin);
+                Turn(ref x2, ref y2, m_sin);
+            }
             return ViewClip().ClipFractions(x1, y1, x2, y2, out t0, out t1);
         }
 
