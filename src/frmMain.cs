@@ -359,7 +359,7 @@ public class frmMain : Form
     #endregion
 
     #region Views and workflows
-    /// <summary>Makes the map of the view active; the first time it is shown it zooms full.</summary>
+    /// <summary>Makes the map of the view active, with its temporary objects redrawn; the first time it is shown it zooms full.</summary>
     internal void ShowMap(eMapViewMode mode)
     {
         GCMap map = (GCMap)m_mapManager.GetMap(mode);
@@ -370,6 +370,8 @@ public class frmMain : Form
         m_activeMap = map;
         m_mapManager.SetWindowControl(m_mapControl, m_mapControl.ClientSize.Width, m_mapControl.ClientSize.Height);
         m_activeMap.Active = true;
+        // The temporary objects (the position marker) may have moved while the map was hidden.
+        m_activeMap.RedrawTemporaryObjects(Rectangle.Empty, false);
         m_mapControl.Invalidate();
     }
 

@@ -179,14 +179,20 @@ namespace SCS900Map.Tests
         }
 
         [Fact]
-        public void ManagerRunsEachDrawDelegateOnceTheTemporaryObjectsFirst()
+        public void ManagerRunsEachDrawDelegateOnceAndADrawOfAllCoversTheTemporaryObjects()
         {
-            List<string> runs = new List<string>();
-            Manager.StartDrawAllTasksDelegate = () => runs.Add("all");
-            Manager.StartDrawTempObjectTaskDelegate = () => runs.Add("temp");
+            int all = 0, temp = 0;
+            Manager.StartDrawAllTasksDelegate = () => all++;
+            Manager.StartDrawTempObjectTaskDelegate = () => temp++;
+            Manager.Execute(0);
+            Assert.Equal(1, all);
+            Assert.Equal(0, temp);
+
+            Manager.StartDrawTempObjectTaskDelegate = () => temp++;
             Manager.Execute(0);
             Manager.Execute(0);
-            Assert.Equal(new[] { "temp", "all" }, runs);
+            Assert.Equal(1, all);
+            Assert.Equal(1, temp);
         }
 
         [Fact]

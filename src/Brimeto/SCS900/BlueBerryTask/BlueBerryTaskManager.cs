@@ -7,8 +7,8 @@ namespace Brimeto.SCS900.BlueBerryTask
 {
     /// <summary>
     /// The scheduler the main window pumps from a timer on the UI thread: each pass hands out the
-    /// pending hints, runs the start-drawing delegates set since the last pass (once each, the
-    /// temporary objects' first), and steps the appended tasks in order.
+    /// pending hints, runs the start-drawing delegate set since the last pass (once; drawing all
+    /// layers stands for drawing the temporary objects), and steps the appended tasks in order.
     /// </summary>
     public class BlueBerryTaskManager
     {
@@ -70,14 +70,14 @@ namespace Brimeto.SCS900.BlueBerryTask
         {
             BlueBerryHintManager.GetInstance().ProcessHints();
 
-            // The temporary objects first: the two may be of different maps, and when they are of
-            // the same map, drawing all its layers then restarts that layer as the last run.
+            // Drawing all the layers starts the temporary objects' layer too; starting it a second
+            // time in the same pass would cancel that run and drop the buffer it draws into.
             Action startDrawAll = Interlocked.Exchange(ref m_startDrawAllTasks, null);
             Action startDrawTemp = Interlocked.Exchange(ref m_startDrawTempObjectTask, null);
-            if (startDrawTemp != null)
-                startDrawTemp();
             if (startDrawAll != null)
                 startDrawAll();
+            else if (startDrawTemp != null)
+                startDrawTemp();
 
             IBlueBerryTask[] tasks;
             lock (m_tasks)
