@@ -347,6 +347,32 @@ namespace SCS900Map.Tests
         }
 
         [Fact]
+        public void CoverageMapBetweenSurfacesDrawsItsCellsOverTheSurfaces()
+        {
+            bool cutFill = MapOptionArgs.ShowCutFillGrid.BoolValue;
+            double gridSize = MeasurementSettingBaseArgs.GridSize.DoubleValue;
+            try
+            {
+                MapOptionArgs.ShowCutFillGrid.BoolValue = false;
+                MapOptionArgs.ShowCutFillSurfaceGrid.BoolValue = true;
+                MeasurementSettingBaseArgs.GridSize.DoubleValue = 10;
+                using (frmMain form = Open("--design", "design.dxf", "--second-surface", "second.dxf"))
+                {
+                    Assert.True(RunWorkflow(form, WORKFLOW_TYPE.COMPUTE_COVERAGE_MAP));
+                    Assert.True(IsDrawnAt(form, 5, 95));
+                    Assert.False(IsDrawnAt(form, -5, 50));
+                    Assert.False(IsDrawnAt(form, 50, 105));
+                }
+            }
+            finally
+            {
+                MapOptionArgs.ShowCutFillGrid.BoolValue = cutFill;
+                MapOptionArgs.ShowCutFillSurfaceGrid.BoolValue = false;
+                MeasurementSettingBaseArgs.GridSize.DoubleValue = gridSize;
+            }
+        }
+
+        [Fact]
         public void TrackPositionsMoveTheMapAndReportTheAvoidanceZone()
         {
             using (frmMain form = Open("--design", "design.dxf", "--avoidance", "avoidance.dxf", "--track", "track.csv"))

@@ -47,17 +47,19 @@ namespace Brimeto.SCS900.Data.DataManagement
 
         /// <summary>
         /// A point at the centre of each cell of the grid (width columns from the left, height
-        /// rows from the top, cells gridSize wide) where both surfaces have a grade; its
-        /// elevation is the cut/fill between them.
+        /// rows from the top, cells gridSize wide on whole multiples of it, as the coverage map
+        /// draws them) where both surfaces have a grade; its elevation is the cut/fill between them.
         /// </summary>
         public List<IGCPoint> GetPoints(NLExtents extents, int width, int height, double gridSize)
         {
             List<IGCPoint> points = new List<IGCPoint>();
+            double left = Math.Floor(extents.Left / gridSize) * gridSize;
+            double top = Math.Ceiling(extents.Top / gridSize) * gridSize;
             for (int column = 0; column < width; column++)
             {
                 for (int row = 0; row < height; row++)
                 {
-                    NLLocation location = new NLLocation(extents.Left + (column + 0.5) * gridSize, extents.Top - (row + 0.5) * gridSize);
+                    NLLocation location = new NLLocation(left + (column + 0.5) * gridSize, top - (row + 0.5) * gridSize);
                     double a = NLConstants.MissingValue;
                     double b = NLConstants.MissingValue;
                     if (!m_surface.GetGradeFromSurface(location, ref a) || !m_secondSurface.GetGradeFromSurface(location, ref b))
