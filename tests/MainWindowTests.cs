@@ -349,5 +349,37 @@ namespace SCS900Map.Tests
                 Assert.True(((GCMapTransformer)form.ActiveMap.GetTransformer()).IsViewInGeodeticCoord());
             }
         }
+
+        [Fact]
+        public void ZoomFullInTheGeodeticViewFitsTheDataAsThePlaneViewDoes()
+        {
+            using (frmMain form = Open("--design", "design.dxf", "--site", "site.dxf"))
+            {
+                int planeWidth = PixelOf(form, 100, 0).X - PixelOf(form, 0, 0).X;
+                const double Radius = 6378137.0;
+                double eastRadius = Radius * Math.Cos(0.8);
+                PlaneToGeoDelegate planeToGeo = delegate (double n, double e, double h, out double lat, out double lon, out double ht)
+                {
+                    lat = 0.8 + n / Radius; lon = 0.2 + e / eastRadius; ht = h;
+                    return true;
+                };
+                GeoToPlaneDelegate geoToPlane = delegate (double lat, double lon, double ht, out double n, out double e, out double h)
+                {
+                    n = (lat - 0.8) * Radius; e = (lon - 0.2) * eastRadius; h = ht;
+                    return true;
+                };
+                form.MapManager.SetViewInGeodeticCoord(planeToGeo, geoToPlane);
+                form.ActiveMap.ZoomFull();
+                Step(form);
+
+                Assert.InRange(PixelOf(form, 100, 0).X - PixelOf(form, 0, 0).X, planeWidth - 5, planeWidth + 5);
+                IGCMapTransformer transformer = form.ActiveMap.GetTransformer();
+                Point pixel = PixelOf(form, 100, 100);
+                NLLocation world;
+                transformer.DeviceToWorld(new Point(pixel.X + transformer.GetBufferDeviceX(), pixel.Y + transformer.GetBufferDeviceY()), out world);
+                Assert.InRange(world.x, 99.5, 100.5);
+                Assert.InRange(world.y, 99.5, 100.5);
+            }
+        }
     }
 }

@@ -403,6 +403,18 @@ namespace Brimeto.SCS900.Map
 				m_ClientRect.Bottom - m_iTopEdge - m_iBottomEdge
 			);
 
+			// In a geodetic view the transformer takes its view in Mercator coordinates, so the
+			// plane extent is fitted through the Mercator coordinates of its corners.
+			if (m_Transformer.IsViewInGeodeticCoord())
+			{
+				double dLat, dLon, dHei, dTop, dLeft, dBottom, dRight, up;
+				m_Transformer.ConvertPlaneToGeoInGeodeticView(extent.Top, extent.Left, 0, out dLat, out dLon, out dHei);
+				m_Transformer.GeodeticToMercatorCoordinate(dLat, dLon, dHei, out dTop, out dLeft, out up);
+				m_Transformer.ConvertPlaneToGeoInGeodeticView(extent.Bottom, extent.Right, 0, out dLat, out dLon, out dHei);
+				m_Transformer.GeodeticToMercatorCoordinate(dLat, dLon, dHei, out dBottom, out dRight, out up);
+				extent = new NLExtents(dTop, dBottom, dLeft, dRight);
+			}
+
 			// Fit to the area inside the edges first, then widen to the full client rect through
 			// the corner points below.
 			m_Transformer.ResetView(rectangle, extent.Left, extent.Right, extent.Top, extent.Bottom);
