@@ -404,15 +404,13 @@ namespace Brimeto.SCS900.Map
 			);
 
 			// In a geodetic view the transformer takes its view in Mercator coordinates, so the
-			// plane extent is fitted through the Mercator coordinates of its corners.
+			// plane extent is fitted through the view coordinates of its corners.
 			if (m_Transformer.IsViewInGeodeticCoord())
 			{
-				double dLat, dLon, dHei, dTop, dLeft, dBottom, dRight, up;
-				m_Transformer.ConvertPlaneToGeoInGeodeticView(extent.Top, extent.Left, 0, out dLat, out dLon, out dHei);
-				m_Transformer.GeodeticToMercatorCoordinate(dLat, dLon, dHei, out dTop, out dLeft, out up);
-				m_Transformer.ConvertPlaneToGeoInGeodeticView(extent.Bottom, extent.Right, 0, out dLat, out dLon, out dHei);
-				m_Transformer.GeodeticToMercatorCoordinate(dLat, dLon, dHei, out dBottom, out dRight, out up);
-				extent = new NLExtents(dTop, dBottom, dLeft, dRight);
+				NLLocation topLeft, bottomRight;
+				m_Transformer.WorldToView(new NLLocation(extent.Left, extent.Top), out topLeft);
+				m_Transformer.WorldToView(new NLLocation(extent.Right, extent.Bottom), out bottomRight);
+				extent = new NLExtents(topLeft.y, bottomRight.y, topLeft.x, bottomRight.x);
 			}
 
 			// Fit to the area inside the edges first, then widen to the full client rect through
