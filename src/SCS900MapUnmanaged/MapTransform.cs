@@ -234,9 +234,11 @@ namespace SCS900MapUnmanaged
             z = height;
         }
 
-        /// <summary>Turns the view point about the centre of the view (by the angle, or back with -sin).</summary>
+        /// <summary>When rotating, turns the view point about the centre of the view (by the angle, or back with -sin).</summary>
         private void Turn(ref double x, ref double y, double sin)
         {
+            if (!m_rotate)
+                return;
             double centerX = (m_minX + m_maxX) / 2.0;
             double centerY = (m_minY + m_maxY) / 2.0;
             double dx = x - centerX;
@@ -247,8 +249,7 @@ namespace SCS900MapUnmanaged
 
         public void ViewToDevice(double x, double y, out double deviceX, out double deviceY)
         {
-            if (m_rotate)
-                Turn(ref x, ref y, m_sin);
+            Turn(ref x, ref y, m_sin);
             double u = (x - m_minX) * m_scale;
             double v = (m_maxY - y) * m_scale;
             deviceX = m_left + BufferX + (m_mirrorX ? m_width - u : u);
@@ -269,8 +270,7 @@ namespace SCS900MapUnmanaged
             double v = deviceY - m_top - BufferY;
             x = m_minX + (m_mirrorX ? m_width - u : u) / m_scale;
             y = m_maxY - (m_mirrorY ? m_height - v : v) / m_scale;
-            if (m_rotate)
-                Turn(ref x, ref y, -m_sin);
+            Turn(ref x, ref y, -m_sin);
         }
 
         public void WorldToDevice(double x, double y, out int deviceX, out int deviceY)
@@ -302,8 +302,7 @@ namespace SCS900MapUnmanaged
                 return false;
             double x = location.x, y = location.y, z = location.z;
             WorldToView(ref x, ref y, ref z);
-            if (m_rotate)
-                Turn(ref x, ref y, m_sin);
+            Turn(ref x, ref y, m_sin);
             NLExtents view = wholeBuffer ? ViewClip() : new NLExtents(m_maxY, m_minY, m_minX, m_maxX);
             view.InflateExtents(view.Width * cushionRatio, view.Height * cushionRatio);
             return view.IsPointWithinExtents(new NLLocation(x, y));
@@ -315,11 +314,8 @@ namespace SCS900MapUnmanaged
         /// </summary>
         public bool ClipView(double x1, double y1, double x2, double y2, out double t0, out double t1)
         {
-            if (m_rotate)
-            {
-                Turn(ref x1, ref y1, m_sin);
-                Turn(ref x2, ref y2, m_sin);
-            }
+            Turn(ref x1, ref y1, m_sin);
+            Turn(ref x2, ref y2, m_sin);
             return ViewClip().ClipFractions(x1, y1, x2, y2, out t0, out t1);
         }
 

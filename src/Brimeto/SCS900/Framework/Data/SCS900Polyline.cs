@@ -16,7 +16,6 @@ namespace Brimeto.SCS900.Framework.Data
         internal static readonly Color LineColor = Color.Black;
 
         private readonly List<SCS900PLineSegment> m_segments = new List<SCS900PLineSegment>();
-        private readonly double m_dStationOrigin = 0.0;
 
         #region Building
         /// <summary>An empty polyline; its stations start at 0.</summary>
@@ -45,10 +44,10 @@ namespace Brimeto.SCS900.Framework.Data
         #endregion
 
         #region Segments and stations
-        /// <summary>The station of the first vertex.</summary>
+        /// <summary>The station of the first vertex: stations start at 0.</summary>
         public double StationOrigin
         {
-            get { return m_dStationOrigin; }
+            get { return 0.0; }
         }
 
         /// <summary>Stations always run from the first vertex to the last.</summary>
@@ -59,7 +58,7 @@ namespace Brimeto.SCS900.Framework.Data
 
         public double GetStationEnd()
         {
-            return m_segments.Count == 0 ? m_dStationOrigin : LastSegment.m_dEndStation;
+            return m_segments.Count == 0 ? StationOrigin : LastSegment.m_dEndStation;
         }
 
         public SCS900PLineSegment GetHSegment(int index)
@@ -136,7 +135,7 @@ namespace Brimeto.SCS900.Framework.Data
                 return false;
             double azimuth;
             FirstSegment.LocationAt(0.0, out azimuth);
-            ProjectOnTangent(location, FirstSegment.V1, azimuth, m_dStationOrigin, false, ref station, ref offset, ref pointProjected);
+            ProjectOnTangent(location, FirstSegment.V1, azimuth, StationOrigin, false, ref station, ref offset, ref pointProjected);
             LastSegment.LocationAt(LastSegment.Length, out azimuth);
             ProjectOnTangent(location, LastSegment.V2, azimuth, GetStationEnd(), true, ref station, ref offset, ref pointProjected);
             return pointProjected.IsValid();
