@@ -150,6 +150,28 @@ namespace SCS900Map.Tests
             form.OnMapMouseUp(null, new MouseEventArgs(MouseButtons.Left, 1, release.X, release.Y, 0));
             Step(form);
         }
+
+        /// <summary>Runs the body with the coverage grid of cut/fill between surfaces at the grid size, then puts the settings back.</summary>
+        private static void WithGridBetweenSurfaces(double gridSize, Action body)
+        {
+            bool showGrid = MapOptionArgs.ShowGrid.BoolValue;
+            bool cutFill = MapOptionArgs.ShowCutFillGrid.BoolValue;
+            double oldGridSize = MeasurementSettingBaseArgs.GridSize.DoubleValue;
+            try
+            {
+                MapOptionArgs.ShowCutFillGrid.BoolValue = false;
+                MapOptionArgs.ShowCutFillSurfaceGrid.BoolValue = true;
+                MeasurementSettingBaseArgs.GridSize.DoubleValue = gridSize;
+                body();
+            }
+            finally
+            {
+                MapOptionArgs.ShowGrid.BoolValue = showGrid;
+                MapOptionArgs.ShowCutFillGrid.BoolValue = cutFill;
+                MapOptionArgs.ShowCutFillSurfaceGrid.BoolValue = false;
+                MeasurementSettingBaseArgs.GridSize.DoubleValue = oldGridSize;
+            }
+        }
         #endregion
 
         [Fact]
@@ -214,28 +236,16 @@ namespace SCS900Map.Tests
         [Fact]
         public void OptionsRefuseAGridBetweenSurfacesBelowTheRecommendedSize()
         {
-            bool cutFill = MapOptionArgs.ShowCutFillGrid.BoolValue;
-            double gridSize = MeasurementSettingBaseArgs.GridSize.DoubleValue;
-            try
+            WithGridBetweenSurfaces(0.01, delegate
             {
                 MapOptionArgs.ShowGrid.BoolValue = true;
-                MapOptionArgs.ShowCutFillGrid.BoolValue = false;
-                MapOptionArgs.ShowCutFillSurfaceGrid.BoolValue = true;
-                MeasurementSettingBaseArgs.GridSize.DoubleValue = 0.01;
                 List<string> messages = new List<string>();
                 using (frmMain form = Open(messages, "--design", "design.dxf", "--second-surface", "second.dxf"))
                 {
                     Assert.False(RunWorkflow(form, WORKFLOW_TYPE.MAP_OPTIONS));
                     Assert.Contains(messages, m => m.StartsWith("The grid size is too small. Use at least "));
                 }
-            }
-            finally
-            {
-                MapOptionArgs.ShowGrid.BoolValue = false;
-                MapOptionArgs.ShowCutFillGrid.BoolValue = cutFill;
-                MapOptionArgs.ShowCutFillSurfaceGrid.BoolValue = false;
-                MeasurementSettingBaseArgs.GridSize.DoubleValue = gridSize;
-            }
+            });
         }
 
         [Fact]
@@ -317,45 +327,29 @@ namespace SCS900Map.Tests
         [Fact]
         public void CoverageMapHasNoCellsWithoutSurfaceAndReportsTooLargeGrid()
         {
-            bool cutFill = MapOptionArgs.ShowCutFillGrid.BoolValue;
-            double gridSize = MeasurementSettingBaseArgs.GridSize.DoubleValue;
-            try
+            using (frmMain form = Open("--job", "job.csv"))
             {
-                using (frmMain form = Open("--job", "job.csv"))
-                {
-                    GCCoverageMapCache.Cache.Clear();
-                    Assert.True(RunWorkflow(form, WORKFLOW_TYPE.COMPUTE_COVERAGE_MAP));
-                    Assert.True(GCCoverageMapCache.Cache.IsEmpty());
-                }
+                GCCoverageMapCache.Cache.Clear();
+                Assert.True(RunWorkflow(form, WORKFLOW_TYPE.COMPUTE_COVERAGE_MAP));
+                Assert.True(GCCoverageMapCache.Cache.IsEmpty());
+            }
 
+            WithGridBetweenSurfaces(0.05, delegate
+            {
                 List<string> messages = new List<string>();
-                MapOptionArgs.ShowCutFillGrid.BoolValue = false;
-                MapOptionArgs.ShowCutFillSurfaceGrid.BoolValue = true;
-                MeasurementSettingBaseArgs.GridSize.DoubleValue = 0.05;
                 using (frmMain form = Open(messages, "--design", "design.dxf", "--second-surface", "second.dxf"))
                 {
                     RunWorkflow(form, WORKFLOW_TYPE.COMPUTE_COVERAGE_MAP);
                     Assert.Contains(SCS900Strings.Warn_CoverageGridTooLarge.ToString(), messages);
                 }
-            }
-            finally
-            {
-                MapOptionArgs.ShowCutFillGrid.BoolValue = cutFill;
-                MapOptionArgs.ShowCutFillSurfaceGrid.BoolValue = false;
-                MeasurementSettingBaseArgs.GridSize.DoubleValue = gridSize;
-            }
+            });
         }
 
         [Fact]
         public void CoverageMapBetweenSurfacesDrawsItsCellsOverTheSurfaces()
         {
-            bool cutFill = MapOptionArgs.ShowCutFillGrid.BoolValue;
-            double gridSize = MeasurementSettingBaseArgs.GridSize.DoubleValue;
-            try
+            WithGridBetweenSurfaces(10, delegate
             {
-                MapOptionArgs.ShowCutFillGrid.BoolValue = false;
-                MapOptionArgs.ShowCutFillSurfaceGrid.BoolValue = true;
-                MeasurementSettingBaseArgs.GridSize.DoubleValue = 10;
                 using (frmMain form = Open("--design", "design.dxf", "--second-surface", "second.dxf"))
                 {
                     Assert.True(RunWorkflow(form, WORKFLOW_TYPE.COMPUTE_COVERAGE_MAP));
@@ -363,13 +357,7 @@ namespace SCS900Map.Tests
                     Assert.False(IsDrawnAt(form, -5, 50));
                     Assert.False(IsDrawnAt(form, 50, 105));
                 }
-            }
-            finally
-            {
-                MapOptionArgs.ShowCutFillGrid.BoolValue = cutFill;
-                MapOptionArgs.ShowCutFillSurfaceGrid.BoolValue = false;
-                MeasurementSettingBaseArgs.GridSize.DoubleValue = gridSize;
-            }
+            });
         }
 
         [Fact]
