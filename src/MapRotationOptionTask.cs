@@ -62,6 +62,10 @@ class MapRotationOptionTask : WorkflowPanelTask
         {
             customBearingOptions.SelectedItem = MapOptionArgs.m_rotationTypes[MapOptionArgs.MapRotationType.IntValue];
         }
+        else
+        {
+            customBearingOptions.SelectedItem = MapOptionArgs.m_rotationTypes[(int)MapRotationTypes.UseStationAsBearing];
+        }
 
         return true;
     }

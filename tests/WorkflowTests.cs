@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Brimeto.Notelib;
 using Brimeto.SCS900.Framework.Workflow;
 using Brimeto.SCS900.Framework.WorkflowArgs;
+using Brimeto.SCS900.Map;
 using Brimeto.SCS900.Resources;
 using Brimeto.SCS900.UI;
 using Xunit;
@@ -168,28 +169,33 @@ namespace SCS900Map.Tests
             Assert.Equal(new[] { "action", "execute", "finish", "accept" }, workflow.Log);
         }
 
+        /// <summary>The display tab's grid size and the map tab's contour interval, each ticked with its value emptied.</summary>
         [Fact]
-        public void DisplayOptionsRefuseEmptyGridSize()
+        public void OptionsRefuseEmptyGridSizeAndContourInterval()
         {
             bool showGrid = MapOptionArgs.ShowGrid.BoolValue;
             double gridSize = MeasurementSettingBaseArgs.GridSize.DoubleValue;
+            bool showContours = MapOptionArgs.ShowDesignContours.BoolValue;
             try
             {
-                MapDisplayOptionsTask task = new MapDisplayOptionsTask(new WorkflowArgsTable());
-                GCExpandablePanel panel = new GCExpandablePanel();
-                task.BuildPanel(panel, new GCUIFactory());
-                IGCCheckBoxGroupControl gridGroup = (IGCCheckBoxGroupControl)panel.Controls[2];
-                gridGroup.SetChecked(0, true);
-                ((Control)gridGroup).Controls.OfType<IGCEditableTextControl>().Single().ValueText = NLSmartString.Empty;
+                foreach (WorkflowPanelTask task in new WorkflowPanelTask[] { new MapDisplayOptionsTask(new WorkflowArgsTable()), new MapOptionsTask(new WorkflowArgsTable()) })
+                {
+                    GCExpandablePanel panel = new GCExpandablePanel();
+                    task.BuildPanel(panel, new GCUIFactory());
+                    IGCCheckBoxGroupControl group = (IGCCheckBoxGroupControl)panel.Controls[2];
+                    group.SetChecked(0, true);
+                    ((Control)group).Controls.OfType<IGCEditableTextControl>().Single().ValueText = NLSmartString.Empty;
 
-                NLSmartString errorMsg;
-                Assert.False(task.Validate(out errorMsg));
-                Assert.Equal(SCS900Strings.Err_ValueCannotBeEmpty.ToString(), errorMsg.ToString());
+                    NLSmartString errorMsg;
+                    Assert.False(task.Validate(out errorMsg));
+                    Assert.Equal(SCS900Strings.Err_ValueCannotBeEmpty.ToString(), errorMsg.ToString());
+                }
             }
             finally
             {
                 MapOptionArgs.ShowGrid.BoolValue = showGrid;
                 MeasurementSettingBaseArgs.GridSize.DoubleValue = gridSize;
+                MapOptionArgs.ShowDesignContours.BoolValue = showContours;
             }
         }
 

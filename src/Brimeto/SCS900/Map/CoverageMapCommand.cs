@@ -155,7 +155,7 @@ namespace Brimeto.SCS900.Map
             mExtents = new NLExtents();
             mWidth = 0;
             mHeight = 0;
-            mHighElevation = 2.2250738585072014e-308;
+            mHighElevation = double.MinValue;
             mLowElevation = double.MaxValue;
             List<IGCPoint> gcPoints = new List<IGCPoint>();
 

@@ -103,6 +103,11 @@ namespace Brimeto.SCS900.Map
                     _bitmapBuffer.Dispose();
                     _bitmapBuffer = null;
                 }
+                foreach (Brush brush in m_ElevationBrushes.Concat(new Brush[] { m_cutBrush, m_cutBrushInterval1, m_cutBrushInterval2, m_cutBrushInterval3,
+                    m_fillBrush, m_fillBrushInterval1, m_fillBrushInterval2, m_fillBrushInterval3, m_inToleranceBrush, m_indeterminateBrush }))
+                {
+                    brush.Dispose();
+                }
             }
             base.Dispose(isDisposing);
         }
@@ -126,6 +131,7 @@ namespace Brimeto.SCS900.Map
 
         public void ResetBuffer()
         {
+            Cancel();
             if (_bitmapBuffer != null)
             {
                 _bitmapBuffer.Dispose();
@@ -233,6 +239,7 @@ namespace Brimeto.SCS900.Map
             this.m_eCoverageType = coverageType;
             this.m_dCoverageSize = dCoverageSize;
             this._HasNotFinishComputingCoverage = bRecomputeCoverageMap;
+            CachedCoveragePoints = null;
 
             // For an actual coverage type, drawing waits for the next Start from StartDraw or a
             // hint. Only switching to none erases and redraws here.
@@ -267,6 +274,7 @@ namespace Brimeto.SCS900.Map
             this.m_iCoverageWidth = coverageMap.Width;
             this.m_iCoverageHeight = coverageMap.Height;
             this.m_dCoverageSize = coverageMap.Size;
+            CachedCoveragePoints = null;
 
             // Parameter-supplied grids are taken as already computed. Their cut/fill values then
             // skip the design-surface fallback in UpdateCoverageValue.
@@ -992,7 +1000,8 @@ namespace Brimeto.SCS900.Map
                 }
                 // Depth point generation can block for a long time, so cancellation is checked
                 // before the per-point pass starts.
-                if (DoThreadBlockingWaitAndCheckIfCancelled())
+                isCancelled = DoThreadBlockingWaitAndCheckIfCancelled();
+                if (isCancelled)
                     return;
             }
 
@@ -1012,7 +1021,8 @@ namespace Brimeto.SCS900.Map
                     if ((NLHelpers.SafeGetTickCount() - begingTime) > waitTime)
                     {
                         //give way to other drawtask
-                        if (DoThreadBlockingWaitAndCheckIfCancelled())
+                        isCancelled = DoThreadBlockingWaitAndCheckIfCancelled();
+                        if (isCancelled)
                             return;
                     }
                 }
@@ -1176,7 +1186,7 @@ namespace Brimeto.SCS900.Map
             }
 
             IGCMapTransformer transformer = _transformer;
-            if (transformer == null || _bitmapBuffer.GetHDC() == IntPtr.Zero)
+            if (transformer == null || _bitmapBuffer == null || _bitmapBuffer.GetHDC() == IntPtr.Zero)
             {
                 return;
             }
@@ -1408,9 +1418,12 @@ namespace Brimeto.SCS900.Map
                 bFlag = true;
             }
 
-            if (m_CoverageExtents.IsPointWithinExtents(point.Location))
+            NLLocation viewLocation;
+            _transformer.WorldToView(point.Location, out viewLocation);
+            if (m_CoverageExtents.IsPointWithinExtents(viewLocation))
             {
                 UpdateCoverageValue(point);
+                _graphicDrawer.AddTemporaryDrawingOperations(new CoverageRectangleOperation(viewLocation, this));
             }
             else
             {

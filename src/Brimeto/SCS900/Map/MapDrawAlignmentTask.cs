@@ -92,6 +92,10 @@ namespace Brimeto.SCS900.Map
                     this._bitmapBuffer.Dispose();
                     this._bitmapBuffer = null;
                 }
+                _pen.Dispose();
+                _penCrossSectionLine.Dispose();
+                _penBackgroundAlignments.Dispose();
+                _penCrossSectionCircle.Dispose();
             }
             base.Dispose(isDisposing);
         }
@@ -131,6 +135,7 @@ namespace Brimeto.SCS900.Map
         // call this after any map change
         public void ResetBuffer()
         {
+            ((BlueBerryTask.BlueBerryTask)(this)).Cancel();
             if ( _bitmapBuffer != null )
             {
                 _bitmapBuffer.Dispose();

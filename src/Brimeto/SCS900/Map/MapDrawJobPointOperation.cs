@@ -219,6 +219,7 @@ namespace Brimeto.SCS900.Map
                 g.FillEllipse(br, p.X - 2, p.Y - 2, 4, 4);
                 g.DrawEllipse(pen2, p.X - 3, p.Y - 3, 6, 6);
                 pen2.Dispose();
+                br.Dispose();
             }
             else if ((recType == jobPointRecType.JD_PT_CENTER && doc.m_sFileName.ToLower().EndsWith(Strings.ksUtilityDesignExt))
                 || recType == jobPointRecType.JD_PT_STAKE_IO

@@ -58,6 +58,7 @@ namespace Brimeto.SCS900.Map
 
         public void ResetBuffer()
         {
+            Cancel();
             if (_bitmapBuffer != null)
             {
                 _bitmapBuffer.Dispose();
@@ -627,15 +628,14 @@ namespace Brimeto.SCS900.Map
 
             dRotateAngle = NLMath.Mod2PI(dRotateAngle);
 
-            Brush brush = new SolidBrush(Color.FromArgb(135, 135, 135));
+            using (Brush brush = new SolidBrush(Color.FromArgb(135, 135, 135)))
+            using (Font fontArrow = new Font(FontFamily.GenericMonospace, iFontSize, FontStyle.Regular))
             {
 
                 // Create a new NLLocation to indicate where to create and draw font
                 NLLocation nPt = new NLLocation(0, 0);
 
                 NLLocation nFontWidth = nPt.Traverse2D(dRotateAngle - Math.PI / 2, iFontSize);
-
-                Font fontArrow = new Font(FontFamily.GenericMonospace, iFontSize, FontStyle.Regular);
 
 
                 ptCenter.X += (int)nFontWidth.x;
@@ -650,17 +650,16 @@ namespace Brimeto.SCS900.Map
                 // get angle angle reading (horizontal line 0 angle pointing to right)
                 int iDir = (int)(dRotateAngle * 180 / Math.PI);
 
+                GraphicsContainer container = Gr.BeginContainer();
+
                 OffsetDeviceContext(Gr, ptCenter.X, ptCenter.Y);
 
                 RotateDeviceContext(Gr, iDir);
 
                 DrawFont(Gr, strText, fontArrow, brush, formatArrow);
 
-                SetToHighQuality(Gr);
-
-                fontArrow.Dispose();
+                SetToHighQuality(Gr, container);
             }
-            brush.Dispose();
 
         }
 
@@ -712,10 +711,10 @@ namespace Brimeto.SCS900.Map
             performMethod.Invoke(Gr, parameters);
         }
 
-        private void SetToHighQuality(object Gr)
+        private void SetToHighQuality(object Gr, GraphicsContainer container)
         {
             System.Reflection.MethodBase m = Gr.GetType().GetMethod("EndContainer");
-            m.Invoke(Gr, null);
+            m.Invoke(Gr, new object[] { container });
         }
     }
 }

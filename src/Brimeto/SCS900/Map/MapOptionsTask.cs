@@ -146,8 +146,9 @@ namespace Brimeto.SCS900.Map
                     }
                     SetDoubleParamValue(MapOptionArgs.IntervalDesignContours, newInterval);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    errorMsg = NLSmartString.FromFixedText(ex.Message);
                     return false;
                 }
             }
@@ -157,7 +158,10 @@ namespace Brimeto.SCS900.Map
             SetBoolParamValue(MapOptionArgs.ShowCrossSectionSlope, this.mapItemsGroup.IsChecked(this.crossSectionSlopesItem));
             SetBoolParamValue(MapOptionArgs.ShowLightBar, this.mapItemsGroup.IsChecked(this.lightBarItem));
             SetBoolParamValue(MapOptionArgs.PlayLightBar, this.mapItemsGroup.IsChecked(this.lightBarSoundItem));
-            SetBoolParamValue(MapOptionArgs.ShowEbubble, this.mapItemsGroup.IsChecked(this.eBubbleItem));
+            if (GPSInterface.TheReceivers.DoesReceiverSupportElectronicBubble())
+            {
+                SetBoolParamValue(MapOptionArgs.ShowEbubble, this.mapItemsGroup.IsChecked(this.eBubbleItem));
+            }
 
             SetIntParamValue(MapOptionArgs.CutFillPrecision, this.cutFillPrecisionCombo.SelectedIndex);
 

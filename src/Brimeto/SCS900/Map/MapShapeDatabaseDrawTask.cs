@@ -110,6 +110,7 @@ namespace Brimeto.SCS900.Map
 		}
 		public void ResetBuffer()
 		{
+			Cancel();
 			if (_bitmapBuffer != null)
 			{
 				this._bitmapBuffer.Dispose();
@@ -454,7 +455,7 @@ namespace Brimeto.SCS900.Map
 
 				_iTotalDrawnSegments = 0;
 				_iTotalCalculatedSegments = 0;
-				for (int i = 0; i < lines.Count; i++)
+				for (int i = 0; !bCancel && i < lines.Count; i++)
 				{
 					if (_iTotalDrawnSegments >= _iMaxDrawLineSegments || _iTotalCalculatedSegments >= _iMaxCalculatedLineSegments)
 					{
@@ -573,7 +574,7 @@ namespace Brimeto.SCS900.Map
 
 						this._iTotalDrawnSegments = 0;
 						this._iTotalCalculatedSegments = 0;
-						for (int i = 0; i < lines.Count; i++)
+						for (int i = 0; !bCancel && i < lines.Count; i++)
 						{
 							if (_iTotalDrawnSegments >= _iMaxDrawLineSegments || _iTotalCalculatedSegments >= _iMaxCalculatedLineSegments)
 							{
@@ -741,11 +742,15 @@ namespace Brimeto.SCS900.Map
 
 		private bool DrawCheckPoints(Graphics g, Boolean cancel)
 		{
-			if (_map.EnableDrawCheckObjects == false)
+			if (cancel || _map.EnableDrawCheckObjects == false)
 			{
 				return false;
 			}
 			if (this._transformer == null)
+			{
+				return false;
+			}
+			if (SCS900ShapeObjectDB.Instance.InspectionDataManager == null || SCS900ShapeObjectDB.Instance.InspectionDataManager.RunPolylines == null)
 			{
 				return false;
 			}
@@ -786,14 +791,14 @@ namespace Brimeto.SCS900.Map
 									ThreadGetCommands(out cancel, out bool bResume);
 									if (cancel)
 									{
-										break;
+										return false;
 									}
 									if (bResume)
 									{
 										ThreadWaitForResume(out cancel);
 										if (cancel)
 										{
-											break;
+											return false;
 										}
 									}
 								}
@@ -847,6 +852,8 @@ namespace Brimeto.SCS900.Map
 								g.DrawIcon(checkPtIcon, point.X - checkPtIcon.Width / 2, point.Y - checkPtIcon.Height / 2);
 							}
 							MapDrawJobPointOperation.DrawPointText(item.DesignPoint, g, _transformer, _pen);
+							num++;
+							num2++;
 						}
 					}
 				}
@@ -888,14 +895,14 @@ namespace Brimeto.SCS900.Map
 										ThreadGetCommands(out cancel, out bool bResume);
 										if (cancel)
 										{
-											break;
+											return false;
 										}
 										if (bResume)
 										{
 											ThreadWaitForResume(out cancel);
 											if (cancel)
 											{
-												break;
+												return false;
 											}
 										}
 									}
@@ -948,6 +955,8 @@ namespace Brimeto.SCS900.Map
 									g.DrawIcon(checkPtIcon, point.X - checkPtIcon.Width / 2, point.Y - checkPtIcon.Height / 2);
 								}
 								MapDrawJobPointOperation.DrawPointText(item.DesignPoint, g, _transformer, _pen);
+								num3++;
+								num4++;
 							}
 						}
 					}
@@ -1002,10 +1011,6 @@ namespace Brimeto.SCS900.Map
 								pen = new Pen(objColor);
 							}
 						}
-						else
-						{
-							pen = new Pen(Color.Red, penWidth > 0.0f ? penWidth : 3.0f);
-						}
 					}
 				}
 				else
@@ -1020,6 +1025,10 @@ namespace Brimeto.SCS900.Map
 						pen = new Pen(wholeLineColor);
 					}
 				}
+			}
+			else
+			{
+				pen = new Pen(Color.Red, penWidth > 0.0f ? penWidth : 3.0f);
 			}
 
 			drawingPen = _pen;
