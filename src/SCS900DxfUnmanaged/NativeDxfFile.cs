@@ -15,9 +15,19 @@ namespace SCS900DxfUnmanaged
         private readonly List<DxfEntityData> m_entities = new List<DxfEntityData>();
         /// <summary>The extents GetExtents computed, of all entities [0] and of the visible ones [1].</summary>
         private readonly NativeDxfExtents[] m_extents = new NativeDxfExtents[2];
+        /// <summary>The entities are another file's, which frees their handles.</summary>
+        private readonly bool m_bEntitiesOfAnotherFile;
 
         public NativeDxfFile()
         {
+        }
+
+        /// <summary>A file of entities handed in from another file, such as the zones of a work order.</summary>
+        public NativeDxfFile(List<NativeDxfEntity> entities)
+        {
+            foreach (NativeDxfEntity entity in entities)
+                m_entities.Add(entity.m_data);
+            m_bEntitiesOfAnotherFile = true;
         }
 
         ~NativeDxfFile()
@@ -27,8 +37,11 @@ namespace SCS900DxfUnmanaged
 
         public virtual void Dispose()
         {
-            foreach (DxfEntityData entity in m_entities)
-                NativeBridge.DeleteObject(entity.Handle);
+            if (!m_bEntitiesOfAnotherFile)
+            {
+                foreach (DxfEntityData entity in m_entities)
+                    NativeBridge.DeleteObject(entity.Handle);
+            }
             m_entities.Clear();
             SetEmptyExtents();
             GC.SuppressFinalize(this);

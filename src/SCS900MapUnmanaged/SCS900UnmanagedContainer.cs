@@ -157,8 +157,13 @@ namespace Brimeto.SCS900.Map
                 return false;
             }
 
-            // Reopening the same file name replaces the stored entry without disposing the earlier
+            // Reopening the same file name replaces the stored entry and disposes the earlier
             // native file.
+            NativeDxfFile oldDxfFile;
+            if (_backgoundDatabase.TryGetValue(fileName, out oldDxfFile))
+            {
+                oldDxfFile.Dispose();
+            }
             _backgoundDatabase[fileName] = dxfFile;
             return true;
         }
@@ -272,12 +277,13 @@ namespace Brimeto.SCS900.Map
             try
             {
                 dxfReader = new NativeDxfReader(false);
-                // A nonzero result means the read failed and the method returns null without
-                // disposing dxfFile.
+                // A nonzero result means the read failed: dxfFile is disposed and the method returns
+                // null.
                 uint result = dxfReader.ReadDXF(fileName, dxfFile);
 
                 if (result != 0)
                 {
+                    dxfFile.Dispose();
                     return null;
                 }
 

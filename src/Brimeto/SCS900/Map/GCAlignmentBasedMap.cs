@@ -801,7 +801,7 @@ namespace Brimeto.SCS900.Map
                     return;
                 }
                 double dResult;
-                loc.Inverse(currLocation, out dResult);
+                loc.Inverse(m_LastRotateLocation, out dResult);
                 if (NLConstants.IsMissingValue(dResult))
                     return;
                 dResult = Formatters.Instance.AdjustForGridDirection(NLMath.PI_DIV_2 - dResult);

@@ -667,7 +667,7 @@ namespace Brimeto.SCS900.Map
 				NLLocation tmp;
 				// The center is mapped through the rotated transformer, so the new view keeps what
 				// is under the rect's center.
-				m_Transformer.DeviceToView(new Point((int) dCenterX, (int) dCenterY), out tmp);
+				m_Transformer.DeviceToView(new Point((int) dCenterX + m_Transformer.GetBufferDeviceX(), (int) dCenterY + m_Transformer.GetBufferDeviceY()), out tmp);
 
 				IGCMapTransformer normalTransformer = m_Transformer.Clone();
 				normalTransformer.SetRotation(false);

@@ -59,10 +59,24 @@ namespace Brimeto.SCS900.Map
     /// <param name="isDisposing"></param>
     protected virtual void Dispose(bool isDisposing)
     {
-      // The brush is released only when disposing; a finalizer must not touch other managed
-      // objects, which may already have been finalized.
+      // The graphics, brush and pens are released only when disposing; a finalizer must not touch
+      // other managed objects, which may already have been finalized.
       if (isDisposing)
+      {
+        if (_g != null)
+        {
+          _g.Dispose();
+          _g = null;
+        }
         _cleanup_pens();
+        lock (_pens)
+        {
+          foreach (Pen pen in _pens)
+            pen.Dispose();
+          _pens.Clear();
+          _penWidths.Clear();
+        }
+      }
     }
 
     /// <summary>
@@ -199,9 +213,9 @@ namespace Brimeto.SCS900.Map
       lock (_pens)
       {
         // Every pen in _pens has a width entry because both are added together below; the indexer
-        // would throw for a pen missing from _penWidths. This overload does not compare dash
-        // style, so it can return a dashed pen made by the other overload.
-        Pen pen = _pens.FirstOrDefault(p => p.Color == penColor && _penWidths[p] == penWidth);
+        // would throw for a pen missing from _penWidths. Only a solid pen is taken, not a dashed
+        // one made by the other overload.
+        Pen pen = _pens.FirstOrDefault(p => p.Color == penColor && _penWidths[p] == penWidth && p.DashStyle == DashStyle.Solid);
         if (pen == null)
         {
           pen = new Pen(penColor, penWidth);

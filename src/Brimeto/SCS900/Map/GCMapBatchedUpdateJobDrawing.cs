@@ -32,12 +32,12 @@ namespace Brimeto.SCS900.Map
             if (this._isUpdating)
             {
                 this._isUpdating = false;
-                this._startObject = null;
                 // The task is finished and removed from the manager before the reference is
                 // dropped.
                 this._jobUpdateTask.FinishNow();
                 BlueBerryTaskManager.GetInstance().RemoveTask(this._jobUpdateTask);
                 BlueBerryHintManager.GetInstance().SetHint(2, this._jobUpdateTask, this._startObject);
+                this._startObject = null;
                 this._jobUpdateTask = null;
             }
         }

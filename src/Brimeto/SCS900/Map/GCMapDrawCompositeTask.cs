@@ -195,11 +195,12 @@ namespace Brimeto.SCS900.Map
 			
 			if (panX != 0 || panY != 0)
 			{
-				// The backup is created once, at the size the main buffer has at that moment. It
-				// is never resized here when SetWindowControl rebuilds the main buffer.
-				if (_bitmapBackup == null)
+				// The backup is created, or made again, at the size the main buffer has now, which
+				// SetWindowControl changes with the window.
+				if (_bitmapBackup == null || _bitmapBackup.GetWidth() != _bitmapBuffer.GetWidth() || _bitmapBackup.GetHeight() != _bitmapBuffer.GetHeight())
 				{
-					_bitmapBackup = new NativeBackgroundBitmap();
+					if (_bitmapBackup == null)
+						_bitmapBackup = new NativeBackgroundBitmap();
 					_bitmapBackup.CreateBitmap(_bitmapBuffer.GetWidth(), _bitmapBuffer.GetHeight());
 					_bitmapBackup.SetBackgroundColor(_bitmapBuffer.GetBackgroundColor());
 				}

@@ -90,6 +90,7 @@ namespace Brimeto.SCS900.Map
         /// </summary>
         public void ResetBuffer()
         {
+            Cancel();
             if (_bitmapBuffer != null)
             {
                 _bitmapBuffer.Dispose();
@@ -169,6 +170,7 @@ namespace Brimeto.SCS900.Map
 
                         if (nativeDxfReader.ReadDXF(fileName, nativeDxfFile) != 0)
                         {
+                            nativeDxfFile.Dispose();
                             return false;
                         }
                     }
@@ -246,6 +248,7 @@ namespace Brimeto.SCS900.Map
 
                         if (nativeDxfReader.ReadDXF(fileName, nativeDxfFile) != 0)
                         {
+                            nativeDxfFile.Dispose();
                             return false;
                         }
                     }
@@ -545,9 +548,10 @@ namespace Brimeto.SCS900.Map
                 _bitmapBuffer = new NativeBackgroundBitmap();
             }
 
-            // This task gets no file name, file or foreground flag, so lookups by name never find
-            // it.
+            // This task gets no file name or foreground flag, so lookups by name never find it.
             MapDxfBackgroundDrawTask dxfTask = new MapDxfBackgroundDrawTask();
+
+            dxfTask.SetDxfFile(new NativeDxfFile(entities));
 
             dxfTask.SetDeviceContext(_bitmapBuffer.GetDC());
             dxfTask.SetTransformer(_transformer);

@@ -349,18 +349,18 @@ namespace Brimeto.SCS900.Map
         point.Y = pt0.Y;
         SizeF textSize = this._g.MeasureString(mapLineText.Name, fnt);
         int textOffset = 0;
-        // When DrawArrowsFlag is set, deviceLength has already been clamped to 60..120 here, so
-        // the centring offset uses that clamped value.
-        if (deviceLength > textSize.Width)
-          textOffset = (deviceLength - (int) textSize.Width) / 2;
-        NLLocation placement = new NLLocation((double) point.X, (double) point.Y);
+        // The label is centred on the line's own length, not the arrow length clamped above.
+        if (lineLength > textSize.Width)
+          textOffset = (lineLength - (int) textSize.Width) / 2;
+        // The offset from the line's start, in world directions: device Y grows downward.
+        NLLocation placement = new NLLocation(0.0, 0.0);
         // A label that is not over the line is pushed one font size to the side of it, at right
         // angles to the text direction.
         if (!mapLineText.TextOverLineFlag)
           placement = placement.Traverse2D(direction - Math.PI / 2.0, (double) fontSize);
         placement = placement.Traverse2D(direction, (double) textOffset);
         point.X = point.X + (int) placement.x;
-        point.Y = point.Y + (int) placement.y;
+        point.Y = point.Y - (int) placement.y;
         Brush brush = new SolidBrush(mapLineText.TextColor);
         StringFormat sf = new StringFormat();
         sf.Alignment = StringAlignment.Center;

@@ -193,12 +193,12 @@ namespace Brimeto.SCS900.Map
 			NativeLocation	_ntSourceLoc_0 = new NativeLocation	 ();
 
 			_ntSourceLoc_0.SetLocation ( sourceExtent.Left, sourceExtent.Top, 0);
-			NativePoint	_nt0	= m_transformer.WorldToDevice ( _ntSourceLoc_0 );
+			NativePoint	_nt0	= m_transformer.ViewToDevice ( _ntSourceLoc_0 );
 
 			NativeLocation	_ntSourceLoc_1 = new NativeLocation	 ();
 			_ntSourceLoc_1.SetLocation ( sourceExtent.Right, sourceExtent.Bottom, 0);
 
-			NativePoint _nt1	= m_transformer.WorldToDevice ( _ntSourceLoc_1 );
+			NativePoint _nt1	= m_transformer.ViewToDevice ( _ntSourceLoc_1 );
 
 			// The two corners may come back in any order after the device transform (for example,
 			// screen Y grows downward), so the smaller coordinates become the origin and the size
@@ -541,13 +541,14 @@ namespace Brimeto.SCS900.Map
 		{
 			// The new instance builds its own native transformer and then replaces it with a copy
 			// of this one. The buffer is set on the first native object before that replacement.
-			// The geodetic flag and the mirror flags are not copied.
+			// The mirror flags are not copied.
 			GCMapTransformer transformer = new GCMapTransformer();
 			transformer.SetBuffer(GetBuffer());
 			transformer.m_bIsRotating				= m_bIsRotating;
 			transformer.m_dRotationAngle			= m_dRotationAngle;
 			transformer.m_PlaneToGeoDelegate = m_PlaneToGeoDelegate;
 			transformer.m_GeoToPlaneDelegate		= m_GeoToPlaneDelegate;
+			transformer.m_bViewInGeo				= m_bViewInGeo;
 			// The native state is copied through its copy constructor, so the clone pans and zooms
 			// on its own without changing this instance.
 			transformer.m_transformer				= new NativeMapTransformer(m_transformer);

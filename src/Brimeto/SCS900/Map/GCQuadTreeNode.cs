@@ -230,7 +230,7 @@ namespace Brimeto.SCS900.Map
             double halfWidth = m_nodeExtents.Width / 2.0;
             double halfHeight = m_nodeExtents.Height / 2.0;
 
-            if (m_nodeExtents.Height * m_nodeExtents.Width <= 10)
+            if (m_nodeExtents.Height * m_nodeExtents.Width <= m_dMinNodeAreaSize)
             {
                 return;
             }

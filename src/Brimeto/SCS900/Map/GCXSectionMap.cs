@@ -108,10 +108,9 @@ namespace Brimeto.SCS900.Map
         /// </summary>
         public override void Unintialize()
         {
-            m_DrawXSectionTask.Dispose();
-            // Unregistration runs after Dispose and before the base teardown, mirroring the
-            // reverse of Initialize.
+            // Unregistration runs before Dispose and the base teardown, the reverse of Initialize.
             BlueBerryHintManager.GetInstance().UnregisterTask(m_DrawXSectionTask);
+            m_DrawXSectionTask.Dispose();
             base.Unintialize();
         }
 

@@ -62,7 +62,8 @@ namespace Brimeto.SCS900.Map
 				_nativeTask.Dispose();
                 // The device context passed to SetDeviceContext is disposed here along with the
                 // native task, so this task owns it.
-                _deviceContext.Dispose();
+                if (_deviceContext != null)
+                    _deviceContext.Dispose();
 
 				_isDisposed = true;
 			}
