@@ -131,7 +131,6 @@ namespace Brimeto.SCS900.Map
 
         public void ResetBuffer()
         {
-            Cancel();
             if (_bitmapBuffer != null)
             {
                 _bitmapBuffer.Dispose();

@@ -90,7 +90,6 @@ namespace Brimeto.SCS900.Map
         /// </summary>
         public void ResetBuffer()
         {
-            Cancel();
             if (_bitmapBuffer != null)
             {
                 _bitmapBuffer.Dispose();

@@ -135,7 +135,6 @@ namespace Brimeto.SCS900.Map
         // call this after any map change
         public void ResetBuffer()
         {
-            ((BlueBerryTask.BlueBerryTask)(this)).Cancel();
             if ( _bitmapBuffer != null )
             {
                 _bitmapBuffer.Dispose();

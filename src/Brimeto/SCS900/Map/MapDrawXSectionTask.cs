@@ -58,7 +58,6 @@ namespace Brimeto.SCS900.Map
 
         public void ResetBuffer()
         {
-            Cancel();
             if (_bitmapBuffer != null)
             {
                 _bitmapBuffer.Dispose();

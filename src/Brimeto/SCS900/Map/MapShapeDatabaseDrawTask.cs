@@ -110,7 +110,6 @@ namespace Brimeto.SCS900.Map
 		}
 		public void ResetBuffer()
 		{
-			Cancel();
 			if (_bitmapBuffer != null)
 			{
 				this._bitmapBuffer.Dispose();
