@@ -64,7 +64,7 @@ namespace Brimeto.SCS900.Map
 		internal class LayerEntry
 		{
 			public int EntityCount;
-			public string LayerName2;
+			public string LayerName;
 			List<SCS900DxfUnmanaged.NativeDxfLayer> m_dxfLayers = new List<SCS900DxfUnmanaged.NativeDxfLayer>();
 
 			public LayerEntry()
@@ -79,7 +79,7 @@ namespace Brimeto.SCS900.Map
 
 			public override string ToString()
 			{
-				return LayerName2 + ": " + EntityCount + " features";
+				return LayerName + ": " + EntityCount + " features";
 			}
 
 			public void SetLayerVisible(bool visible)
@@ -92,7 +92,7 @@ namespace Brimeto.SCS900.Map
 				{
 					if (point.GetLayer() == null)
 						continue;
-					if (LayerName2 == point.GetLayer().LayerName())
+					if (LayerName == point.GetLayer().LayerName())
 						point.GetLayer().Visible = visible;
 				}
 
@@ -101,7 +101,7 @@ namespace Brimeto.SCS900.Map
 				{
 					if (polyline.GetLayer() == null)
 						continue;
-					if (LayerName2 == polyline.GetLayer().LayerName())
+					if (LayerName == polyline.GetLayer().LayerName())
 						polyline.GetLayer().Visible = visible;
 				}
 			}
@@ -135,18 +135,18 @@ namespace Brimeto.SCS900.Map
 					LayerEntry layer;
 					if (!m_layerList.Exists(delegate(LayerEntry lc)
 																{
-																	return lc.LayerName2 == dxfLayer.LayerName(); })
+																	return lc.LayerName == dxfLayer.LayerName(); })
 															)
 					{
 						layer = new LayerEntry();
 						m_layerList.Add(layer);
-						layer.LayerName2 = dxfLayer.LayerName();
+						layer.LayerName = dxfLayer.LayerName();
 						layer.EntityCount = 0;
 					}
 					else
 						layer = m_layerList.Find(delegate(LayerEntry lc)
 																{
-																	return lc.LayerName2 == dxfLayer.LayerName(); }
+																	return lc.LayerName == dxfLayer.LayerName(); }
 																); 
 
 					layer.AddLayer(dxfLayer);
@@ -162,18 +162,18 @@ namespace Brimeto.SCS900.Map
 				LayerEntry layer;
 				if (!m_layerList.Exists(delegate(LayerEntry lc)
 															{
-																return lc.LayerName2 == point.GetLayer().LayerName();})
+																return lc.LayerName == point.GetLayer().LayerName();})
 														)
 				{
 					layer = new LayerEntry();
 					m_layerList.Add(layer);
-					layer.LayerName2 = point.GetLayer().LayerName();
+					layer.LayerName = point.GetLayer().LayerName();
 					layer.EntityCount = 0;
 				}
 				else
 					layer = m_layerList.Find(delegate(LayerEntry lc)
 															{
-																return lc.LayerName2 == point.GetLayer().LayerName(); }
+																return lc.LayerName == point.GetLayer().LayerName(); }
 															); 
 
 				layer.EntityCount++;
@@ -187,17 +187,17 @@ namespace Brimeto.SCS900.Map
 
 				LayerEntry layer;
 				if (!m_layerList.Exists(delegate(LayerEntry lc){
-															return lc.LayerName2 == polyline.GetLayer().LayerName();})
+															return lc.LayerName == polyline.GetLayer().LayerName();})
 														)
 				{
 					layer = new LayerEntry();
 					m_layerList.Add(layer);
-					layer.LayerName2 = polyline.GetLayer().LayerName();
+					layer.LayerName = polyline.GetLayer().LayerName();
 					layer.EntityCount = 0;
 				}
 				else
 					layer = m_layerList.Find(delegate(LayerEntry lc){
-															return lc.LayerName2 == polyline.GetLayer().LayerName();})
+															return lc.LayerName == polyline.GetLayer().LayerName();})
 														; 
 
 				layer.EntityCount++;
@@ -206,22 +206,22 @@ namespace Brimeto.SCS900.Map
 			// Set the visibility of the layers to the map
 			foreach(LayerEntry layer in m_layerList)
 			{
-				if (layer.LayerName2 == scs300_quickalign_layer_name)
+				if (layer.LayerName == scs300_quickalign_layer_name)
 				{
-					Framework.Workflow.BoolParam param = (Framework.Workflow.BoolParam)Brimeto.SCS900.Framework.WorkflowArgs.MapOptionArgs.ShowLayers[layer.LayerName2];
+					Framework.Workflow.BoolParam param = (Framework.Workflow.BoolParam)Brimeto.SCS900.Framework.WorkflowArgs.MapOptionArgs.ShowLayers[layer.LayerName];
 					SetBoolParamValue( param, force_new_alignment_visible);
 					layer.SetLayerVisible(param.BoolValue);
 				}
 
-				if (layer.LayerName2 == scs300_quickalign_layer)
+				if (layer.LayerName == scs300_quickalign_layer)
 				{
-					Framework.Workflow.BoolParam param = (Framework.Workflow.BoolParam)Brimeto.SCS900.Framework.WorkflowArgs.MapOptionArgs.ShowLayers[layer.LayerName2];
+					Framework.Workflow.BoolParam param = (Framework.Workflow.BoolParam)Brimeto.SCS900.Framework.WorkflowArgs.MapOptionArgs.ShowLayers[layer.LayerName];
 					SetBoolParamValue( param, true);
 					layer.SetLayerVisible( param.BoolValue);
 				}
 				else
 				{
-					Framework.Workflow.BoolParam param = (Framework.Workflow.BoolParam)Brimeto.SCS900.Framework.WorkflowArgs.MapOptionArgs.ShowLayers[layer.LayerName2];
+					Framework.Workflow.BoolParam param = (Framework.Workflow.BoolParam)Brimeto.SCS900.Framework.WorkflowArgs.MapOptionArgs.ShowLayers[layer.LayerName];
 					layer.SetLayerVisible(param.BoolValue);
 				}
 			}
