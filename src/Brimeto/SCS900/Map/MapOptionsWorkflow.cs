@@ -128,9 +128,9 @@ internal class ApplyMapOptionsCommand : SynchronousCommand
         }
     }
 
-    public ApplyMapOptionsCommand(WorkflowPanelTask task, MapOptionsWorkflow wkfl): base (task)
+    public ApplyMapOptionsCommand(WorkflowPanelTask task, MapOptionsWorkflow workflow): base (task)
     {
-        this.m_workflow = wkfl;
+        this.m_workflow = workflow;
     }
 
     protected override bool OnExecute()
@@ -192,7 +192,7 @@ internal class ApplyMapOptionsCommand : SynchronousCommand
 internal class CrossSectionCommand : CoverageMapCommand
 {
     private readonly MapOptionsWorkflow m_workflow;
-    private bool m_isSuccessful;
+    private bool m_isCoverageMapNeeded;
     
     public override bool IsCancelEnabled
     {
@@ -205,22 +205,22 @@ internal class CrossSectionCommand : CoverageMapCommand
     public CrossSectionCommand(WorkflowPanelTask task, MapOptionsWorkflow workflow) : base(task)
     {
         this.m_workflow = workflow;
-        m_isSuccessful = false;
+        m_isCoverageMapNeeded = false;
     }
 
     protected override bool InitializeAndCheckIsFinal()
     {
-        this.m_isSuccessful = false;
+        this.m_isCoverageMapNeeded = false;
 
         if (this.m_workflow.PreviousGridSize != MeasurementSettingBaseArgs.GridSize.DoubleValue ||
             this.m_workflow.PreviousShowGrid != MapOptionArgs.ShowGrid.BoolValue ||
             this.m_workflow.PreviousShowCutFillGrid != MapOptionArgs.ShowCutFillGrid.BoolValue ||
             this.m_workflow.PreviousShowSurfaceGrid != MapOptionArgs.ShowCutFillSurfaceGrid.BoolValue)
         {
-            this.m_isSuccessful = MapOptionArgs.ShowGrid.BoolValue;
+            this.m_isCoverageMapNeeded = MapOptionArgs.ShowGrid.BoolValue;
         }
         
-        if (!this.m_isSuccessful)
+        if (!this.m_isCoverageMapNeeded)
         {
             return true;
         }
@@ -252,21 +252,21 @@ internal class CrossSectionCommand : CoverageMapCommand
             }
             if (GlobalData.ReferenceAlignment != null)
             {
-                IGCAlignment gcAlignment2 = GlobalData.ReferenceAlignment.OffsetPolyline;
-                if (gcAlignment2 == null)
+                IGCAlignment referenceAlignment = GlobalData.ReferenceAlignment.OffsetPolyline;
+                if (referenceAlignment == null)
                 {
-                    gcAlignment2 = GlobalData.ReferenceAlignment;
+                    referenceAlignment = GlobalData.ReferenceAlignment;
                 }
-                gcAlignment2.ShouldShowRoadXSections = MapOptionArgs.ShowCrossSectionLine.BoolValue;
-                if (MapOptionArgs.ShowCrossSectionLine.BoolValue && gcAlignment2.IsXSectionDefined)
+                referenceAlignment.ShouldShowRoadXSections = MapOptionArgs.ShowCrossSectionLine.BoolValue;
+                if (MapOptionArgs.ShowCrossSectionLine.BoolValue && referenceAlignment.IsXSectionDefined)
                 {
                     base.UpdateWaitMessageBox(SCS900Strings.Wait_GeneratingXSectionLines);
-                    gcAlignmentBasedMap.SetAlignmentCrossSectionLines(MapBasePanelWorkflow.GCReferenceAlignmentID, gcAlignment2.GetXSectionLines());
+                    gcAlignmentBasedMap.SetAlignmentCrossSectionLines(MapBasePanelWorkflow.GCReferenceAlignmentID, referenceAlignment.GetXSectionLines());
                 }
             }
         }
 
-        if (this.m_isSuccessful)
+        if (this.m_isCoverageMapNeeded)
         {
             return base.OnExecute();
         }
@@ -276,7 +276,7 @@ internal class CrossSectionCommand : CoverageMapCommand
 
     protected override bool OnFinish()
     {
-        if (this.m_isSuccessful)
+        if (this.m_isCoverageMapNeeded)
         {
             return base.OnFinish();
         }
