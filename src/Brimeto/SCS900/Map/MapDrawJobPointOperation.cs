@@ -73,8 +73,8 @@ namespace Brimeto.SCS900.Map
 
         public static bool IsStakeoutPointInTolerance(NLLocation designLoc, NLLocation stakeoutPt, out double dHorzError, out double dVertError)
         {
-            dHorzError = -9.99e+27;
-            dVertError = -9.99e+27;
+            dHorzError = NLConstants.MissingValue;
+            dVertError = NLConstants.MissingValue;
             if (designLoc.IsValid() == false || stakeoutPt.IsValid() == false)
             {
                 return false;
@@ -124,19 +124,19 @@ namespace Brimeto.SCS900.Map
             {
                 if (MapOptionArgs.ShowStakeoutFlags.BoolValue == true)
                 {
-                    foreach (IGCPoint p4 in points)
+                    foreach (IGCPoint stakeoutPoint in points)
                     {
-                        JOB_POINT_RECORD_TYPE jobRetType2 = null;
-                        Object rec = p4[PointAttributes.RecordType];
+                        JOB_POINT_RECORD_TYPE stakeoutRecType = null;
+                        Object rec = stakeoutPoint[PointAttributes.RecordType];
                         if (rec != null)
                         {
-                            jobRetType2 = (JOB_POINT_RECORD_TYPE)rec;
+                            stakeoutRecType = (JOB_POINT_RECORD_TYPE)rec;
                         }
-                        if (jobRetType2 != null)
+                        if (stakeoutRecType != null)
                         {
-                            if (jobRetType2.ePointRecType == jobPointRecType.JD_PT_REF || jobRetType2.ePointRecType == jobPointRecType.JD_PT_REF_54)
+                            if (stakeoutRecType.ePointRecType == jobPointRecType.JD_PT_REF || stakeoutRecType.ePointRecType == jobPointRecType.JD_PT_REF_54)
                             {
-                                if (jobRetType2.ePointRecSubType == jobPointSubType.JD_PT_STAKE_FLAG)
+                                if (stakeoutRecType.ePointRecSubType == jobPointSubType.JD_PT_STAKE_FLAG)
                                 {
                                     icon = MainMapClass.theGUISettings.GetJobPointIcon(jobPointRecType.JD_PT_REF, jobDataGroup.JD_DG_STAKE_FLAG);
                                     continue;
@@ -147,11 +147,11 @@ namespace Brimeto.SCS900.Map
                         stakeoutFlagShown = true;
                         if (StakeoutSettingArgs.HorizontalTolerance.IsValid)
                         {
-                            double deltaX, deltaY;
+                            double horzError, vertError;
                             bool isInTolerance = MapDrawJobPointOperation.IsStakeoutPointInTolerance(
                                     gcPoint.Location,
                                     MainMapClass.theShapeObjectDB.GetLastStakeoutPointForDesignPoint(gcPoint).Location,
-                                    out deltaX, out deltaY);
+                                    out horzError, out vertError);
                             if (isInTolerance)
                             {
                                 icon = MainMapClass.theGUISettings.GetStakeoutInToleranceFlag();
@@ -318,30 +318,30 @@ namespace Brimeto.SCS900.Map
             }
             if (bShowAllText == false && MapOptionArgs.ShowPointCF.BoolValue == true)
             {
-                double z1 = gcPoint.Location.z;
-                double dz2 = -9.99e+27;
-                if (MainMapClass.theShapeObjectDB.GetDesignElevation(gcPoint, ref dz2) == false)
+                double elevation = gcPoint.Location.z;
+                double designElevation = NLConstants.MissingValue;
+                if (MainMapClass.theShapeObjectDB.GetDesignElevation(gcPoint, ref designElevation) == false)
                 {
                     if (MainMapClass.theShapeObjectDB.GetSecondDesignSurface().IsLoaded())
                     {
-                        if (MainMapClass.theShapeObjectDB.GetSecondDesignSurface().GetGradeFromSurface(gcPoint.Location, (SurfaceOffsetType)MeasurementSettingWorkflowArgs.SecondSurfaceOffsetType.IntValue, MeasurementSettingWorkflowArgs.SecondSurfaceOffset.DoubleValue, ref dz2))
+                        if (MainMapClass.theShapeObjectDB.GetSecondDesignSurface().GetGradeFromSurface(gcPoint.Location, (SurfaceOffsetType)MeasurementSettingWorkflowArgs.SecondSurfaceOffsetType.IntValue, MeasurementSettingWorkflowArgs.SecondSurfaceOffset.DoubleValue, ref designElevation))
                         {
-                            MainMapClass.theShapeObjectDB.SetDesignElevation(gcPoint, dz2);
+                            MainMapClass.theShapeObjectDB.SetDesignElevation(gcPoint, designElevation);
                         }
                     }
                     else
                     {
                         if (MainMapClass.theShapeObjectDB.GetDesignSurface().IsLoaded())
                         {
-                            if (MainMapClass.theShapeObjectDB.GetDesignSurface().GetGradeFromSurface(gcPoint.Location, ref dz2))
+                            if (MainMapClass.theShapeObjectDB.GetDesignSurface().GetGradeFromSurface(gcPoint.Location, ref designElevation))
                             {
-                                MainMapClass.theShapeObjectDB.SetDesignElevation(gcPoint, dz2);
+                                MainMapClass.theShapeObjectDB.SetDesignElevation(gcPoint, designElevation);
                             }
                         }
                     }
                 }
-                double cutFill = NLMath.ComputeCutFill(dz2, z1);
-                string txt = (cutFill != -9.99e+27 && cutFill >= 0) ? (string.Format(MainMapClass.theMaps.CUT_FORMAT, Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.DFT_NON_LOC_UNIT).ToString(cutFill, false, false, MapOptionArgs.CutFillPrecision.IntValue + 1))) :
+                double cutFill = NLMath.ComputeCutFill(designElevation, elevation);
+                string txt = (cutFill != NLConstants.MissingValue && cutFill >= 0) ? (string.Format(MainMapClass.theMaps.CUT_FORMAT, Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.DFT_NON_LOC_UNIT).ToString(cutFill, false, false, MapOptionArgs.CutFillPrecision.IntValue + 1))) :
                     (string.Format(MainMapClass.theMaps.FILL_FORMAT, Formatters.Instance.GetDoubleFormatter(DoubleFormatTypes.DFT_NON_LOC_UNIT).ToString(cutFill, false, false, MapOptionArgs.CutFillPrecision.IntValue + 1)));
                 g.DrawString(txt, font, brShadow, p.X + 8, ypos, fmt);
                 ypos += yInc;
