@@ -81,12 +81,12 @@ namespace Brimeto.SCS900.Map
                 {
                     IGCSegment seg = gcLine.GetSegment(i);
 
-                    object mdg2 = seg.Point2[Framework.Data.PointAttributes.Curve];
-                    object mdg1 = seg.Point1[Framework.Data.PointAttributes.Curve];
+                    object curve2 = seg.Point2[Framework.Data.PointAttributes.Curve];
+                    object curve1 = seg.Point1[Framework.Data.PointAttributes.Curve];
 
                     Boolean bCustomPen = false;
 
-                    if ((mdg1 != null && (bool)mdg1) || (mdg2 != null && (bool)mdg2))
+                    if ((curve1 != null && (bool)curve1) || (curve2 != null && (bool)curve2))
                     {
                         bCustomPen = true;
 
@@ -110,13 +110,13 @@ namespace Brimeto.SCS900.Map
                             else if (bUseSegmentColor)
                             {
                                 iSegmentDrawn++;
-                                Pen mrp = (seg.SegmentColor == pen.Color) ? new Pen(pen.Color, pen.Width) : new Pen(seg.SegmentColor, pen.Width);
+                                Pen segmentPen = (seg.SegmentColor == pen.Color) ? new Pen(pen.Color, pen.Width) : new Pen(seg.SegmentColor, pen.Width);
 
-                                g.DrawLine(mrp, p1.X, p1.Y, p2.X, p2.Y);
+                                g.DrawLine(segmentPen, p1.X, p1.Y, p2.X, p2.Y);
 
-                                if (null != mrp)
+                                if (null != segmentPen)
                                 {
-                                    mrp.Dispose();
+                                    segmentPen.Dispose();
                                 }
                             }
                             else
@@ -164,10 +164,10 @@ namespace Brimeto.SCS900.Map
                             ArcClipper ac = new ArcClipper();
                             ac.ClipArcToBox(extRectView, arcSeg.RadiusPoint, r, a1, a2, arcSeg.Left ? ArcDirection.Clockwise : ArcDirection.CounterClockwise);
 
-                            foreach (ArcClipSolution seg1 in ac.GetSolutions())
+                            foreach (ArcClipSolution clipSolution in ac.GetSolutions())
                             {
                                 VCOORD vc = default(VCOORD);
-                                List<VCOORD> lpl = new List<VCOORD>();
+                                List<VCOORD> arcPoints = new List<VCOORD>();
 
                                 vc.x = arcSeg.RadiusPoint.x;
                                 vc.y = arcSeg.RadiusPoint.y;
@@ -175,20 +175,20 @@ namespace Brimeto.SCS900.Map
 
                                 VCOORD orig = vc;
 
-                                NLMath.ConvertArcToPLine(orig, r, seg1.StartAngle, seg1.EndAngle, arcSeg.Left ? ArcDirection.Clockwise : ArcDirection.CounterClockwise, dInc, lpl);
+                                NLMath.ConvertArcToPLine(orig, r, clipSolution.StartAngle, clipSolution.EndAngle, arcSeg.Left ? ArcDirection.Clockwise : ArcDirection.CounterClockwise, dInc, arcPoints);
 
-                                if (lpl.Count() >= 2)
+                                if (arcPoints.Count() >= 2)
                                 {
-                                    Point[] results = new Point[lpl.Count()];
+                                    Point[] devicePoints = new Point[arcPoints.Count()];
 
                                     int j = 0;
-                                    foreach (VCOORD lp in lpl)
+                                    foreach (VCOORD lp in arcPoints)
                                     {
-                                        Point results2;
-                                        transformer.WorldToDevice(new NLLocation(lp.x, lp.y, lp.z), out results2);
-                                        results[j++] = results2;
+                                        Point devicePoint;
+                                        transformer.WorldToDevice(new NLLocation(lp.x, lp.y, lp.z), out devicePoint);
+                                        devicePoints[j++] = devicePoint;
                                     }
-                                    g.DrawLines(bCustomPen ? pTempPen : pen, results);
+                                    g.DrawLines(bCustomPen ? pTempPen : pen, devicePoints);
                                 }
                             }
                         }
