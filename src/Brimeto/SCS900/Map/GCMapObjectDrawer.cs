@@ -30,7 +30,7 @@ namespace Brimeto.SCS900.Map
         }
         else if (mapPoint.Bitmap != null)
         {
-          this._g.DrawImage((Image) mapPoint.Bitmap, deviceCoordinate.X - ((Image) mapPoint.Bitmap).Width / 2, deviceCoordinate.Y - ((Image) mapPoint.Bitmap).Height / 2);
+          this._g.DrawImage(mapPoint.Bitmap, deviceCoordinate.X - mapPoint.Bitmap.Width / 2, deviceCoordinate.Y - mapPoint.Bitmap.Height / 2);
         }
         else
         {
@@ -72,7 +72,7 @@ namespace Brimeto.SCS900.Map
         if (string.IsNullOrEmpty(mapPoint.Name)) return;
         // Labels sit up and to the right of the point, farther away (10 instead of 5) when
         // selected to clear the selection ring.
-        float num1 = (float) (!mapPoint.SelectFlag ? 5 : 10);
+        float labelOffset = (float) (!mapPoint.SelectFlag ? 5 : 10);
         System.Drawing.Font font = MainMapClass.theGUISettings.GetMapFont() ?? (!mapPoint.SelectFlag ? GCMapObjectDrawer.TextFont : GCMapObjectDrawer.SelectedTextFont);
         Brush brush;
         brush = (mapPoint.SelectFlag ? new SolidBrush(mapPoint.Color) : new SolidBrush(Color.Black));
@@ -82,7 +82,7 @@ namespace Brimeto.SCS900.Map
         System.Threading.Monitor.Enter(syncObject = font);
         try
         {
-          this._g.DrawString(mapPoint.Name, font, brush, deviceCoordinate.X + num1, deviceCoordinate.Y - num1, GCMapObjectDrawer.TextFormat);
+          this._g.DrawString(mapPoint.Name, font, brush, deviceCoordinate.X + labelOffset, deviceCoordinate.Y - labelOffset, GCMapObjectDrawer.TextFormat);
         }
         finally
         {
@@ -100,12 +100,12 @@ namespace Brimeto.SCS900.Map
         if (mapPolyLine.SelectFlag || mapPolyLine.LineWidth > 0 || (mapPolyLine.Color != this.CurrentPen.Color && mapPolyLine.Color != Color.Empty))
         {
           float lineWidth = mapPolyLine.SelectFlag ? 3f : (float) mapPolyLine.LineWidth;
-          Color black = this.CurrentPen.Color;
+          Color penColor = this.CurrentPen.Color;
           if (mapPolyLine.Color != Color.Empty)
           {
-            black = mapPolyLine.Color;
+            penColor = mapPolyLine.Color;
           }
-          this.SelectPen(black, lineWidth);
+          this.SelectPen(penColor, lineWidth);
         }
         List<Point> result = new List<Point>();
         foreach (IMapSegment segment in mapPolyLine.GetSegments())
@@ -183,13 +183,13 @@ namespace Brimeto.SCS900.Map
         if (mapArc.SelectFlag || mapArc.LineWidth > 0 || (mapArc.Color != this.CurrentPen.Color && mapArc.Color != Color.Empty) || mapArc.DrawWithDash)
         {
           float width = mapArc.SelectFlag ? 3f : (float) mapArc.LineWidth;
-          Color black = mapArc.Color;
+          Color penColor = mapArc.Color;
           if (mapArc.Color == Color.Empty)
-            black = this.CurrentPen.Color;
+            penColor = this.CurrentPen.Color;
           if (mapArc.DrawWithDash)
-            this.SelectPen(black, width, DashStyle.Dash);
+            this.SelectPen(penColor, width, DashStyle.Dash);
           else
-            this.SelectPen(black, width);
+            this.SelectPen(penColor, width);
         }
         this.DrawArc(((IMapSegment) mapArc).Location1, ((IMapSegment) mapArc).Location2, mapArc.RadiusLocation, mapArc.Left);
         this.CurrentPen = currentPen;
@@ -205,10 +205,10 @@ namespace Brimeto.SCS900.Map
         if (mapLine.SelectFlag || mapLine.LineWidth > 0 || (mapLine.Color != this.CurrentPen.Color && mapLine.Color != Color.Empty) || mapLine.DashStyle != this.CurrentPen.DashStyle)
         {
           float lineWidth = mapLine.SelectFlag ? 3f : (float) mapLine.LineWidth;
-          Color black = this.CurrentPen.Color;
+          Color penColor = this.CurrentPen.Color;
           if (mapLine.Color != Color.Empty)
-            black = mapLine.Color;
-          this.SelectPen(black, lineWidth, mapLine.DashStyle);
+            penColor = mapLine.Color;
+          this.SelectPen(penColor, lineWidth, mapLine.DashStyle);
         }
         Point[] points = new Point[2];
         points[0].X = pt0.X;
@@ -269,10 +269,10 @@ namespace Brimeto.SCS900.Map
         if (mapInfiniteLine.SelectFlag || mapInfiniteLine.LineWidth > 0 || (mapInfiniteLine.Color != this.CurrentPen.Color && mapInfiniteLine.Color != Color.Empty))
         {
           float width = mapInfiniteLine.SelectFlag ? 3f : (float) mapInfiniteLine.LineWidth;
-          Color black = this.CurrentPen.Color;
+          Color penColor = this.CurrentPen.Color;
           if (mapInfiniteLine.Color != Color.Empty)
-            black = mapInfiniteLine.Color;
-          this.SelectPen(black, width);
+            penColor = mapInfiniteLine.Color;
+          this.SelectPen(penColor, width);
         }
         Point[] points = new Point[2];
         points[0] = deviceCoordinate1;
@@ -295,10 +295,10 @@ namespace Brimeto.SCS900.Map
         if (mapLineText.SelectFlag || mapLineText.LineWidth > 0 || (mapLineText.Color != this.CurrentPen.Color && mapLineText.Color != Color.Empty))
         {
           float lineWidth = mapLineText.SelectFlag ? 3f : (float) mapLineText.LineWidth;
-          Color black = this.CurrentPen.Color;
+          Color penColor = this.CurrentPen.Color;
           if (mapLineText.Color != Color.Empty)
-            black = mapLineText.Color;
-          this.SelectPen(black, lineWidth);
+            penColor = mapLineText.Color;
+          this.SelectPen(penColor, lineWidth);
         }
         Point[] points = new Point[2];
         points[0].X = pt0.X;
