@@ -167,12 +167,12 @@ namespace Brimeto.SCS900.Map
         {
 
             bool needExit = true;
-            int m_iElapsedTime = -1;
+            int elapsedTime = -1;
             if (_UpdateScreenAfterAllDone)
             {
               // TickCount wraps after about 24.9 days, so a negative difference is treated below
               // as a long delay.
-              m_iElapsedTime = Environment.TickCount - _LastUpdateStartTime;
+              elapsedTime = Environment.TickCount - _LastUpdateStartTime;
             }
 
             bool noShortTask = true;
@@ -201,7 +201,7 @@ namespace Brimeto.SCS900.Map
                 // Deferred mode is abandoned after 500 ms since start, on tick wraparound, when no
                 // short uninterruptable task is pending, or when the buffer was last redrawn over
                 // 500 ms ago.
-                if (m_iElapsedTime > 500 || m_iElapsedTime < 0 || noShortTask)
+                if (elapsedTime > 500 || elapsedTime < 0 || noShortTask)
                 {	//if it's been long time it should redraw
                     _UpdateScreenAfterAllDone = false;
                 }
