@@ -88,7 +88,7 @@ namespace Brimeto.SCS900.Map
 			
 			// Drawing is stopped before CreateBitmap replaces the buffer the layers draw into.
 			Cancel();
-			((Brimeto.SCS900.BlueBerryTask.BlueBerryTask)_mapDrawTask).Cancel();
+			_mapDrawTask.Cancel();
 			
 			this._control = mapControl;
 			this._windowSize = new Rectangle(0, 0, width, height);
@@ -166,7 +166,7 @@ namespace Brimeto.SCS900.Map
 			foreach(IBlueBerryTask task in GetTasks())
 			{
 				IMapDrawTask mapTask = task as IMapDrawTask;
-				((IBlueBerryTaskWithCancelRequest)mapTask).WaitForCancelToFinish();
+				mapTask.WaitForCancelToFinish();
 				mapTask.SetWindowControl(_control, _windowSize.Width, _windowSize.Height, _iBufferX, _iBufferY);
 				// The delegate is not run here. It is handed to the task manager, which starts all
 				// the layers together.
@@ -223,7 +223,7 @@ namespace Brimeto.SCS900.Map
 			foreach(IBlueBerryTask task in GetTasks())
 			{
 				IMapDrawTask mapTask = task as IMapDrawTask;
-				((IBlueBerryTaskWithCancelRequest)mapTask).WaitForCancelToFinish();
+				mapTask.WaitForCancelToFinish();
 				mapTask.SetWindowControl(_control, _windowSize.Width, _windowSize.Height, _iBufferX, _iBufferY);
 				drawAllTasks += () => mapTask.StartDraw(_transformer, _mapDrawTask);
 			}
@@ -239,7 +239,7 @@ namespace Brimeto.SCS900.Map
 		public override void Cancel()
 		{
 			base.Cancel();
-			((Brimeto.SCS900.BlueBerryTask.BlueBerryTask)_mapDrawTask).Cancel();
+			_mapDrawTask.Cancel();
 		}
 		
 		/// <summary>
