@@ -70,13 +70,9 @@ namespace Brimeto.SCS900.Map
         {
             base.OnStopped();
 
-            GCMapGraphicDrawer drawer = this._commandTask.GraphicDrawer;
-            GCMapTapHoldCircleDrawOperations lastDrawOperator = this._drawOperator;
-            drawer.RemoveDrawingOperations(lastDrawOperator);
-            GCMapDrawCommandTask commandTask = this._commandTask;
-            commandTask.ResetRefreshInterval();
-            IGCMapTransformer transformer = this._commandTask._transformer;
-            if (null != transformer)
+            this._commandTask.GraphicDrawer.RemoveDrawingOperations(this._drawOperator);
+            this._commandTask.ResetRefreshInterval();
+            if (null != this._commandTask._transformer)
             {
                 // The maximum radius is used so that the largest circle ever drawn is erased,
                 // whatever size it had reached.
