@@ -115,9 +115,9 @@ namespace Brimeto.SCS900.Map
         /// Only the Dispose() path releases the inner task and the buffer; the finalizer path
         /// releases nothing. Nulling the fields makes a second Dispose call do nothing.
         /// </summary>
-        protected virtual void Dispose(bool isDisposable)
+        protected virtual void Dispose(bool disposing)
         {
-            if (isDisposable)
+            if (disposing)
             {
                 if (_databaseDrawTask != null)
                 {
@@ -334,10 +334,10 @@ namespace Brimeto.SCS900.Map
         /// Records whether a cancel request actually reached the inner task. It is cleared first,
         /// so a disabled task or a missing inner task never waits in WaitForCancelToFinish.
         /// </summary>
-        private bool m_bCancelled = false;
+        private bool m_bCancelRequested = false;
         public void StartCancelRequest()
         {
-            m_bCancelled = false;
+            m_bCancelRequested = false;
 
             if (IsDisabled())
                 return;
@@ -346,17 +346,17 @@ namespace Brimeto.SCS900.Map
             {
                 _databaseDrawTask.StartCancelRequest();
 
-                m_bCancelled = true;
+                m_bCancelRequested = true;
             }
         }
         public void WaitForCancelToFinish()
         {
             // Waits only once per request, because the flag is cleared after the wait.
-            if (m_bCancelled)
+            if (m_bCancelRequested)
             {
                 _databaseDrawTask.WaitForCancelToFinish();
 
-                m_bCancelled = false;
+                m_bCancelRequested = false;
             }
         }
 
