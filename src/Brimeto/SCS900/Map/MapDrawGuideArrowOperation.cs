@@ -89,38 +89,38 @@ namespace Brimeto.SCS900.Map
         /// makes currentAngle smaller. Example: current 0.2, target 6.0 gives a difference of 5.8,
         /// which is more than PI, so the turn is about 0.483 to the left.
         /// </summary>
-        private void getQuad(double currentAngle, double targetAngle, out double retAngle, out bool isLeft)
+        private void getShorterTurn(double currentAngle, double targetAngle, out double retAngle, out bool isLeft)
         {
             isLeft = false;
             // When the two angles are equal this takes the else branch, giving 0 with isLeft true,
             // so the arrow points left.
             if (targetAngle > currentAngle)
             {
-                double temp = targetAngle - currentAngle;
-                if (temp < Math.PI)
+                double difference = targetAngle - currentAngle;
+                if (difference < Math.PI)
                 {
-                    retAngle = temp;
+                    retAngle = difference;
                     return;
                 }
                 else
                 {
-                    retAngle = Math.PI * 2.0 - temp;
+                    retAngle = Math.PI * 2.0 - difference;
                     isLeft = true;
                     return;
                 }
             }
             else
             {
-                double temp = currentAngle - targetAngle;
-                if (temp < Math.PI)
+                double difference = currentAngle - targetAngle;
+                if (difference < Math.PI)
                 {
-                    retAngle = temp;
+                    retAngle = difference;
                     isLeft = true;
                     return;
                 }
                 else
                 {
-                    retAngle = Math.PI * 2.0 - temp;
+                    retAngle = Math.PI * 2.0 - difference;
                     return;
                 }
             }
@@ -209,7 +209,7 @@ namespace Brimeto.SCS900.Map
 
             bool isLeft;
             double angle;
-            getQuad(currHA, targetHA, out angle, out isLeft);
+            getShorterTurn(currHA, targetHA, out angle, out isLeft);
             // The template arrow points left, toward negative X. Mirroring it points the arrow
             // right.
             if (!isLeft)
@@ -240,7 +240,7 @@ namespace Brimeto.SCS900.Map
             pen.Dispose();
 
             // Only the size of the angle is labelled. The arrow shape shows the direction.
-            NLSmartString tmp = Brimeto.SCS900.Framework.Converter.Formatters.Instance.GetDoubleFormatter(Brimeto.SCS900.Framework.Converter.DoubleFormatTypes.FullDegree180).ToString(Math.Abs(angle), false, true);
+            NLSmartString angleText = Brimeto.SCS900.Framework.Converter.Formatters.Instance.GetDoubleFormatter(Brimeto.SCS900.Framework.Converter.DoubleFormatTypes.FullDegree180).ToString(Math.Abs(angle), false, true);
 
             using (Brush brush = new SolidBrush(Color.Black))
             {
@@ -253,7 +253,7 @@ namespace Brimeto.SCS900.Map
                     // arrow body.
                     strFmt.LineAlignment = StringAlignment.Far;
                     strFmt.Alignment = StringAlignment.Center;
-                    drawer.GetDrawingSurface().DrawString(tmp.ToString(), font, brush, (float)(ptX + 1d * scaleX), (float)(ptY - 5d * scaleY), strFmt);
+                    drawer.GetDrawingSurface().DrawString(angleText.ToString(), font, brush, (float)(ptX + 1d * scaleX), (float)(ptY - 5d * scaleY), strFmt);
                 }
             }
         }
