@@ -117,12 +117,12 @@ namespace Brimeto.SCS900.Map
 		{
 			string scs300_quickalign_layer_name = "SCS300_QUICKALIGN_LAYER";
 			bool force_new_alignment_visible;
-			object tmp;
+			object forceVisibleArg;
 			Framework.Map.IGCAlignmentBasedMap mapView = Args.GetData(WorkflowData.MAP_SELECTED) as Framework.Map.IGCAlignmentBasedMap;
 			string scs300_quickalign_layer = Args.GetData(WorkflowData.QUICKALIGN_LAYER) as string;
-			tmp = Args.GetData(WorkflowData.MAP_FORCE_NEW_ALIGNMENT_LAYER_VISIBLE);
-			if (tmp != null)
-				force_new_alignment_visible = (bool)tmp;
+			forceVisibleArg = Args.GetData(WorkflowData.MAP_FORCE_NEW_ALIGNMENT_LAYER_VISIBLE);
+			if (forceVisibleArg != null)
+				force_new_alignment_visible = (bool)forceVisibleArg;
 			else
 				force_new_alignment_visible = true;
 
