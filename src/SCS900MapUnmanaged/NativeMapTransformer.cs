@@ -8,7 +8,7 @@ namespace SCS900MapUnmanaged
     /// </summary>
     public class NativeMapTransformer : IDisposable
     {
-        private IntPtr uc;
+        private IntPtr swigCPtr;
         protected bool swigCMemOwn;
 
         /// <summary>
@@ -24,16 +24,16 @@ namespace SCS900MapUnmanaged
         {
             // A zero pointer means there is nothing to free, so repeated Dispose calls or the
             // finalizer running after Dispose do no harm.
-            if (this.uc != IntPtr.Zero)
+            if (this.swigCPtr != IntPtr.Zero)
             {
                 if (this.swigCMemOwn)
                 {
                     // The flag is cleared before the delete so a second Dispose cannot free the
                     // same native object twice.
                     this.swigCMemOwn = false;
-                    NativeBridge.delete_NativeMapTransformer(this.uc);
+                    NativeBridge.delete_NativeMapTransformer(this.swigCPtr);
                 }
-                this.uc = IntPtr.Zero;
+                this.swigCPtr = IntPtr.Zero;
             }
             // Once the native side is released or left to another owner, the finalizer has nothing
             // more to do.
@@ -58,7 +58,7 @@ namespace SCS900MapUnmanaged
         {
             // A null wrapper maps to a zero pointer, so the native side gets a null argument
             // instead of a managed exception being thrown.
-            return (obj == null) ? IntPtr.Zero : obj.uc;
+            return (obj == null) ? IntPtr.Zero : obj.swigCPtr;
         }
 
         public NativeMapTransformer() : this(NativeBridge.new_NativeMapTransformer__SWIG_0(), true)
@@ -80,12 +80,12 @@ namespace SCS900MapUnmanaged
         public NativeMapTransformer(IntPtr cPtr, bool cMemoryOwn)
         {
             this.swigCMemOwn = cMemoryOwn;
-            this.uc = cPtr;
+            this.swigCPtr = cPtr;
         }
 
         public void ResetView(NativeRect deviceRect, double dMinX, double dMaxX, double dMinY, double dMaxY)
         {
-            NativeBridge.NativeMapTransformer_ResetView(this.uc, NativeRect.getCPtr(deviceRect), dMinX, dMaxX, dMinY, dMaxY);
+            NativeBridge.NativeMapTransformer_ResetView(this.swigCPtr, NativeRect.getCPtr(deviceRect), dMinX, dMaxX, dMinY, dMaxY);
         }
 
         /// <summary>
@@ -94,27 +94,27 @@ namespace SCS900MapUnmanaged
         /// </summary>
         public bool WorldToDeviceLineX(double dLoc1X, double dLoc1Y, double dLoc2X, double dLoc2Y, out int iX1, out int iY1, out int iX2, out int iY2, bool bClip)
         {
-            return NativeBridge.NativeMapTransformer_WorldToDeviceLineX__SWIG_0(this.uc, dLoc1X, dLoc1Y, dLoc2X, dLoc2Y, out iX1, out iY1, out iX2, out iY2, bClip);
+            return NativeBridge.NativeMapTransformer_WorldToDeviceLineX__SWIG_0(this.swigCPtr, dLoc1X, dLoc1Y, dLoc2X, dLoc2Y, out iX1, out iY1, out iX2, out iY2, bClip);
         }
 
         public bool WorldToDeviceLineX(NativeLocation loc1, NativeLocation loc2, out int iX1, out int iY1, out int iX2, out int iY2, bool bClip)
         {
-            return NativeBridge.NativeMapTransformer_WorldToDeviceLineX__SWIG_1(this.uc, NativeLocation.getCPtr(loc1), NativeLocation.getCPtr(loc2), out iX1, out iY1, out iX2, out iY2, bClip);
+            return NativeBridge.NativeMapTransformer_WorldToDeviceLineX__SWIG_1(this.swigCPtr, NativeLocation.getCPtr(loc1), NativeLocation.getCPtr(loc2), out iX1, out iY1, out iX2, out iY2, bClip);
         }
 
         public void MirrorX(bool bMirror)
         {
-            NativeBridge.NativeMapTransformer_MirrorX(this.uc, bMirror);
+            NativeBridge.NativeMapTransformer_MirrorX(this.swigCPtr, bMirror);
         }
 
         public void MirrorY(bool bMirror)
         {
-            NativeBridge.NativeMapTransformer_MirrorY(this.uc, bMirror);
+            NativeBridge.NativeMapTransformer_MirrorY(this.swigCPtr, bMirror);
         }
 
         public void GetAdjustedDeviceRect(NativeRect deviceRect)
         {
-            NativeBridge.NativeMapTransformer_GetAdjustedDeviceRect(this.uc, NativeRect.getCPtr(deviceRect));
+            NativeBridge.NativeMapTransformer_GetAdjustedDeviceRect(this.swigCPtr, NativeRect.getCPtr(deviceRect));
         }
 
         /// <summary>
@@ -122,42 +122,42 @@ namespace SCS900MapUnmanaged
         /// </summary>
         public bool IsInView(NativeLocation loc, double dCushionRatio)
         {
-            return NativeBridge.NativeMapTransformer_IsInView__SWIG_0(this.uc, NativeLocation.getCPtr(loc), dCushionRatio);
+            return NativeBridge.NativeMapTransformer_IsInView__SWIG_0(this.swigCPtr, NativeLocation.getCPtr(loc), dCushionRatio);
         }
 
         public bool IsInView(NativeExtents box)
         {
-            return NativeBridge.NativeMapTransformer_IsInView__SWIG_1(this.uc, NativeExtents.getCPtr(box));
+            return NativeBridge.NativeMapTransformer_IsInView__SWIG_1(this.swigCPtr, NativeExtents.getCPtr(box));
         }
 
         public bool IsInViewClipRect(NativeLocation loc, double dCushionRatio)
         {
-            return NativeBridge.NativeMapTransformer_IsInViewClipRect(this.uc, NativeLocation.getCPtr(loc), dCushionRatio);
+            return NativeBridge.NativeMapTransformer_IsInViewClipRect(this.swigCPtr, NativeLocation.getCPtr(loc), dCushionRatio);
         }
 
         public bool WorldIsInView(NativeLocation loc)
         {
-            return NativeBridge.NativeMapTransformer_WorldIsInView(this.uc, NativeLocation.getCPtr(loc));
+            return NativeBridge.NativeMapTransformer_WorldIsInView(this.swigCPtr, NativeLocation.getCPtr(loc));
         }
 
         public void DeviceToView(int iX, int iY, out double dX, out double dY)
         {
-            NativeBridge.NativeMapTransformer_DeviceToView__SWIG_0(this.uc, iX, iY, out dX, out dY);
+            NativeBridge.NativeMapTransformer_DeviceToView__SWIG_0(this.swigCPtr, iX, iY, out dX, out dY);
         }
 
         public void DeviceToView(NativePoint point, out double dX, out double dY)
         {
-            NativeBridge.NativeMapTransformer_DeviceToView__SWIG_1(this.uc, NativePoint.getCPtr(point), out dX, out dY);
+            NativeBridge.NativeMapTransformer_DeviceToView__SWIG_1(this.swigCPtr, NativePoint.getCPtr(point), out dX, out dY);
         }
 
         public void DeviceToView(NativeLocation point, out double dX, out double dY)
         {
-            NativeBridge.NativeMapTransformer_DeviceToView__SWIG_2(this.uc, NativeLocation.getCPtr(point), out dX, out dY);
+            NativeBridge.NativeMapTransformer_DeviceToView__SWIG_2(this.swigCPtr, NativeLocation.getCPtr(point), out dX, out dY);
         }
 
         public void ViewToDevice(NativeLocation point, out int iX, out int iY)
         {
-            NativeBridge.NativeMapTransformer_ViewToDevice__SWIG_0(this.uc, NativeLocation.getCPtr(point), out iX, out iY);
+            NativeBridge.NativeMapTransformer_ViewToDevice__SWIG_0(this.swigCPtr, NativeLocation.getCPtr(point), out iX, out iY);
         }
 
         /// <summary>
@@ -165,17 +165,17 @@ namespace SCS900MapUnmanaged
         /// </summary>
         public NativePoint ViewToDevice(NativeLocation point)
         {
-            return new NativePoint(NativeBridge.NativeMapTransformer_ViewToDevice__SWIG_1(this.uc, NativeLocation.getCPtr(point)), true);
+            return new NativePoint(NativeBridge.NativeMapTransformer_ViewToDevice__SWIG_1(this.swigCPtr, NativeLocation.getCPtr(point)), true);
         }
 
         public void ViewToDevice(double dX, double dY, out int iX, out int iY)
         {
-            NativeBridge.NativeMapTransformer_ViewToDevice__SWIG_2(this.uc, dX, dY, out iX, out iY);
+            NativeBridge.NativeMapTransformer_ViewToDevice__SWIG_2(this.swigCPtr, dX, dY, out iX, out iY);
         }
 
         public NativePoint ViewToDevice(double dX, double dY)
         {
-            return new NativePoint(NativeBridge.NativeMapTransformer_ViewToDevice__SWIG_3(this.uc, dX, dY), true);
+            return new NativePoint(NativeBridge.NativeMapTransformer_ViewToDevice__SWIG_3(this.swigCPtr, dX, dY), true);
         }
 
         /// <summary>
@@ -183,17 +183,17 @@ namespace SCS900MapUnmanaged
         /// </summary>
         public NativeRect ViewToDevice(NativeExtents extents)
         {
-            return new NativeRect(NativeBridge.NativeMapTransformer_ViewToDevice__SWIG_4(this.uc, NativeExtents.getCPtr(extents)), true);
+            return new NativeRect(NativeBridge.NativeMapTransformer_ViewToDevice__SWIG_4(this.swigCPtr, NativeExtents.getCPtr(extents)), true);
         }
 
         public int ViewToDeviceHeight(double dHeight)
         {
-            return NativeBridge.NativeMapTransformer_ViewToDeviceHeight(this.uc, dHeight);
+            return NativeBridge.NativeMapTransformer_ViewToDeviceHeight(this.swigCPtr, dHeight);
         }
 
         public int ViewToDeviceWidth(double dWidth)
         {
-            return NativeBridge.NativeMapTransformer_ViewToDeviceWidth(this.uc, dWidth);
+            return NativeBridge.NativeMapTransformer_ViewToDeviceWidth(this.swigCPtr, dWidth);
         }
 
         /// <summary>
@@ -201,32 +201,32 @@ namespace SCS900MapUnmanaged
         /// </summary>
         public NativeLocation DeviceToWorld(int iX, int iY)
         {
-            return new NativeLocation(NativeBridge.NativeMapTransformer_DeviceToWorld__SWIG_0(this.uc, iX, iY), true);
+            return new NativeLocation(NativeBridge.NativeMapTransformer_DeviceToWorld__SWIG_0(this.swigCPtr, iX, iY), true);
         }
 
         public NativeLocation DeviceToWorld(NativePoint point)
         {
-            return new NativeLocation(NativeBridge.NativeMapTransformer_DeviceToWorld__SWIG_1(this.uc, NativePoint.getCPtr(point)), true);
+            return new NativeLocation(NativeBridge.NativeMapTransformer_DeviceToWorld__SWIG_1(this.swigCPtr, NativePoint.getCPtr(point)), true);
         }
 
         public NativeLocation DeviceToWorld(NativeLocation point)
         {
-            return new NativeLocation(NativeBridge.NativeMapTransformer_DeviceToWorld__SWIG_2(this.uc, NativeLocation.getCPtr(point)), true);
+            return new NativeLocation(NativeBridge.NativeMapTransformer_DeviceToWorld__SWIG_2(this.swigCPtr, NativeLocation.getCPtr(point)), true);
         }
 
         public void WorldToDevice(double pointX, double pointY, out int iX, out int iY)
         {
-            NativeBridge.NativeMapTransformer_WorldToDevice__SWIG_0(this.uc, pointX, pointY, out iX, out iY);
+            NativeBridge.NativeMapTransformer_WorldToDevice__SWIG_0(this.swigCPtr, pointX, pointY, out iX, out iY);
         }
 
         public void WorldToDevice(NativeLocation point, out int iX, out int iY)
         {
-            NativeBridge.NativeMapTransformer_WorldToDevice__SWIG_1(this.uc, NativeLocation.getCPtr(point), out iX, out iY);
+            NativeBridge.NativeMapTransformer_WorldToDevice__SWIG_1(this.swigCPtr, NativeLocation.getCPtr(point), out iX, out iY);
         }
 
         public NativePoint WorldToDevice(NativeLocation point)
         {
-            return new NativePoint(NativeBridge.NativeMapTransformer_WorldToDevice__SWIG_2(this.uc, NativeLocation.getCPtr(point)), true);
+            return new NativePoint(NativeBridge.NativeMapTransformer_WorldToDevice__SWIG_2(this.swigCPtr, NativeLocation.getCPtr(point)), true);
         }
 
         /// <summary>
@@ -235,12 +235,12 @@ namespace SCS900MapUnmanaged
         /// </summary>
         public void WorldToView(NativeLocation worldCoord, NativeLocation viewCoord)
         {
-            NativeBridge.NativeMapTransformer_WorldToView(this.uc, NativeLocation.getCPtr(worldCoord), NativeLocation.getCPtr(viewCoord));
+            NativeBridge.NativeMapTransformer_WorldToView(this.swigCPtr, NativeLocation.getCPtr(worldCoord), NativeLocation.getCPtr(viewCoord));
         }
 
         public NativeLocation ViewToWorld(double dX, double dY)
         {
-            return new NativeLocation(NativeBridge.NativeMapTransformer_ViewToWorld(this.uc, dX, dY), true);
+            return new NativeLocation(NativeBridge.NativeMapTransformer_ViewToWorld(this.swigCPtr, dX, dY), true);
         }
 
         /// <summary>
@@ -249,12 +249,12 @@ namespace SCS900MapUnmanaged
         /// </summary>
         public bool ClipWorldLine(double dInputX1, double dInputY1, double dInputX2, double dInputY2, out double dX1, out double dY1, out double dX2, out double dY2)
         {
-            return NativeBridge.NativeMapTransformer_ClipWorldLine(this.uc, dInputX1, dInputY1, dInputX2, dInputY2, out dX1, out dY1, out dX2, out dY2);
+            return NativeBridge.NativeMapTransformer_ClipWorldLine(this.swigCPtr, dInputX1, dInputY1, dInputX2, dInputY2, out dX1, out dY1, out dX2, out dY2);
         }
 
         public bool ClipViewLine(double dInputX1, double dInputY1, double dInputX2, double dInputY2, out double dX1, out double dY1, out double dX2, out double dY2)
         {
-            return NativeBridge.NativeMapTransformer_ClipViewLine(this.uc, dInputX1, dInputY1, dInputX2, dInputY2, out dX1, out dY1, out dX2, out dY2);
+            return NativeBridge.NativeMapTransformer_ClipViewLine(this.swigCPtr, dInputX1, dInputY1, dInputX2, dInputY2, out dX1, out dY1, out dX2, out dY2);
         }
 
         /// <summary>
@@ -262,17 +262,17 @@ namespace SCS900MapUnmanaged
         /// </summary>
         public void ZoomIn(NativeRect deviceRect, double scale)
         {
-            NativeBridge.NativeMapTransformer_ZoomIn(this.uc, NativeRect.getCPtr(deviceRect), scale);
+            NativeBridge.NativeMapTransformer_ZoomIn(this.swigCPtr, NativeRect.getCPtr(deviceRect), scale);
         }
 
         public void ZoomOut(NativeRect deviceRect, double scale)
         {
-            NativeBridge.NativeMapTransformer_ZoomOut(this.uc, NativeRect.getCPtr(deviceRect), scale);
+            NativeBridge.NativeMapTransformer_ZoomOut(this.swigCPtr, NativeRect.getCPtr(deviceRect), scale);
         }
 
         public void ZoomRect(NativeRect deviceRect, NativeExtents extents)
         {
-            NativeBridge.NativeMapTransformer_ZoomRect(this.uc, NativeRect.getCPtr(deviceRect), NativeExtents.getCPtr(extents));
+            NativeBridge.NativeMapTransformer_ZoomRect(this.swigCPtr, NativeRect.getCPtr(deviceRect), NativeExtents.getCPtr(extents));
         }
 
         /// <summary>
@@ -281,12 +281,12 @@ namespace SCS900MapUnmanaged
         /// </summary>
         public void Pan(NativeRect deviceRect, double right, double up)
         {
-            NativeBridge.NativeMapTransformer_Pan(this.uc, NativeRect.getCPtr(deviceRect), right, up);
+            NativeBridge.NativeMapTransformer_Pan(this.swigCPtr, NativeRect.getCPtr(deviceRect), right, up);
         }
 
         public bool IsInitialized()
         {
-            return NativeBridge.NativeMapTransformer_IsInitialized(this.uc);
+            return NativeBridge.NativeMapTransformer_IsInitialized(this.swigCPtr);
         }
 
         /// <summary>
@@ -294,24 +294,24 @@ namespace SCS900MapUnmanaged
         /// </summary>
         public void UnInitialize()
         {
-            NativeBridge.NativeMapTransformer_UnInitialize(this.uc);
+            NativeBridge.NativeMapTransformer_UnInitialize(this.swigCPtr);
         }
 
         public void SetViewInGeodeticCoord(bool bViewInGeodeticCoord)
         {
-            NativeBridge.NativeMapTransformer_SetViewInGeodeticCoord(this.uc, bViewInGeodeticCoord);
+            NativeBridge.NativeMapTransformer_SetViewInGeodeticCoord(this.swigCPtr, bViewInGeodeticCoord);
         }
 
         public void SetRotation(bool bRotate)
         {
-            NativeBridge.NativeMapTransformer_SetRotation(this.uc, bRotate);
+            NativeBridge.NativeMapTransformer_SetRotation(this.swigCPtr, bRotate);
         }
 
         public void SetRotationAngle(double dAng, double x, double y)
         {
             // Sets the angle and the x, y point it is applied at. SetRotation turns rotation on or
             // off separately.
-            NativeBridge.NativeMapTransformer_SetRotationAngle(this.uc, dAng, x, y);
+            NativeBridge.NativeMapTransformer_SetRotationAngle(this.swigCPtr, dAng, x, y);
         }
 
         /// <summary>
@@ -320,17 +320,17 @@ namespace SCS900MapUnmanaged
         /// </summary>
         public void SetProjectionTransformer(CoordinateTransformDelegate plane2geoFunc, CoordinateTransformDelegate geo2planeFunc)
         {
-            NativeBridge.NativeMapTransformer_SetProjectionTransformer(this.uc, plane2geoFunc, geo2planeFunc);
+            NativeBridge.NativeMapTransformer_SetProjectionTransformer(this.swigCPtr, plane2geoFunc, geo2planeFunc);
         }
 
         public void GetViewExtent(out double dMinViewX, out double dMaxViewX, out double dMinViewY, out double dMaxViewY)
         {
-            NativeBridge.NativeMapTransformer_GetViewExtent(this.uc, out dMinViewX, out dMaxViewX, out dMinViewY, out dMaxViewY);
+            NativeBridge.NativeMapTransformer_GetViewExtent(this.swigCPtr, out dMinViewX, out dMaxViewX, out dMinViewY, out dMaxViewY);
         }
 
         public void GetClipExtent(out double dMinViewX, out double dMaxViewX, out double dMinViewY, out double dMaxViewY)
         {
-            NativeBridge.NativeMapTransformer_GetClipExtent(this.uc, out dMinViewX, out dMaxViewX, out dMinViewY, out dMaxViewY);
+            NativeBridge.NativeMapTransformer_GetClipExtent(this.swigCPtr, out dMinViewX, out dMaxViewX, out dMinViewY, out dMaxViewY);
         }
 
         /// <summary>
@@ -339,7 +339,7 @@ namespace SCS900MapUnmanaged
         /// </summary>
         public bool IsNullPointer()
         {
-            return (this.uc == IntPtr.Zero);
+            return (this.swigCPtr == IntPtr.Zero);
         }
 
         public bool IsPointerOwner()
@@ -353,17 +353,17 @@ namespace SCS900MapUnmanaged
         /// </summary>
         public void BufferRatio(double dValue)
         {
-            NativeBridge.NativeMapTransformer_BufferRatio(this.uc, dValue);
+            NativeBridge.NativeMapTransformer_BufferRatio(this.swigCPtr, dValue);
         }
 
         public int GetBufferDeviceX()
         {
-            return NativeBridge.NativeMapTransformer_GetBufferDeviceX(this.uc);
+            return NativeBridge.NativeMapTransformer_GetBufferDeviceX(this.swigCPtr);
         }
 
         public int GetBufferDeviceY()
         {
-            return NativeBridge.NativeMapTransformer_GetBufferDeviceY(this.uc);
+            return NativeBridge.NativeMapTransformer_GetBufferDeviceY(this.swigCPtr);
         }
 
         /// <summary>
@@ -371,7 +371,7 @@ namespace SCS900MapUnmanaged
         /// </summary>
         public void ResetWithOffset(NativeRect deviceRect, NativePoint point1, NativePoint point2)
         {
-            NativeBridge.NativeMapTransformer_ResetWithOffset(this.uc, NativeRect.getCPtr(deviceRect), NativePoint.getCPtr(point1), NativePoint.getCPtr(point2));
+            NativeBridge.NativeMapTransformer_ResetWithOffset(this.swigCPtr, NativeRect.getCPtr(deviceRect), NativePoint.getCPtr(point1), NativePoint.getCPtr(point2));
         }
     }
 }
