@@ -222,32 +222,32 @@ namespace SCS900MapUnmanaged
         #endregion
 
         #region NativePoint
-        public static IntPtr dr()
+        public static IntPtr new_NativePoint()
         {
             return NewObject(new PointObject());
         }
 
-        public static void ds(IntPtr self)
+        public static void delete_NativePoint(IntPtr self)
         {
             DeleteObject(self);
         }
 
-        public static void dt(IntPtr self, int value)
+        public static void NativePoint_x_set(IntPtr self, int value)
         {
             GetObject<PointObject>(self).x = value;
         }
 
-        public static int du(IntPtr self)
+        public static int NativePoint_x_get(IntPtr self)
         {
             return GetObject<PointObject>(self).x;
         }
 
-        public static void dv(IntPtr self, int value)
+        public static void NativePoint_y_set(IntPtr self, int value)
         {
             GetObject<PointObject>(self).y = value;
         }
 
-        public static int dw(IntPtr self)
+        public static int NativePoint_y_get(IntPtr self)
         {
             return GetObject<PointObject>(self).y;
         }

@@ -53,7 +53,7 @@ namespace SCS900MapUnmanaged
                 if (this.swigCMemOwn)
                 {
                     this.swigCMemOwn = false;
-                    NativeBridge.ds(this.swigCPtr);
+                    NativeBridge.delete_NativePoint(this.swigCPtr);
                 }
             }
             this.swigCPtr = System.IntPtr.Zero;
@@ -61,7 +61,7 @@ namespace SCS900MapUnmanaged
         }
 
         public NativePoint()
-            : this(NativeBridge.dr(), true)
+            : this(NativeBridge.new_NativePoint(), true)
         {
         }
 
@@ -69,22 +69,22 @@ namespace SCS900MapUnmanaged
         {
             set
             {
-                NativeBridge.dt(this.swigCPtr, value);
+                NativeBridge.NativePoint_x_set(this.swigCPtr, value);
             }
             get
             {
-                return NativeBridge.du(this.swigCPtr);
+                return NativeBridge.NativePoint_x_get(this.swigCPtr);
             }
         }
         public int y
         {
             set
             {
-                NativeBridge.dv(this.swigCPtr, value);
+                NativeBridge.NativePoint_y_set(this.swigCPtr, value);
             }
             get
             {
-                return NativeBridge.dw(this.swigCPtr);
+                return NativeBridge.NativePoint_y_get(this.swigCPtr);
             }
         }
     }
