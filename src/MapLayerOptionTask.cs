@@ -36,13 +36,13 @@ class MapLayerOptionTask : WorkflowPanelTask
             map = alignmentMap as GCAlignmentBasedMap;
         }
 
-        bool empty = false;
+        bool hasLayers = false;
         if (map != null)
         {
             int i = 0;
             foreach (NativeDxfLayer layer in map.GetDxfLayers())
             {
-                if (empty == false)
+                if (hasLayers == false)
                 {
                     layerSelectionButtonGroup = UIFactory.CreateButtonGroupControl();
                     layerSelectionButtonGroup.AddButton(SCS900Strings.Btn_UnselectAllLayers, delegate(object sender, EventArgs args) { SetLayerCheckBox(); });
@@ -51,7 +51,7 @@ class MapLayerOptionTask : WorkflowPanelTask
                     divider.SetBitmap(UIFactory.GetWorkflowDividerImage(), false, XorTextTransform.XorChars("", 57695));
                     ((IGCUIControl)divider).Size = divider.SmartBitmap.Size;
                     panel.AddControl(divider);
-                    empty = true;
+                    hasLayers = true;
                     layerCheckBox = UIFactory.CreateCheckBoxGroupControl(100);
                     layerCheckBox.ItemClick += new ItemClickHandler(OnItemClick);
                     panel.AddControl(layerCheckBox);
@@ -64,7 +64,7 @@ class MapLayerOptionTask : WorkflowPanelTask
             panel.IsTallPanel = i > 10;
         }
 
-        if (empty == false)
+        if (hasLayers == false)
         {
             IGCStaticTextControl textControl = UIFactory.CreateStaticTextControl();
             textControl.StaticText = SCS900Strings.Info_NoDesignMap;
