@@ -14,7 +14,7 @@ class MapLayerOptionTask : WorkflowPanelTask
     IGCCheckBoxGroupControl layerCheckBox;
     IGCButtonGroupControl layerSelectionButtonGroup;
     GCAlignmentBasedMap map;
-    bool SelectAllLayers = true;
+    bool allLayersSelected = true;
 
     public override NLSmartString TaskName
     {
@@ -105,12 +105,12 @@ class MapLayerOptionTask : WorkflowPanelTask
         if (allChecked)
         {
             layerSelectionButtonGroup.ChangeButtonText(0, SCS900Strings.Btn_UnselectAllLayers);
-            SelectAllLayers = true;
+            allLayersSelected = true;
         }
         else
         {
             layerSelectionButtonGroup.ChangeButtonText(0, SCS900Strings.Btn_SelectAllLayers);
-            SelectAllLayers = false;
+            allLayersSelected = false;
         }
         RefreshPanelDisplay();
     }
@@ -123,7 +123,7 @@ class MapLayerOptionTask : WorkflowPanelTask
         {
             foreach (NativeDxfLayer layer in map.GetDxfLayers())
             {
-                layerCheckBox.SetChecked(layer_id, !SelectAllLayers);
+                layerCheckBox.SetChecked(layer_id, !allLayersSelected);
                 layer_id++;
             }
         }
