@@ -49,7 +49,7 @@ class MapLayerOptionTask : WorkflowPanelTask
                     panel.AddControl(layerSelectionButtonGroup);
                     IGCBitmapControl divider = UIFactory.CreateBitmapControl();
                     divider.SetBitmap(UIFactory.GetWorkflowDividerImage(), false, XorTextTransform.XorChars("", 57695));
-                    ((IGCUIControl)divider).Size = divider.SmartBitmap.Size;
+                    divider.Size = divider.SmartBitmap.Size;
                     panel.AddControl(divider);
                     hasLayers = true;
                     layerCheckBox = UIFactory.CreateCheckBoxGroupControl(100);
