@@ -14,6 +14,7 @@ using Brimeto.SCS900.Framework.Workflow;
 using Brimeto.SCS900.Map;
 using Brimeto.SCS900.UI;
 using SCS900DxfUnmanaged;
+using SCS900MapUnmanaged;
 
 /// <summary>
 /// The main window: it opens the files of the command line, hosts the map and joins the map's
@@ -555,13 +556,13 @@ public class frmMain : Form
 
         switch (PlanMap.GPSPositionUpdated(position))
         {
-            case 0:
+            case NativeMapDxfDrawTask.PositionOutside:
                 m_zoneLabel.Text = "Outside the avoidance zones";
                 break;
-            case 1:
+            case NativeMapDxfDrawTask.PositionInWarningZone:
                 m_zoneLabel.Text = "In a warning band";
                 break;
-            case 2:
+            case NativeMapDxfDrawTask.PositionInAvoidanceZone:
                 m_zoneLabel.Text = "In an avoidance zone";
                 break;
             default:
