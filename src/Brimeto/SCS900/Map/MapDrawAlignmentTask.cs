@@ -63,7 +63,7 @@ namespace Brimeto.SCS900.Map
             }
             set
             {
-                ((BlueBerryTask.BlueBerryTask)(this)).Cancel();
+                Cancel();
                 m_bShowCrossSectionLines = value;
                 if ( this._commandTask == null ||
                      this._bitmapBuffer == null ||
@@ -149,14 +149,14 @@ namespace Brimeto.SCS900.Map
         public override void Start()
         {
             // pre-empt!!
-            ((BlueBerryTask.BlueBerryTask)(this)).Cancel();
+            Cancel();
             if(this._bitmapBuffer != null && this._bitmapBuffer.GetHDC() != IntPtr.Zero)
             {
                 this._bitmapBuffer.Erase();
                 _graphicDrawer.RemoveTemporaryDrawingOperations();
                 base.Start();
                 if( _commandTask != null )
-                    ((BlueBerryTask.BlueBerryTask)(this._commandTask)).Start();
+                    this._commandTask.Start();
             }
         }
          
@@ -203,7 +203,7 @@ namespace Brimeto.SCS900.Map
             }
 
             // cancel waiting and pause threads
-            ((BlueBerryTask.BlueBerryTask)(this)).Cancel();
+            Cancel();
 
             _control = mapControl;
 
@@ -219,17 +219,17 @@ namespace Brimeto.SCS900.Map
         public void SetTransformer(IGCMapTransformer transformer)
         {
             // it does not need the value of transfomer immediately
-            ((BlueBerryTask.BlueBerryTask)(this)).Cancel();
+            Cancel();
             this._transformer = transformer;
         }
         public void StartDraw(IGCMapTransformer transformer, GCMapDrawCommandTask commandTask)
         {
-            ((BlueBerryTask.BlueBerryTask)(this)).Cancel();
+            Cancel();
             this._transformer = transformer;
             this._commandTask = commandTask;
             if (this._bitmapBuffer == null)
                 this._bitmapBuffer = new SCS900MapUnmanaged.NativeBackgroundBitmap();
-            ((BlueBerryTask.BlueBerryTask)(this)).Start();
+            Start();
         }
 
         public SCS900Polyline GetAlignmentShape(string id)
@@ -254,7 +254,7 @@ namespace Brimeto.SCS900.Map
         // polyseg - can be null.
         public void SetAlignmentShape(string id, SCS900Polyline polySeg)
         {
-            ((BlueBerryTask.BlueBerryTask)(this)).Cancel();
+            Cancel();
             if ( id == null )
             {
                 AlignmentDictionary.Clear();
@@ -281,7 +281,7 @@ namespace Brimeto.SCS900.Map
             string id, 
             List<SCS900Polyline> listOfCrossSectionLines )
         {
-            ((BlueBerryTask.BlueBerryTask)(this)).Cancel();
+            Cancel();
             if ( !AlignmentDictionary.ContainsKey( id ) ) return;
             var alignmentInfo = AlignmentDictionary[id];
             
@@ -299,7 +299,7 @@ namespace Brimeto.SCS900.Map
             string id, 
             Dictionary<Framework.Data.StationPoint, Brimeto.SCS900.Framework.Data.AlignmentPointType> tangentPoints )
         {
-            ((BlueBerryTask.BlueBerryTask)(this)).Cancel();
+            Cancel();
             if ( !AlignmentDictionary.ContainsKey( id ) ) return;
             MapDrawAlignment alignmentInfo = AlignmentDictionary[id];
 
