@@ -111,24 +111,24 @@ namespace Brimeto.SCS900.Map
         {
             return m_bInDetailMode;
         }
-        private void ForEachAlignment(Action<MapDrawAlignment, string, object> e)
+        private void ForEachAlignment(Action<MapDrawAlignment, string, object> action)
         {
 
-            ForEachAlignment(e, null);
+            ForEachAlignment(action, null);
         }
-        private void ForEachAlignment(Action<MapDrawAlignment, string, object> e, object obj)
+        private void ForEachAlignment(Action<MapDrawAlignment, string, object> action, object state)
         {
             foreach ( KeyValuePair<string,MapDrawAlignment> pair in AlignmentDictionary )
-                e( pair.Value, pair.Key, obj );
+                action( pair.Value, pair.Key, state );
         }
         public bool IsShortUninterruptableTask()
         {
             bool bShortAlignments = true;
-            ForEachAlignment( (alignmentPair, id, unused) =>
+            ForEachAlignment( (alignment, id, unused) =>
                 {
                     bShortAlignments =         
                         bShortAlignments &&
-                        alignmentPair.AlignmentShape.GetHSegmentCount() < 50;
+                        alignment.AlignmentShape.GetHSegmentCount() < 50;
                 } );
             return bShortAlignments;
         }
@@ -166,12 +166,12 @@ namespace Brimeto.SCS900.Map
                 return;
 
             bool bHaveObjectsToDraw = false;
-            ForEachAlignment( (alignmentPair, id, unused) =>
+            ForEachAlignment( (alignment, id, unused) =>
                 {
                     bHaveObjectsToDraw =
                         bHaveObjectsToDraw ||
-                        alignmentPair.AlignmentShape.GetHSegmentCount() > 0
-                        || alignmentPair.ListOfCrossSectionLines.Count() > 0;
+                        alignment.AlignmentShape.GetHSegmentCount() > 0
+                        || alignment.ListOfCrossSectionLines.Count() > 0;
                 } );
 
             if(!bHaveObjectsToDraw)
@@ -326,11 +326,11 @@ namespace Brimeto.SCS900.Map
             try
             {
                 bool aborted = false;
-                ForEachAlignment( (alignmentPair, id, unused) =>
+                ForEachAlignment( (alignment, id, unused) =>
                     {
                         aborted =
                             aborted ||
-                            DrawMapAlignment( g, alignmentPair, id );
+                            DrawMapAlignment( g, alignment, id );
                     } );
             }
             finally
