@@ -538,10 +538,10 @@ namespace Brimeto.SCS900.Map
                 arc.RadiusPoint.Inverse(arc.V2, out var dvEnd);
                 if(NLMath.IsZeroDistance(radius))
                     return;
-                var solutions = new ArcClipper();
-                solutions.ClipArcToBox( extent, arc.RadiusPoint, radius, dvStart, dvEnd,
+                var arcClipper = new ArcClipper();
+                arcClipper.ClipArcToBox( extent, arc.RadiusPoint, radius, dvStart, dvEnd,
                    arc.Left ? ArcDirection.ARC_CC : ArcDirection.ARC_CLK );
-                foreach(var cp in solutions.GetSolutions())
+                foreach(var cp in arcClipper.GetSolutions())
                 {
                     var centreLocation = new VCOORD();
                     centreLocation.y = arc.RadiusPoint.y;
@@ -813,14 +813,14 @@ namespace Brimeto.SCS900.Map
 
                 while(iCurrentSegment < alignmentShape.GetHSegmentCount())
                 {
-                    SCS900PLineSegment leachSeg = alignmentShape.GetHSegment(iCurrentSegment);
-                    double dSegmentStart = leachSeg.m_dStartStation;
-                    double dSegmentEnd = leachSeg.m_dEndStation;
+                    SCS900PLineSegment segment = alignmentShape.GetHSegment(iCurrentSegment);
+                    double dSegmentStart = segment.m_dStartStation;
+                    double dSegmentEnd = segment.m_dEndStation;
                     if(dCurrentArrowDrawStation < dSegmentEnd)
                     {
-                        if(leachSeg.m_type == SegmentType.LINE)
+                        if(segment.m_type == SegmentType.LINE)
                         {
-                            NLLineSegment line = ( NLLineSegment )leachSeg;
+                            NLLineSegment line = ( NLLineSegment )segment;
                             if( _transformer.ClipWorldLine( line.V1, line.V2, out var clippedLine1, out var clippedLine2 ) )
                             {
                                 if( ! line.StationOffsetOfPoint( clippedLine1, out var s1, out _, out _ ) )
@@ -848,16 +848,16 @@ namespace Brimeto.SCS900.Map
                                 break;
                             }
                         }
-                        else if( leachSeg.m_type == SegmentType.ARC )
+                        else if( segment.m_type == SegmentType.ARC )
                         {
-                            var arc = ( NLArcSegment )leachSeg;
+                            var arc = ( NLArcSegment )segment;
 
                             var arcRadius = arc.Radius;
-                            var firstPointInSegament = arc.RadiusPoint;
-                            var arExtents = new NLExtents( firstPointInSegament.y + arcRadius,
-                                firstPointInSegament.y - arcRadius,
-                                firstPointInSegament.x - arcRadius,
-                                firstPointInSegament.x + arcRadius );
+                            var arcCentre = arc.RadiusPoint;
+                            var arExtents = new NLExtents( arcCentre.y + arcRadius,
+                                arcCentre.y - arcRadius,
+                                arcCentre.x - arcRadius,
+                                arcCentre.x + arcRadius );
                             // just if the arc is within view
                             if( _transformer.IsInView( arExtents ) )
                             {
