@@ -33,11 +33,11 @@ namespace Brimeto.SCS900.Map
 
         public NLLocation m_GuideArrowLoc = NLLocation.GetInvalidLoc();
         public NLLocation m_CurrentTSLocation = NLLocation.GetInvalidLoc();
-        public double m_dGuideArrowAzimuth = -9.99E27;
-        public double m_dGpsRotation = -9.99E27;
-        public double m_dSpeed = -9.99E27;
-        public double m_dTsCurrentHA = -9.99E27;
-        public double m_dTsTargetHA = -9.99E27;
+        public double m_dGuideArrowAzimuth = NLConstants.MissingValue;
+        public double m_dGpsRotation = NLConstants.MissingValue;
+        public double m_dSpeed = NLConstants.MissingValue;
+        public double m_dTsCurrentHA = NLConstants.MissingValue;
+        public double m_dTsTargetHA = NLConstants.MissingValue;
 
         MapDrawGuideArrowOperation m_drawGuideArrowTask;
 
@@ -696,8 +696,8 @@ namespace Brimeto.SCS900.Map
             }
             else
             {
-                m_dGpsRotation = -9.99E27;
-                m_dSpeed = -9.99E27;
+                m_dGpsRotation = NLConstants.MissingValue;
+                m_dSpeed = NLConstants.MissingValue;
             }
 
             bool updMap = false;
@@ -742,8 +742,8 @@ namespace Brimeto.SCS900.Map
                     double offset;
                     NLLocation pointProjected;
                     SCS900PLineSegment pLineSeg;
-                    station = -9.99E27;
-                    offset = -9.99E27;
+                    station = NLConstants.MissingValue;
+                    offset = NLConstants.MissingValue;
                     if (alignment.StationOffsetOfPoint(loc, out station, out offset, out pointProjected, out pLineSeg))
                     {
                         NLLocation locBeforeProj, locAfterProj;
@@ -850,11 +850,11 @@ namespace Brimeto.SCS900.Map
         public double ComputeGuideArrowAzimuth()
         {
             if (m_GuideArrowLoc == null || m_CurrentLocation == null || !m_GuideArrowLoc.IsValid() || !m_CurrentLocation.IsValid())
-                return -9.99E27;
+                return NLConstants.MissingValue;
             double dAzimuth;
             m_GuideArrowLoc.Inverse(m_CurrentLocation, out dAzimuth);
             if (NLConstants.IsMissingValue(dAzimuth) || NLConstants.IsMissingValue(m_dGpsRotation))
-                return -9.99E27;
+                return NLConstants.MissingValue;
             dAzimuth = Formatters.Instance.AdjustForGridDirection(dAzimuth);
             dAzimuth = NLMath.PI_DIV_2 - dAzimuth;
             return NLMath.Mod2PI(dAzimuth - m_dGpsRotation);

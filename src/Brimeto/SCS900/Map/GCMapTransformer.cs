@@ -283,7 +283,7 @@ namespace Brimeto.SCS900.Map
 
 			// Device-to-view gives only X and Y. The elevation is filled with the fixed value
 			// -9.99e+27.
-			targetLoc	=	new NLLocation					( dX, dY, -9.99e+27);
+			targetLoc	=	new NLLocation					( dX, dY, NLConstants.MissingValue);
 
 			_ntSourceLoc.Dispose();
 
@@ -364,7 +364,7 @@ namespace Brimeto.SCS900.Map
 			double	dX, dY;
 			m_transformer.DeviceToView	( _ntSourceLoc, out dX, out dY );
 
-			targetLoc	= new NLLocation ( dX, dY, -9.99e+27);
+			targetLoc	= new NLLocation ( dX, dY, NLConstants.MissingValue);
 
 			_ntSourceLoc.Dispose();
 

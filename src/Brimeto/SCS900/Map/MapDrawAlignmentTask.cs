@@ -586,8 +586,8 @@ namespace Brimeto.SCS900.Map
             dStation = alignmentShape.StationOrigin;
             dStationEnd = alignmentShape.GetStationEnd();
             iSegmentIndex = -1;
-            dCurrentSegmentStartStation = -9.99E+27;
-            dCurrentSegmentEndStation = -9.99E+27;
+            dCurrentSegmentStartStation = NLConstants.MissingValue;
+            dCurrentSegmentEndStation = NLConstants.MissingValue;
             if(alignmentShape.FirstSegment is InspectionLineSegment)
                 return false;
 
@@ -805,10 +805,10 @@ namespace Brimeto.SCS900.Map
                 return false;
 
             dCurrentArrowDrawStation = dCurrentArrowDrawStation + dInterval;
-            if(dCurrentSegmentEndStation == -9.99E+27 || dCurrentArrowDrawStation >= dCurrentSegmentEndStation)
+            if(dCurrentSegmentEndStation == NLConstants.MissingValue || dCurrentArrowDrawStation >= dCurrentSegmentEndStation)
             {
-                dCurrentSegmentStartStation = -9.99E+27;
-                dCurrentSegmentEndStation = -9.99E+27;
+                dCurrentSegmentStartStation = NLConstants.MissingValue;
+                dCurrentSegmentEndStation = NLConstants.MissingValue;
                 iCurrentSegment++;
 
                 while(iCurrentSegment < alignmentShape.GetHSegmentCount())
@@ -876,7 +876,7 @@ namespace Brimeto.SCS900.Map
                     iCurrentSegment++;
                 }
 
-                if(dCurrentSegmentStartStation == -9.99E+27)
+                if(dCurrentSegmentStartStation == NLConstants.MissingValue)
                 {
                     dCurrentArrowDrawStation = dArrowDrawEndStation;
                 }
