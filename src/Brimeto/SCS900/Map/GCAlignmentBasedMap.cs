@@ -39,12 +39,12 @@ namespace Brimeto.SCS900.Map
         public double m_dTsCurrentHA = NLConstants.MissingValue;
         public double m_dTsTargetHA = NLConstants.MissingValue;
 
-        MapDrawGuideArrowOperation m_drawGuideArrowTask;
+        MapDrawGuideArrowOperation m_drawGuideArrowOperation;
 
         public GCAlignmentBasedMap()
         {
-            m_drawGuideArrowTask = new MapDrawGuideArrowOperation(this);
-            this._graphicDrawer.AddDrawingOperations(m_drawGuideArrowTask);
+            m_drawGuideArrowOperation = new MapDrawGuideArrowOperation(this);
+            this._graphicDrawer.AddDrawingOperations(m_drawGuideArrowOperation);
         }
 
         public override void Initialize()
@@ -125,9 +125,9 @@ namespace Brimeto.SCS900.Map
             {
                 _graphicDrawer.RemoveDrawingOperations(drawOperations);
             }
-            if (drawOperations is IGCDetailModeDrawOperation && m_drawGuideArrowTask != null)
+            if (drawOperations is IGCDetailModeDrawOperation && m_drawGuideArrowOperation != null)
             {
-                m_drawGuideArrowTask.Enable = true;
+                m_drawGuideArrowOperation.Enable = true;
             }
         }
 
@@ -146,9 +146,9 @@ namespace Brimeto.SCS900.Map
 
         public void OnDetailModeEnable(Object sender, DetailModeVisibleArgs e)
         {
-            if (m_drawGuideArrowTask != null)
+            if (m_drawGuideArrowOperation != null)
             {
-                m_drawGuideArrowTask.Enable = !e.Enable;
+                m_drawGuideArrowOperation.Enable = !e.Enable;
             }
         }
 
@@ -671,19 +671,19 @@ namespace Brimeto.SCS900.Map
 
         public override void SetCurrentLocation(NLLocation loc, double dSpeed)
         {
-            NLLocation currLocation;
-            currLocation = m_CurrentLocation;
+            NLLocation prevLocation;
+            prevLocation = m_CurrentLocation;
 
             base.SetCurrentLocation(loc, dSpeed);
-            if ((currLocation == null || !currLocation.IsValid()) && (m_CurrentLocation == null || !m_CurrentLocation.IsValid()))
+            if ((prevLocation == null || !prevLocation.IsValid()) && (m_CurrentLocation == null || !m_CurrentLocation.IsValid()))
                 return;
-            if (currLocation != null && currLocation.IsValid() && m_CurrentLocation != null && m_CurrentLocation.IsValid())
+            if (prevLocation != null && prevLocation.IsValid() && m_CurrentLocation != null && m_CurrentLocation.IsValid())
             {
                 m_dSpeed = dSpeed;
                 if (NLConstants.IsMissingValue(m_dSpeed) || (m_dSpeed >= 0.5))
                 {
                     double dAzimuth;
-                    m_CurrentLocation.Inverse(currLocation, out dAzimuth);
+                    m_CurrentLocation.Inverse(prevLocation, out dAzimuth);
                     if (!NLConstants.IsMissingValue(dAzimuth))
                     {
                         m_dGpsRotation = Formatters.Instance.AdjustForGridDirection(NLMath.PI_DIV_2 - dAzimuth);
@@ -800,18 +800,18 @@ namespace Brimeto.SCS900.Map
                     m_LastRotateLocation = loc;
                     return;
                 }
-                double dResult;
-                loc.Inverse(m_LastRotateLocation, out dResult);
-                if (NLConstants.IsMissingValue(dResult))
+                double dBearing;
+                loc.Inverse(m_LastRotateLocation, out dBearing);
+                if (NLConstants.IsMissingValue(dBearing))
                     return;
-                dResult = Formatters.Instance.AdjustForGridDirection(NLMath.PI_DIV_2 - dResult);
+                dBearing = Formatters.Instance.AdjustForGridDirection(NLMath.PI_DIV_2 - dBearing);
                 if (m_LastRotateLocation.Inverse(loc) > 0.75)
                 {
                     m_LastRotateLocation = loc;
                 }
                 else
                     return;
-                Rotate(dResult, loc, updMap);
+                Rotate(dBearing, loc, updMap);
             }
         }
 
