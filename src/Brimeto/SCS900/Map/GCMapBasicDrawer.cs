@@ -152,14 +152,14 @@ namespace Brimeto.SCS900.Map
     /// <summary>
     /// Store the transformer in the mapview and the device width and height.
     /// </summary>
-    /// <param name="t">The transformer.</param>
+    /// <param name="transformer">The transformer.</param>
     /// <param name="width">The device width in pixels.</param>
     /// <param name="height">The device height in pixels.</param>
-    public virtual void SetTransformer(IGCMapTransformer t, int width, int height)
+    public virtual void SetTransformer(IGCMapTransformer transformer, int width, int height)
     {
       _deviceRect.Width = width;
       _deviceRect.Height = height;
-      _transformer = t;
+      _transformer = transformer;
     }
 
     /// <summary>
@@ -317,12 +317,12 @@ namespace Brimeto.SCS900.Map
       if (NLMath.IsZeroDistance(radius))
         return;
 
-      // Two vertically adjacent device pixels converted to view space give the map's rotation,
-      // which ConvertArcToPLine uses when it builds the nodes.
+      // Two vertically adjacent device pixels converted to view space give the length of a pixel
+      // in view units, which ConvertArcToPLine uses as its increment when it builds the nodes.
       _transformer.DeviceToView(new Point(0, 0), out NLLocation pixelView);
       NLLocation pixelBelow;
       _transformer.DeviceToView(new Point(0, 1), out pixelBelow);
-      double dGridMapAngle = pixelView.Inverse(pixelBelow);
+      double dDeviceUnitInView = pixelView.Inverse(pixelBelow);
 
       ArcClipper clip = new ArcClipper();
       // Clipping can split the arc into several visible pieces; each solution is drawn as its own
@@ -345,7 +345,7 @@ namespace Brimeto.SCS900.Map
             temp.StartAngle,
             temp.EndAngle,
                   (bLeft) ? ArcDirection.ArcCounterClockwise : ArcDirection.ArcClockwise,
-                  dGridMapAngle,
+                  dDeviceUnitInView,
                   nodes);
 
         // Graphics.DrawLines needs at least two points, so shorter pieces are skipped.
