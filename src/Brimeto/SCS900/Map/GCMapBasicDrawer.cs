@@ -329,21 +329,19 @@ namespace Brimeto.SCS900.Map
       // polyline.
       clip.ClipArcToBox(clipper, RadiusPoint, radius, startAngle, endAngle, bLeft ? ArcDirection.ArcCounterClockwise : ArcDirection.ArcClockwise);
 
-      foreach (ArcClipSolution temp in clip.GetSolutions())
+      foreach (ArcClipSolution solution in clip.GetSolutions())
       {
         VCOORD CenterPointModel = new VCOORD();
         CenterPointModel.x = RadiusPoint.x;
         CenterPointModel.y = RadiusPoint.y;
         CenterPointModel.z = 0;
 
-        VCOORD firstPoint = CenterPointModel;
-
         List<VCOORD> nodes = new List<VCOORD>();
         NLMath.ConvertArcToPLine(
-                  firstPoint,
+                  CenterPointModel,
                   radius,
-            temp.StartAngle,
-            temp.EndAngle,
+            solution.StartAngle,
+            solution.EndAngle,
                   (bLeft) ? ArcDirection.ArcCounterClockwise : ArcDirection.ArcClockwise,
                   dDeviceUnitInView,
                   nodes);
