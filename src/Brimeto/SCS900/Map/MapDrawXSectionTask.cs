@@ -472,12 +472,12 @@ namespace Brimeto.SCS900.Map
 
                     }
 
-                    int nOriginalPointCount = 0;
+                    int nPolylineCount = 0;
 
                     // border
                     foreach (IGCPolyline polyline in _xSection.GetPolylines(uint.MaxValue))
                     {
-                        nOriginalPointCount++;
+                        nPolylineCount++;
 
                         for (int i = 1; i < polyline.PointCount; i++)
                         {
@@ -514,7 +514,7 @@ namespace Brimeto.SCS900.Map
                         }
                     }
 
-                    if (nOriginalPointCount == 0)
+                    if (nPolylineCount == 0)
                     {
                         _xSection.XSectionPlane.MapPointOntoXSection(_xSection.GetCenterLineLocation(), out NLLocation ptCenter);
                         if (ptCenter.IsValid())
@@ -657,7 +657,7 @@ namespace Brimeto.SCS900.Map
 
                 DrawFont(Gr, strText, fontArrow, brush, formatArrow);
 
-                SetToHighQuality(Gr, container);
+                RestoreDeviceContext(Gr, container);
             }
 
         }
@@ -710,7 +710,7 @@ namespace Brimeto.SCS900.Map
             performMethod.Invoke(Gr, parameters);
         }
 
-        private void SetToHighQuality(object Gr, GraphicsContainer container)
+        private void RestoreDeviceContext(object Gr, GraphicsContainer container)
         {
             System.Reflection.MethodBase m = Gr.GetType().GetMethod("EndContainer");
             m.Invoke(Gr, new object[] { container });
