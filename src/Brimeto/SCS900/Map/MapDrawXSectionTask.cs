@@ -597,14 +597,13 @@ namespace Brimeto.SCS900.Map
 
             int iWidth = ptEnd.X - ptBegin.X;
             int iHeight = ptEnd.Y - ptBegin.Y;
-            int iLenth = (int)Math.Sqrt(iWidth * iWidth + iHeight * iHeight);
+            int iLength = (int)Math.Sqrt(iWidth * iWidth + iHeight * iHeight);
 
 
             //calculate font size
-            int iTemp = iLenth;
-            int iFontSize = iLenth;
+            int iFontSize = iLength;
 
-            iFontSize = (int)((double)iTemp / (double)strText.Length * 0.75);
+            iFontSize = (int)((double)iLength / strText.Length * 0.75);
 
             // too small to be readable
             if (iFontSize < 7)
