@@ -249,11 +249,11 @@ namespace Brimeto.SCS900.Map
         }
         protected bool DrawAlignmentShape(Graphics g, SCS900Polyline alignmentShape)
         {
-            NLLocation northEast = new NLLocation(), min;
-            _transformer.DeviceToView(new Point(0, 0), out min);
+            NLLocation unitClientPixel = new NLLocation(), originalClientPixel;
+            _transformer.DeviceToView(new Point(0, 0), out originalClientPixel);
 
-            _transformer.DeviceToView(new Point(0, 1), out northEast);
-            double dDeviceUnitInView = min.Inverse(northEast);
+            _transformer.DeviceToView(new Point(0, 1), out unitClientPixel);
+            double dDeviceUnitInView = originalClientPixel.Inverse(unitClientPixel);
 
             Pen penOrg = _pen;
             _pen = new Pen(System.Drawing.Color.Brown, 2);
