@@ -31,9 +31,9 @@ namespace Brimeto.SCS900.Map
 
         protected NativeBackgroundBitmap _bitmapBuffer = new NativeBackgroundBitmap();
         protected Rectangle _deviceRect = new Rectangle();
-        protected Pen _pen = new Pen(Color.Black, (float)1);
+        protected Pen _pen = new Pen(Color.Black, 1);
 
-        protected Pen _penForDottedLine = new Pen(Color.Black, (float)1);
+        protected Pen _penForDottedLine = new Pen(Color.Black, 1);
 
         protected Brush _brushForNode = new SolidBrush(Color.DarkGreen);
         public MapDrawXSectionTask()
