@@ -123,9 +123,7 @@ namespace Brimeto.SCS900.Map
             {
                 if (MapOptionArgs.ShowDesignContours.BoolValue)
                 {
-                    IDesignSurface surface = MainMapClass.theShapeObjectDB.GetDesignSurface();
-
-                    contourGen = surface;
+                    contourGen = MainMapClass.theShapeObjectDB.GetDesignSurface();
                 }
                 else
                 {
