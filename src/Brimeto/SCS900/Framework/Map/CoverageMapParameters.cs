@@ -16,7 +16,7 @@ namespace Brimeto.SCS900.Framework.Map
 		/// smallest positive normal double.
 		/// </summary>
 		private readonly double highElevation = 2.2250738585072014E-308;
-		private readonly double lowElevation = 1.7976931348623157E+308;
+		private readonly double lowElevation = double.MaxValue;
 		private readonly eCoverageType coverageType;
 		private readonly double size = 10.0;
 		public Brimeto.Notelib.NLExtents Extents
