@@ -33,9 +33,9 @@ namespace Brimeto.Notelib
             return deg * Math.PI / 180.0;
         }
 
-        public static bool IsZeroDistance(double d)
+        public static bool IsZeroDistance(double distance)
         {
-            return Math.Abs(d) < ZeroDistance;
+            return Math.Abs(distance) < ZeroDistance;
         }
 
         public static bool IsSameAngle(double a1, double a2)
