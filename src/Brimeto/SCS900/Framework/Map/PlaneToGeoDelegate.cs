@@ -3,5 +3,5 @@ namespace Brimeto.SCS900.Framework.Map
     /// <summary>
     /// Turns plane coordinates (north, east, elevation) into a geodetic position.
     /// </summary>
-    public delegate bool PlaneToGeoDelegate(double p0, double p1, double p2, out double p3, out double p4, out double p5);
+    public delegate bool PlaneToGeoDelegate(double north, double east, double elevation, out double latitude, out double longitude, out double height);
 }
