@@ -200,7 +200,7 @@ namespace Brimeto.SCS900.Data.DataManagement
                 MapPolyline polyline = new MapPolyline();
                 foreach (NLLocation[] segment in level)
                     polyline.AddSegment(new MapLineSegment { Location1 = segment[0], Location2 = segment[1] });
-                polyLineList.Add((IMapPolyLine)polyline);
+                polyLineList.Add(polyline);
             }
         }
         #endregion
