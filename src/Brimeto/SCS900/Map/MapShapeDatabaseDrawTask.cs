@@ -287,23 +287,23 @@ namespace Brimeto.SCS900.Map
 			Start();
 		}
 
-		private List<T> get<T>(ShapeListProvider<T> d) where T : IGCShapeObject
+		private List<T> GetShapeList<T>(ShapeListProvider<T> provider) where T : IGCShapeObject
 		{
-			if (d == null)
+			if (provider == null)
 			{
 				_logger.Log(LoggingLevels.kError, "gc_shapeDrawTaskCatchNULLException");
 				return new List<T>();
 			}
 			try
 			{
-				return d();
+				return provider();
 			}
 			catch (InvalidOperationException)
 			{
 				try
 				{
 					_logger.Log(LoggingLevels.kError, "gc_shapeDrawTaskCatchException");
-					return d();
+					return provider();
 				}
 				catch (InvalidOperationException ex)
 				{
@@ -343,7 +343,7 @@ namespace Brimeto.SCS900.Map
 				{
 					if (MapOptionArgs.ShowControlPts.BoolValue)
 					{
-						List<IGCPoint> myPoints = this.get<IGCPoint>(pointQuery.GetControlPoints);
+						List<IGCPoint> myPoints = this.GetShapeList<IGCPoint>(pointQuery.GetControlPoints);
 						Int32 num = 0;
 						Int32 num2 = 0;
 						Int32 i = 0;
@@ -390,7 +390,7 @@ namespace Brimeto.SCS900.Map
 				{
 					if (MapOptionArgs.ShowStakeoutPts.BoolValue)
 					{
-						List<IGCPoint> myPoints = this.get<IGCPoint>(pointQuery.GetStakeoutPoints);
+						List<IGCPoint> myPoints = this.GetShapeList<IGCPoint>(pointQuery.GetStakeoutPoints);
 						Int32 num = 0;
 						Int32 num2 = 0;
 						Int32 i = 0;
@@ -447,7 +447,7 @@ namespace Brimeto.SCS900.Map
 				}
 				else
 				{
-					lines = this.get(() => MainMapClass.theShapeObjectDB.GetPolylines().ToList());
+					lines = this.GetShapeList(() => MainMapClass.theShapeObjectDB.GetPolylines().ToList());
 				}
 
 				bool bDrawInspectionObjects = OnMyScreen();
@@ -638,7 +638,7 @@ namespace Brimeto.SCS900.Map
 				}
 				else
 				{
-					points = this.get<IGCPoint>(pointQuery.GetAllPoints);
+					points = this.GetShapeList<IGCPoint>(pointQuery.GetAllPoints);
 				}
 				Int32 num3 = 0;
 				Int32 num4 = 0;
