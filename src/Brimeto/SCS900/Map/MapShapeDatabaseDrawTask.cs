@@ -344,12 +344,12 @@ namespace Brimeto.SCS900.Map
 					if (MapOptionArgs.ShowControlPts.BoolValue)
 					{
 						List<IGCPoint> myPoints = this.GetShapeList<IGCPoint>(pointQuery.GetControlPoints);
-						Int32 num = 0;
-						Int32 num2 = 0;
+						Int32 drawnPoints = 0;
+						Int32 calculatedPoints = 0;
 						Int32 i = 0;
 						while (!bCancel && i < myPoints.Count)
 						{
-							if (num >= _iMaxDrawPoints || num2 >= _iMaxCalculatedPoints)
+							if (drawnPoints >= _iMaxDrawPoints || calculatedPoints >= _iMaxCalculatedPoints)
 							{
 								if (this.m_PeekMessage.PeekMessage())
 								{
@@ -368,17 +368,17 @@ namespace Brimeto.SCS900.Map
 									}
 								}
 
-								num = 0;
-								num2 = 0;
+								drawnPoints = 0;
+								calculatedPoints = 0;
 							}
 							if (_clipExtent.IsPointWithinExtents(myPoints[i].Location) == false)
 							{
-								num2++;
+								calculatedPoints++;
 							}
 							else
 							{
-								num++;
-								num2++;
+								drawnPoints++;
+								calculatedPoints++;
 								DrawJobPoint(myPoints[i], g, jobPointRecType.Control, jobDataGroup.Invalid);
 							}
 							i++;
@@ -391,12 +391,12 @@ namespace Brimeto.SCS900.Map
 					if (MapOptionArgs.ShowStakeoutPts.BoolValue)
 					{
 						List<IGCPoint> myPoints = this.GetShapeList<IGCPoint>(pointQuery.GetStakeoutPoints);
-						Int32 num = 0;
-						Int32 num2 = 0;
+						Int32 drawnPoints = 0;
+						Int32 calculatedPoints = 0;
 						Int32 i = 0;
 						while (!bCancel && i < myPoints.Count)
 						{
-							if (num >= _iMaxDrawPoints || num2 >= _iMaxCalculatedPoints)
+							if (drawnPoints >= _iMaxDrawPoints || calculatedPoints >= _iMaxCalculatedPoints)
 							{
 								if (m_PeekMessage.PeekMessage())
 								{
@@ -415,17 +415,17 @@ namespace Brimeto.SCS900.Map
 									}
 								}
 
-								num = 0;
-								num2 = 0;
+								drawnPoints = 0;
+								calculatedPoints = 0;
 							}
 							if (_clipExtent.IsPointWithinExtents(myPoints[i].Location) == false)
 							{
-								num2++;
+								calculatedPoints++;
 							}
 							else
 							{
-								num++;
-								num2++;
+								drawnPoints++;
+								calculatedPoints++;
 								object objDataGroup = myPoints[i][PointAttributes.DataGroup];
 								jobDataGroup dataGroup = jobDataGroup.Invalid;
 								if (objDataGroup != null)
@@ -640,11 +640,11 @@ namespace Brimeto.SCS900.Map
 				{
 					points = this.GetShapeList<IGCPoint>(pointQuery.GetAllPoints);
 				}
-				Int32 num3 = 0;
-				Int32 num4 = 0;
+				Int32 drawnJobPoints = 0;
+				Int32 calculatedJobPoints = 0;
 				for (int i = 0; !bCancel && i < points.Count; i++)
 				{
-					if (num3 >= _iMaxDrawPoints || num4 >= _iMaxCalculatedPoints)
+					if (drawnJobPoints >= _iMaxDrawPoints || calculatedJobPoints >= _iMaxCalculatedPoints)
 					{
 						if (m_PeekMessage.PeekMessage())
 						{
@@ -666,8 +666,8 @@ namespace Brimeto.SCS900.Map
 								}
 							}
 						}
-						num3 = 0;
-						num4 = 0;
+						drawnJobPoints = 0;
+						calculatedJobPoints = 0;
 					}
 
 					//Do not draw node points in map
@@ -678,12 +678,12 @@ namespace Brimeto.SCS900.Map
 
 					if (_clipExtent.IsPointWithinExtents(points[i].Location) == false)
 					{
-						num4++;
+						calculatedJobPoints++;
 					}
 					else
 					{
-						num3++;
-						num4++;
+						drawnJobPoints++;
+						calculatedJobPoints++;
 						var objDataGroup = points[i][PointAttributes.DataGroup];
 						jobDataGroup dataGroup = jobDataGroup.Invalid;
 						if (objDataGroup != null)
