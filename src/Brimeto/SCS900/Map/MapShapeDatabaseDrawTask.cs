@@ -775,15 +775,15 @@ namespace Brimeto.SCS900.Map
 						}
 					}
 
-					var num = 0;
-					var num2 = 0;
+					var drawnPipePoints = 0;
+					var calculatedPipePoints = 0;
 					foreach (var item in myPoints)
 					{
 						this._transformer.WorldToDevice(item.DesignPoint.Location, out Point point);
 						NLExtents clipRect = _transformer.GetClipRect();
 						if (clipRect.IsPointWithinExtents(item.DesignPoint.Location))
 						{
-							if (num >= 1000 || num2 >= _iMaxCalculatedPoints)
+							if (drawnPipePoints >= 1000 || calculatedPipePoints >= _iMaxCalculatedPoints)
 							{
 								if (m_PeekMessage.PeekMessage())
 								{
@@ -801,8 +801,8 @@ namespace Brimeto.SCS900.Map
 										}
 									}
 								}
-								num = 0;
-								num2 = 0;
+								drawnPipePoints = 0;
+								calculatedPipePoints = 0;
 							}
 							var IsDrawCheckPoint = false;
 							if (MapOptionArgs.ShowCheckFlags.BoolValue)
@@ -851,8 +851,8 @@ namespace Brimeto.SCS900.Map
 								g.DrawIcon(checkPtIcon, point.X - checkPtIcon.Width / 2, point.Y - checkPtIcon.Height / 2);
 							}
 							MapDrawJobPointOperation.DrawPointText(item.DesignPoint, g, _transformer, _pen);
-							num++;
-							num2++;
+							drawnPipePoints++;
+							calculatedPipePoints++;
 						}
 					}
 				}
@@ -875,8 +875,8 @@ namespace Brimeto.SCS900.Map
 						return false;
 					}
 
-					var num3 = 0;
-					var num4 = 0;
+					var drawnNodePoints = 0;
+					var calculatedNodePoints = 0;
 					foreach (var item in myPoints)
 					{
 						if (item.DesignPoint != null)
@@ -887,7 +887,7 @@ namespace Brimeto.SCS900.Map
 
 							if (clipRect.IsPointWithinExtents(item.DesignPoint.Location))
 							{
-								if (num3 >= _iMaxDrawPoints || num4 >= _iMaxCalculatedPoints)
+								if (drawnNodePoints >= _iMaxDrawPoints || calculatedNodePoints >= _iMaxCalculatedPoints)
 								{
 									if (m_PeekMessage.PeekMessage())
 									{
@@ -905,8 +905,8 @@ namespace Brimeto.SCS900.Map
 											}
 										}
 									}
-									num3 = 0;
-									num4 = 0;
+									drawnNodePoints = 0;
+									calculatedNodePoints = 0;
 								}
 
 								var IsDrawDesignPoint = false;
@@ -954,8 +954,8 @@ namespace Brimeto.SCS900.Map
 									g.DrawIcon(checkPtIcon, point.X - checkPtIcon.Width / 2, point.Y - checkPtIcon.Height / 2);
 								}
 								MapDrawJobPointOperation.DrawPointText(item.DesignPoint, g, _transformer, _pen);
-								num3++;
-								num4++;
+								drawnNodePoints++;
+								calculatedNodePoints++;
 							}
 						}
 					}
