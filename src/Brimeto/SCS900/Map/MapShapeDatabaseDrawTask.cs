@@ -783,7 +783,7 @@ namespace Brimeto.SCS900.Map
 						NLExtents clipRect = _transformer.GetClipRect();
 						if (clipRect.IsPointWithinExtents(item.DesignPoint.Location))
 						{
-							if (drawnPipePoints >= 1000 || calculatedPipePoints >= _iMaxCalculatedPoints)
+							if (drawnPipePoints >= _iMaxDrawPoints || calculatedPipePoints >= _iMaxCalculatedPoints)
 							{
 								if (m_PeekMessage.PeekMessage())
 								{
