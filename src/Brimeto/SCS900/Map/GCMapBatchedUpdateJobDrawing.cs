@@ -36,7 +36,7 @@ namespace Brimeto.SCS900.Map
                 // dropped.
                 this._jobUpdateTask.FinishNow();
                 BlueBerryTaskManager.GetInstance().RemoveTask(this._jobUpdateTask);
-                BlueBerryHintManager.GetInstance().SetHint(2, this._jobUpdateTask, this._startObject);
+                BlueBerryHintManager.GetInstance().SetHint((int)eReDrawHint.eReDrawHint_StopImmediateDraw, this._jobUpdateTask, this._startObject);
                 this._startObject = null;
                 this._jobUpdateTask = null;
             }
@@ -54,7 +54,7 @@ namespace Brimeto.SCS900.Map
         {
             m_iCounter++;
             this._startObject = startObject;
-            BlueBerryHintManager.GetInstance().SetHint(1, this._jobUpdateTask, this._startObject);
+            BlueBerryHintManager.GetInstance().SetHint((int)eReDrawHint.eReDrawHint_ImmediateDraw, this._jobUpdateTask, this._startObject);
             this._isUpdating = true;
             this._jobUpdateTask = new GCJobUpdateTask(this);
             BlueBerryTaskManager.GetInstance().AppendTask(this._jobUpdateTask);

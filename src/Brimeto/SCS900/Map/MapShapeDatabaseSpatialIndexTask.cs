@@ -563,7 +563,7 @@ namespace Brimeto.SCS900.Map
 
         public override void OnHint(BlueBerryHint hint)
         {
-            if (hint.Hint == 1)
+            if (hint.Hint == (int)eReDrawHint.eReDrawHint_ImmediateDraw)
             {
                 // Hint 1 cancels indexing, drops the live tree, and marks immediate adding so that
                 // a ThreadExecute that starts meanwhile returns at once.
@@ -571,7 +571,7 @@ namespace Brimeto.SCS900.Map
                 _QuadTree = null;
                 _IsImmediateAdding = true;
             }
-            else if (hint.Hint == 2)
+            else if (hint.Hint == (int)eReDrawHint.eReDrawHint_StopImmediateDraw)
             {
                 // Hint 2 clears the flag and starts again through Start.
                 _IsImmediateAdding = false;
