@@ -324,19 +324,19 @@ namespace Brimeto.SCS900.Map
                 return false;
             }
 
-            bool flag = false;
+            bool isCreateZoneSuccess = false;
             if (m_DxfTasks != null)
             {
                 foreach (MapDxfBackgroundDrawTask task in m_DxfTasks)
                 {
                     if (task._isAvoidanceZone)
                     {
-                        flag = task.CreateAvoidanceZones(file);
+                        isCreateZoneSuccess = task.CreateAvoidanceZones(file);
                         break;
                     }
                 }
             }
-            return flag;
+            return isCreateZoneSuccess;
         }
 
         /// <summary>
