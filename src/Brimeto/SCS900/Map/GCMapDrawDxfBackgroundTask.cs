@@ -156,9 +156,7 @@ namespace Brimeto.SCS900.Map
             // gets a null file.
             if (nativeDxfFile == null)
             {
-                Object internalObj = internalObject;
-
-                if (internalObj == null)
+                if (internalObject == null)
                 {
                     nativeDxfFile = new NativeDxfFile();
                     NativeDxfReader nativeDxfReader = null;
@@ -234,9 +232,7 @@ namespace Brimeto.SCS900.Map
             NativeDxfFile nativeDxfFile = internalObject as NativeDxfFile;
             if (nativeDxfFile == null)
             {
-                Object internalObj = internalObject;
-
-                if (internalObj == null)
+                if (internalObject == null)
                 {
                     nativeDxfFile = new NativeDxfFile();
                     NativeDxfReader nativeDxfReader = null;
