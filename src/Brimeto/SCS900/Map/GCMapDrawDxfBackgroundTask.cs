@@ -187,14 +187,14 @@ namespace Brimeto.SCS900.Map
                 _bitmapBuffer = new NativeBackgroundBitmap();
             }
 
-            MapDxfBackgroundDrawTask _DxfTask = new MapDxfBackgroundDrawTask();
+            MapDxfBackgroundDrawTask dxfTask = new MapDxfBackgroundDrawTask();
 
-            _DxfTask.SetDxfFile(nativeDxfFile);
-            _DxfTask.SetDeviceContext(_bitmapBuffer.GetDC());
-            _DxfTask.SetTransformer(_transformer);
-            _DxfTask.fileName = fileName;
-            _DxfTask.asForeground = asForeground;
-            this.m_DxfTasks.Add(_DxfTask);
+            dxfTask.SetDxfFile(nativeDxfFile);
+            dxfTask.SetDeviceContext(_bitmapBuffer.GetDC());
+            dxfTask.SetTransformer(_transformer);
+            dxfTask.fileName = fileName;
+            dxfTask.asForeground = asForeground;
+            this.m_DxfTasks.Add(dxfTask);
 
             // The step chain must be rebuilt so the new task is drawn; this also adds its layers
             // when it is a foreground file.
@@ -262,18 +262,18 @@ namespace Brimeto.SCS900.Map
                 _bitmapBuffer = new NativeBackgroundBitmap();
             }
 
-            MapDxfBackgroundDrawTask _DxfTask = new MapDxfBackgroundDrawTask();
+            MapDxfBackgroundDrawTask dxfTask = new MapDxfBackgroundDrawTask();
 
-            _DxfTask.SetDxfFile(nativeDxfFile);
+            dxfTask.SetDxfFile(nativeDxfFile);
             // Must be set before the task is added: every zone method below looks tasks up by this
             // flag.
-            _DxfTask._isAvoidanceZone = true;
-            _DxfTask.SetDeviceContext(_bitmapBuffer.GetDC());
-            _DxfTask.SetTransformer(_transformer);
-            _DxfTask.fileName = fileName;
-            _DxfTask.asForeground = asForeground;
-            _DxfTask.SuspendAvoidanceZoneOperation(true);
-            this.m_DxfTasks.Add(_DxfTask);
+            dxfTask._isAvoidanceZone = true;
+            dxfTask.SetDeviceContext(_bitmapBuffer.GetDC());
+            dxfTask.SetTransformer(_transformer);
+            dxfTask.fileName = fileName;
+            dxfTask.asForeground = asForeground;
+            dxfTask.SuspendAvoidanceZoneOperation(true);
+            this.m_DxfTasks.Add(dxfTask);
             this.UpdateTaskList();
             if (this._drawCommandTask != null)
             {
