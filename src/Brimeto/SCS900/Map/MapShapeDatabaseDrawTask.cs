@@ -261,7 +261,7 @@ namespace Brimeto.SCS900.Map
 				this._bitmapBuffer = new NativeBackgroundBitmap();
 			}
 			this._bitmapBuffer.CreateBitmap(width + iBufferX * 2, height + iBufferY * 2);
-			this._bitmapBuffer.SetBackgroundColor((UInt32)NLWinAPI.ColorToRGB(MainMapClass.theMaps.BG_COLOR));
+			this._bitmapBuffer.SetBackgroundColor(NLWinAPI.ColorToRGB(MainMapClass.theMaps.BG_COLOR));
 			this._bitmapBuffer.Erase();
 			this._deviceRect.Width = width;
 			this._deviceRect.Height = height;
