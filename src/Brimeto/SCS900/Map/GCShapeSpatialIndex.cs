@@ -29,8 +29,7 @@ namespace Brimeto.SCS900.Map
 			// depends on this split.
 			foreach (GCShapeQuadTreeItem item in Query(extent, (GCShapeQuadTreeItem o) => o.SegmentObject == null))
 			{
-				IGCPoint point;
-				yield return point = (IGCPoint)item.ShapeObject;
+				yield return (IGCPoint)item.ShapeObject;
 			}
 		}
 
