@@ -64,6 +64,6 @@ namespace Brimeto.SCS900.Map
             m_root.ForEach(action);
         }
 
-        public delegate void QTAction(GCQuadTreeNode<T> p0);
+        public delegate void QTAction(GCQuadTreeNode<T> node);
     }
 }
