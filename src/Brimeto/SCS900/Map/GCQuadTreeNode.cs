@@ -185,18 +185,18 @@ namespace Brimeto.SCS900.Map
 
                 foreach (T temp in listTemp)
                 {
-                    bool bRet = false;
+                    bool bInserted = false;
                     foreach (GCQuadTreeNode<T> node in m_listNodes)
                     {
                         if (node.Bounds.Contains(temp.Extent))
                         {
                             node.Insert(temp);
-                            bRet = true;
+                            bInserted = true;
                             break;
                         }
                     }
 
-                    if (!bRet)
+                    if (!bInserted)
                     {
                         Contents.Add(temp);
                     }
