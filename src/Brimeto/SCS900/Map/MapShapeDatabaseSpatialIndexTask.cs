@@ -328,7 +328,7 @@ namespace Brimeto.SCS900.Map
                 }
 
                 iNumberOfPointsCalculated++;
-                this.CalculatedJobPoint(_gcPointEnumerator.Current, _ThreadedQuadTree, ref bIsCancelled);
+                this.CalculateJobPoint(_gcPointEnumerator.Current, _ThreadedQuadTree, ref bIsCancelled);
             }
             _gcPointEnumerator = null;
 
@@ -354,7 +354,7 @@ namespace Brimeto.SCS900.Map
             _ThreadedQuadTree = null;
         }
 
-        protected void CalculatedJobPoint(IGCPoint gcPoint, GCShapeSpatialIndex index,
+        protected void CalculateJobPoint(IGCPoint gcPoint, GCShapeSpatialIndex index,
                                           ref bool isCancelled)
         {
             NLExtents extent = new NLExtents();
@@ -530,11 +530,11 @@ namespace Brimeto.SCS900.Map
             if (_ThreadedQuadTree != null)
             {
                 //We are calculating lines still so we need to write to that tree
-                CalculatedJobPoint(point, _ThreadedQuadTree, ref bIsCancelled);
+                CalculateJobPoint(point, _ThreadedQuadTree, ref bIsCancelled);
             }
             else if (_QuadTree != null)
             {
-                CalculatedJobPoint(point, _QuadTree, ref bIsCancelled);
+                CalculateJobPoint(point, _QuadTree, ref bIsCancelled);
             }
             this.Resume();
         }
