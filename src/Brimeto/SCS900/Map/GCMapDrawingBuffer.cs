@@ -77,7 +77,7 @@ namespace Brimeto.SCS900.Map
             return _bitmapBuffer != null;
         }
 
-        public virtual void SetTransformer(IGCMapTransformer t, int width, int height)
+        public virtual void SetTransformer(IGCMapTransformer transformer, int width, int height)
         {
             // Update (create if needed) the bitmap used for drawing
             _deviceRect.Width = width;
@@ -86,8 +86,8 @@ namespace Brimeto.SCS900.Map
             // (Re)create the bitmap if it is missing or the "external device" changed in width or height
             if (_bitmapBuffer == null ||
                 (
-                (_bitmapBuffer.GetWidth() != _deviceRect.Width + t.GetBufferDeviceX() * 2)
-                || (_bitmapBuffer.GetHeight() != _deviceRect.Height + t.GetBufferDeviceY() * 2)
+                (_bitmapBuffer.GetWidth() != _deviceRect.Width + transformer.GetBufferDeviceX() * 2)
+                || (_bitmapBuffer.GetHeight() != _deviceRect.Height + transformer.GetBufferDeviceY() * 2)
                 )
                 )
             {
@@ -96,14 +96,14 @@ namespace Brimeto.SCS900.Map
                 }
                 // The bitmap is the view plus a margin on every side. A view of 800x600 with
                 // buffer offsets 50 and 40 gives a 900x680 bitmap.
-                _bitmapBuffer.CreateBitmap(_deviceRect.Width + t.GetBufferDeviceX() * 2, _deviceRect.Height + t.GetBufferDeviceY() * 2);
+                _bitmapBuffer.CreateBitmap(_deviceRect.Width + transformer.GetBufferDeviceX() * 2, _deviceRect.Height + transformer.GetBufferDeviceY() * 2);
                 // This colour is also the transparent key in OutputToDeviceContext, so map pixels
                 // drawn in the background colour are not copied.
                 _bitmapBuffer.SetBackgroundColor(Brimeto.Notelib.NLWinAPI.ColorToRGB(MainMapClass.theMaps.MapBackground));
                 _bitmapBuffer.Erase();
             }
 
-            _transformer = t;
+            _transformer = transformer;
 
             // The HDC is passed again even when the bitmap was kept, so the drawer always targets
             // the current bitmap.
