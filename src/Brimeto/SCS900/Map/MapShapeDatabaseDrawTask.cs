@@ -521,7 +521,7 @@ namespace Brimeto.SCS900.Map
 								{
 									foreach (var runPolyline in SCS900ShapeObjectDB.Instance.InspectionDataManager.GetRunInspectionSegmentPolylines(polyline))
 									{
-										lines.Add((IGCPolyline)runPolyline);
+										lines.Add(runPolyline);
 										if (bDrawInspectionObjects == false)
 										{
 											continue;
@@ -564,7 +564,7 @@ namespace Brimeto.SCS900.Map
 										}
 										if (inspectionColor != PipeInspectionColors.NOT_INSPECTED_COLOR)
 										{
-											dicPolylineInspectionColors[(IGCPolyline)runPolyline] = inspectionColor;
+											dicPolylineInspectionColors[runPolyline] = inspectionColor;
 										}
 									}
 								}
