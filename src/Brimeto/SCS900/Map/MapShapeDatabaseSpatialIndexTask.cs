@@ -155,8 +155,7 @@ namespace Brimeto.SCS900.Map
         public void SetTransformer(IGCMapTransformer transformer, int width, int height)
         {
             _transformer = transformer;
-            NLExtents viewClip = _transformer.GetClipRect();
-            NLExtents newClip = viewClip;
+            NLExtents newClip = _transformer.GetClipRect();
             NLExtents old = _clipExtent;
             // A rebuild is needed when there is no indexed extent yet, when the new view is not
             // fully inside it, when the view has shrunk to under a tenth of its width, or when a
