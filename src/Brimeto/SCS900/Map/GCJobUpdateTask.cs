@@ -1,6 +1,5 @@
 namespace Brimeto.SCS900.Map
 {
-    using System.Runtime.CompilerServices;
     using Brimeto.SCS900.BlueBerryTask;
     using Brimeto.SCS900.Framework.Map;
 

@@ -1,7 +1,6 @@
 namespace Brimeto.SCS900.Map
 {
     using System;
-    using System.Runtime.CompilerServices;
     using Brimeto.SCS900.BlueBerryTask;
     using Brimeto.SCS900.Framework.Map;
 
