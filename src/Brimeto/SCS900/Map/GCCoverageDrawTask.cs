@@ -1401,20 +1401,20 @@ namespace Brimeto.SCS900.Map
                     return false;
             }
 
-            bool bFlag = false;
+            bool bRecompute = false;
 
             // Widening the elevation range shifts every elevation band, so the map is marked for
             // recompute.
             if (point.Location.z < m_dLowElev)
             {
                 m_dLowElev = point.Location.z;
-                bFlag = true;
+                bRecompute = true;
             }
 
             if (point.Location.z > m_dHighElev)
             {
                 m_dHighElev = point.Location.z;
-                bFlag = true;
+                bRecompute = true;
             }
 
             NLLocation viewLocation;
@@ -1428,10 +1428,10 @@ namespace Brimeto.SCS900.Map
             {
                 // A point outside the current extents cannot be placed in the grid, so a recompute
                 // is requested to grow it.
-                bFlag = true;
+                bRecompute = true;
             }
 
-            if (bFlag)
+            if (bRecompute)
             {
                 _HasNotFinishComputingCoverage = true;
             }
