@@ -1067,8 +1067,7 @@ namespace Brimeto.SCS900.Map
             }
 
             // get latest one
-            bool isCancelled = _HasNotFinishComputingCoverage;
-            if (isCancelled)
+            if (_HasNotFinishComputingCoverage)
             {
                 return;
             }
