@@ -519,28 +519,28 @@ namespace Brimeto.SCS900.Map
             double dHighValue = -9.99e+27;
             this.RetrieveHighValue(rowCol.X, rowCol.Y, ref dHighValue);
 
-            double dLValue = Brimeto.Notelib.NLMath.ComputeCutFill(dToeElevation, point.Location.z);
-            if (NLConstants.IsMissingValue(dLValue))
+            double dCutFill = Brimeto.Notelib.NLMath.ComputeCutFill(dToeElevation, point.Location.z);
+            if (NLConstants.IsMissingValue(dCutFill))
             {
                 return;
             }
 
-            double dHValue = -9.99e+27;
-            switch (CompareGradeCutFillToTolerances(dLValue))
+            double dBeyondTolerance = -9.99e+27;
+            switch (CompareGradeCutFillToTolerances(dCutFill))
             {
                 case 0:
-                    dHValue = 0.0;
+                    dBeyondTolerance = 0.0;
                     break;
 
                 case 1:
                     // The stored value is the amount beyond tolerance, not the raw cut/fill.
                     // Example: cut 0.12 with high tolerance 0.05 stores 0.07. Fill is stored
                     // negative the same way.
-                    dHValue = dLValue - MeasurementSettingWorkflowArgs.HighTolerance.DoubleValue;
+                    dBeyondTolerance = dCutFill - MeasurementSettingWorkflowArgs.HighTolerance.DoubleValue;
                     break;
 
                 default:
-                    dHValue = -(Math.Abs(dLValue) - MeasurementSettingWorkflowArgs.LowTolerance.DoubleValue);
+                    dBeyondTolerance = -(Math.Abs(dCutFill) - MeasurementSettingWorkflowArgs.LowTolerance.DoubleValue);
                     break;
             }
 
@@ -548,14 +548,14 @@ namespace Brimeto.SCS900.Map
             {
                 // The -9.99e+27 sentinel marks an empty cell, so the first point into a cell
                 // always writes its value.
-                GCCoverageMapCache.Cache[rowCol.X * m_iCoverageHeight + rowCol.Y] = dHValue;
+                GCCoverageMapCache.Cache[rowCol.X * m_iCoverageHeight + rowCol.Y] = dBeyondTolerance;
             }
-            else if (Math.Abs(dHValue) > Math.Abs(dHighValue))
+            else if (Math.Abs(dBeyondTolerance) > Math.Abs(dHighValue))
             {
                 // Later points replace the cell only when their out-of-tolerance amount is larger
                 // in magnitude, so each cell keeps its worst deviation. An in-tolerance 0.0 never
                 // overwrites a nonzero value.
-                GCCoverageMapCache.Cache[rowCol.X * m_iCoverageHeight + rowCol.Y] = dHValue;
+                GCCoverageMapCache.Cache[rowCol.X * m_iCoverageHeight + rowCol.Y] = dBeyondTolerance;
             }
         }
 
