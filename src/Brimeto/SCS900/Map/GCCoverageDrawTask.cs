@@ -1167,7 +1167,7 @@ namespace Brimeto.SCS900.Map
             }
         }
 
-        protected double RoundUp(double dValue)
+        protected double RoundTo3Decimals(double dValue)
         {
             return Math.Round(dValue, 3);
         }
@@ -1268,10 +1268,10 @@ namespace Brimeto.SCS900.Map
 
             // Rounding to 3 decimals before floor or ceiling keeps values like 4.9999999 from
             // dropping a whole block at the edge.
-            left = Math.Floor(RoundUp(left / coverageWidth)) * coverageWidth;
-            bottom = Math.Floor(RoundUp(bottom / coverageWidth)) * coverageWidth;
-            top = Math.Ceiling(RoundUp(top / coverageWidth)) * coverageWidth;
-            right = Math.Ceiling(RoundUp(right / coverageWidth)) * coverageWidth;
+            left = Math.Floor(RoundTo3Decimals(left / coverageWidth)) * coverageWidth;
+            bottom = Math.Floor(RoundTo3Decimals(bottom / coverageWidth)) * coverageWidth;
+            top = Math.Ceiling(RoundTo3Decimals(top / coverageWidth)) * coverageWidth;
+            right = Math.Ceiling(RoundTo3Decimals(right / coverageWidth)) * coverageWidth;
 
             if (double.IsInfinity(left) || double.IsInfinity(bottom))
             {
