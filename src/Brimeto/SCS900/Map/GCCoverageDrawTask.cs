@@ -485,7 +485,7 @@ namespace Brimeto.SCS900.Map
 
             //Get the design elevation from the point's design elevation. If the design elevation not set,
             // calculate it
-            double dToeElevation = -9.99e+27;
+            double dToeElevation = NLConstants.MissingValue;
             if (!MainMapClass.theShapeObjectDB.GetDesignElevation(point, ref dToeElevation))
             {
                 if (!_IsCoverageMapFromParameters)
@@ -516,7 +516,7 @@ namespace Brimeto.SCS900.Map
                 return;
             }
 
-            double dHighValue = -9.99e+27;
+            double dHighValue = NLConstants.MissingValue;
             this.RetrieveHighValue(rowCol.X, rowCol.Y, ref dHighValue);
 
             double dCutFill = Brimeto.Notelib.NLMath.ComputeCutFill(dToeElevation, point.Location.z);
@@ -525,7 +525,7 @@ namespace Brimeto.SCS900.Map
                 return;
             }
 
-            double dBeyondTolerance = -9.99e+27;
+            double dBeyondTolerance = NLConstants.MissingValue;
             switch (CompareGradeCutFillToTolerances(dCutFill))
             {
                 case 0:
@@ -544,7 +544,7 @@ namespace Brimeto.SCS900.Map
                     break;
             }
 
-            if (dHighValue == -9.99e+27)
+            if (dHighValue == NLConstants.MissingValue)
             {
                 // The -9.99e+27 sentinel marks an empty cell, so the first point into a cell
                 // always writes its value.
@@ -603,7 +603,7 @@ namespace Brimeto.SCS900.Map
             //Find first known grade of the grid
             //
 
-            double result = -9.99e+27;	// garbage value for indicating not found grade
+            double result = NLConstants.MissingValue;	// garbage value for indicating not found grade
             double high = MeasurementSettingWorkflowArgs.HighTolerance.DoubleValue;
             double low = MeasurementSettingWorkflowArgs.LowTolerance.DoubleValue;
             double cut_interval = MeasurementSettingWorkflowArgs.CutDisplayInterval.DoubleValue;
@@ -625,9 +625,9 @@ namespace Brimeto.SCS900.Map
             for (int col = covCol; col < covCol + m_iCovPerSquare; col++)
                 for (int row = covRow; row > covRow - m_iCovPerSquare; row--)
                 {
-                    double nextValue = -9.99e+27;
+                    double nextValue = NLConstants.MissingValue;
                     RetrieveHighValue(col, row, ref nextValue);
-                    if (nextValue != -9.99e+27)
+                    if (nextValue != NLConstants.MissingValue)
                     {
                         // if too many points in this treatment were missing,  we don't want to color it.
                         if (unfounded_count > 0)
@@ -638,7 +638,7 @@ namespace Brimeto.SCS900.Map
 
                         found_count++;
 
-                        if (result == -9.99e+27 || Math.Abs(nextValue) > Math.Abs(result))
+                        if (result == NLConstants.MissingValue || Math.Abs(nextValue) > Math.Abs(result))
                         {
                             result = nextValue;
                         }
@@ -812,7 +812,7 @@ namespace Brimeto.SCS900.Map
             //Find first known grade of the grid
             //
 
-            double invalid_elev = -9.99e+27;	// garbage value for indicating not found grade
+            double invalid_elev = NLConstants.MissingValue;	// garbage value for indicating not found grade
             double selected_elev = invalid_elev;
             int found_count = 0;
             int unfounded_count = 0;
@@ -831,10 +831,10 @@ namespace Brimeto.SCS900.Map
             {
                 for (int row = covRow; row > covRow - m_iCovPerSquare; row--)
                 {
-                    double thisElevation = -9.99e+27;	// garbage value for indicating not found grade
+                    double thisElevation = NLConstants.MissingValue;	// garbage value for indicating not found grade
 
                     RetrieveHighValue(col, row, ref thisElevation);
-                    if (thisElevation != -9.99e+27)
+                    if (thisElevation != NLConstants.MissingValue)
                     {
                         // if too many points in this treatment were missing,  we don't want to color it.
                         if (unfounded_count > 0)
@@ -1447,7 +1447,7 @@ namespace Brimeto.SCS900.Map
 
             //Get the design elevation from the point's design elevation. If the design elevation not set,
             // calculate it
-            double dTempElevation = -9.99e+27;
+            double dTempElevation = NLConstants.MissingValue;
             if (!MainMapClass.theShapeObjectDB.GetDesignElevation(point, ref dTempElevation))
             {
                 if (MainMapClass.theShapeObjectDB.GetSecondDesignSurface().IsLoaded())
