@@ -53,9 +53,9 @@ namespace Brimeto.SCS900.Map
 		/// <summary>Transformer is defined according to current map extent</summary>
 		protected GCMapTransformer m_Transformer = new GCMapTransformer();
 		/// <summary>Map rotation angle </summary>
-		protected double m_dRotationAngle = -9.99e+27;
+		protected double m_dRotationAngle = NLConstants.MissingValue;
 		/// <summary>Map rotation angle caching</summary>
-		protected double m_dSavedRotationAngle = -9.99e+27;
+		protected double m_dSavedRotationAngle = NLConstants.MissingValue;
 
 		protected MapTemporaryDB m_MapTemporaryDB = new MapTemporaryDB();
 
@@ -1178,7 +1178,7 @@ namespace Brimeto.SCS900.Map
 		{
 			m_MapMainTask.Cancel();
 			m_Transformer.SetRotation(bRotation);
-			m_dRotationAngle = -9.99e+27;
+			m_dRotationAngle = NLConstants.MissingValue;
 			m_bIsRotating = bRotation;
 			
 			m_MapMainTask.SetTransformer(m_Transformer,m_ClientRect.Width,m_ClientRect.Height);
