@@ -860,7 +860,7 @@ namespace Brimeto.SCS900.Map
 			if (bufferHdc == IntPtr.Zero)
 				return;
 
-			int syScrol, hostScrol;
+			int srcY, srcX;
 
 			using (NativeDeviceContext hdc = new NativeDeviceContext())
 			{
@@ -868,7 +868,7 @@ namespace Brimeto.SCS900.Map
 
 				hdc.Attach(graphicsHandle);
 
-				hostScrol = 0;
+				srcX = 0;
 
 				// The buffer is bigger than the window by the buffer offset. A negative
 				// destination is turned into a source offset inside the buffer instead of a
@@ -878,15 +878,15 @@ namespace Brimeto.SCS900.Map
 
 				if (destX < 0)
 				{
-					hostScrol = -destX;
+					srcX = -destX;
 					destX = 0;
 				}
 
-				syScrol = 0;
+				srcY = 0;
 
 				if (destY < 0)
 				{
-					syScrol = -destY;
+					srcY = -destY;
 					destY = 0;
 				}
 
@@ -896,8 +896,8 @@ namespace Brimeto.SCS900.Map
 					m_ClientRect.Width,
 					m_ClientRect.Height,
 					bufferHdc,
-					hostScrol,
-					syScrol,
+					srcX,
+					srcY,
 					SRCCOPY
 				);
 
