@@ -243,7 +243,7 @@ namespace Brimeto.SCS900.Map
 
 				// Inverse gives the distance between the two locations. Fixes closer than 1.0 unit
 				// to the recorded one do not move the view.
-				if (loc.Inverse((NLLocation) m_LastLocationAfterManualPan) < 1.0)
+				if (loc.Inverse(m_LastLocationAfterManualPan) < 1.0)
 					return;
 			}
 
@@ -774,8 +774,8 @@ namespace Brimeto.SCS900.Map
 
 			dCenter_x = dispCenter.x;
 			dCenter_y = dispCenter.y;
-			numDx = (double) (dCenter_x - cr_x);
-			numDy = (double) (dCenter_y - cr_y);
+			numDx = dCenter_x - cr_x;
+			numDy = dCenter_y - cr_y;
 
 			// Example: view center (100, 50) and target (130, 40) give a pan of (30, -10).
 			Pan(numDx, numDy);
