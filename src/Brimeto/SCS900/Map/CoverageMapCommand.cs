@@ -165,12 +165,12 @@ namespace Brimeto.SCS900.Map
                 for (int i = 0; i < gcPoints.Count; i++)
                 {
                     IGCPoint iPoint = gcPoints[i];
-                    if (((INLPointLocation)iPoint).Location.Is3d())
+                    if (iPoint.Location.Is3d())
                     {
-                        mHighElevation = Math.Max(mHighElevation, ((INLPointLocation)iPoint).Location.z);
-                        mLowElevation = Math.Min(mLowElevation, ((INLPointLocation)iPoint).Location.z);
+                        mHighElevation = Math.Max(mHighElevation, iPoint.Location.z);
+                        mLowElevation = Math.Min(mLowElevation, iPoint.Location.z);
                         NLLocation viewXY;
-                        m_theMapTransformer.WorldToView(((INLPointLocation)iPoint).Location, out viewXY);
+                        m_theMapTransformer.WorldToView(iPoint.Location, out viewXY);
                         mExtents.AddPoint(viewXY);
                     }
                 }
@@ -217,7 +217,7 @@ namespace Brimeto.SCS900.Map
             for (int idx = 0; idx < gcPoints.Count; ++idx)
             {
                 IGCPoint gcPoint = gcPoints[idx];
-                if (((INLPointLocation)gcPoint).Location.Is3d())
+                if (gcPoint.Location.Is3d())
                 {
                     AddValuePoint(gcPoints[idx]);
                 }
@@ -242,7 +242,7 @@ namespace Brimeto.SCS900.Map
             {
                 if (MainMapClass.theShapeObjectDB.GetSecondDesignSurface().IsLoaded())
                 {
-                    if (MainMapClass.theShapeObjectDB.GetSecondDesignSurface().GetGradeFromSurface(((INLPointLocation)point).Location,
+                    if (MainMapClass.theShapeObjectDB.GetSecondDesignSurface().GetGradeFromSurface(point.Location,
                         (SurfaceOffsetType)MeasurementSettingWorkflowArgs.SecondSurfaceOffsetType.IntValue,
                         MeasurementSettingWorkflowArgs.SecondSurfaceOffset.DoubleValue, ref elev))
                     {
@@ -251,7 +251,7 @@ namespace Brimeto.SCS900.Map
                 }
                 else if (MainMapClass.theShapeObjectDB.GetDesignSurface().IsLoaded())
                 {
-                    if (MainMapClass.theShapeObjectDB.GetDesignSurface().GetGradeFromSurface(((INLPointLocation)point).Location, ref elev))
+                    if (MainMapClass.theShapeObjectDB.GetDesignSurface().GetGradeFromSurface(point.Location, ref elev))
                     {
                         MainMapClass.theShapeObjectDB.SetDesignElevation(point, elev);
                     }
@@ -277,7 +277,7 @@ namespace Brimeto.SCS900.Map
                     return;
             }
 
-            if (!m_theMapTransformer.WorldToView(((INLPointLocation)point).Location, out viewXY))
+            if (!m_theMapTransformer.WorldToView(point.Location, out viewXY))
             {
                 return;
             }
@@ -297,13 +297,13 @@ namespace Brimeto.SCS900.Map
 
             if (mCoverageType == eCoverageType.eElevation)
             {
-                GCCoverageMapCache.Cache[pt.X * mHeight + pt.Y] = ((INLPointLocation)point).Location.z;
+                GCCoverageMapCache.Cache[pt.X * mHeight + pt.Y] = point.Location.z;
                 return;
             }
 
             if (mCoverageType == eCoverageType.eCutFillSurface)
             {
-                GCCoverageMapCache.Cache[pt.X * mHeight + pt.Y] = ((INLPointLocation)point).Location.z;
+                GCCoverageMapCache.Cache[pt.X * mHeight + pt.Y] = point.Location.z;
                 return;
             }
 
@@ -316,7 +316,7 @@ namespace Brimeto.SCS900.Map
 
             double pointValue = MissingValue;
             GetValuePoint(pt.X, pt.Y, ref pointValue);
-            cutFillValue = NLMath.ComputeCutFill(designElevationAtPoint, ((INLPointLocation)point).Location.z);
+            cutFillValue = NLMath.ComputeCutFill(designElevationAtPoint, point.Location.z);
             if (NLConstants.IsMissingValue(cutFillValue))
                 return;
 
@@ -436,7 +436,7 @@ namespace Brimeto.SCS900.Map
             IEnumerator<IGCPoint> pointEnumerator = MainMapClass.theShapeObjectDB.GetPoints(extents).GetEnumerator();
             while (pointEnumerator.MoveNext())
             {
-                object dataGroupValue = ((IGCShapeObject)pointEnumerator.Current)[PointAttributes.DataGroup];
+                object dataGroupValue = pointEnumerator.Current[PointAttributes.DataGroup];
                 jobDataGroup dataGroup = dataGroupValue == null ? default(jobDataGroup) : (jobDataGroup)dataGroupValue;
                 if (dataGroup != jobDataGroup.jobMeasuredPoint && dataGroup != jobDataGroup.jobShotPoint &&
                     dataGroup != jobDataGroup.jobSwingPoint && dataGroup != jobDataGroup.jobStaticVector)
