@@ -383,9 +383,9 @@ namespace Brimeto.SCS900.Map
         /// <summary>
         /// Determines if a value is in tolerance.
         /// </summary>
-        /// <param name="p">The value in question.</param>
+        /// <param name="cutFill">The value in question.</param>
         /// <returns>0 if in tolerance, 1 if too high, -1 if too low.</returns>
-        private int IsInCutFillTolerance(double p)
+        private int IsInCutFillTolerance(double cutFill)
         {
             //high range
             double highRange = MeasurementSettingWorkflowArgs.HighTolerance.DoubleValue;
@@ -397,16 +397,16 @@ namespace Brimeto.SCS900.Map
             int precision = 3;
             if (OpenWOWorkflowArgs.SurveyUnit.IntValue != 0)
                 precision = Brimeto.SCS900.Framework.Converter.Formatters.Instance.DistancePrecision;
-            double tolerance = Math.Pow(10, precision);
+            double multiplier = Math.Pow(10, precision);
 
-            if (p < 0)
+            if (cutFill < 0)
             {
                 //check against the low range
-                p = Math.Abs(p);
-                if (p < lowRange)
+                cutFill = Math.Abs(cutFill);
+                if (cutFill < lowRange)
                     return 0;
 
-                double compareNum = Math.Floor(Math.Abs(p - lowRange) * tolerance + .5) / tolerance;
+                double compareNum = Math.Floor(Math.Abs(cutFill - lowRange) * multiplier + .5) / multiplier;
                 if (compareNum >= Math.Pow(10, -precision))
                     return -1;
                 return 0;
@@ -414,10 +414,10 @@ namespace Brimeto.SCS900.Map
             else
             {
                 //check against the high range
-                if (p < highRange)
+                if (cutFill < highRange)
                     return 0;
 
-                double compareNum = Math.Floor(Math.Abs(p - highRange) * tolerance + .5) / tolerance; 
+                double compareNum = Math.Floor(Math.Abs(cutFill - highRange) * multiplier + .5) / multiplier; 
 
                 if (compareNum >= Math.Pow(10, -precision))
                     return 1;
