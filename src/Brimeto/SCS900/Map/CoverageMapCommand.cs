@@ -64,8 +64,7 @@ namespace Brimeto.SCS900.Map
             IGCCoverageMapParameters cmParams =
                 new CoverageMapParameters(mCoverageType, mExtents, mGridSize, mWidth,
                     mHeight, mLowElevation, mHighElevation);
-            IGCAlignmentBasedMap gcMap = m_theCoverageMap;
-            gcMap.SetCoverageMap(cmParams);
+            m_theCoverageMap.SetCoverageMap(cmParams);
 
             if (MainMapClass.theShapeObjectDB.GetDesignSurface() != null)
             {
