@@ -281,7 +281,7 @@ namespace Brimeto.SCS900.Map
                 return;
             }
 
-            System.Drawing.Point pt = GetPointForPoint(viewXY);
+            System.Drawing.Point pt = GetCoverageRowCol(viewXY);
             if (pt.X < 0)
                 return;
 
@@ -371,7 +371,7 @@ namespace Brimeto.SCS900.Map
         /// </summary>
         /// <param name="point">The location of the point.</param>
         /// <returns>The x and y for the point.</returns>
-        private System.Drawing.Point GetPointForPoint(NLLocation point)
+        private System.Drawing.Point GetCoverageRowCol(NLLocation point)
         {
             System.Drawing.Point pt = new System.Drawing.Point();
             pt.X = (int)Math.Floor((point.x - mExtents.m_dLeft) / mGridSize);
