@@ -349,9 +349,9 @@ namespace Brimeto.SCS900.Map
         /// </summary>
         /// <param name="x">The x-value of the point on the map.</param>
         /// <param name="y">The y-value of the point on the map.</param>
-        /// <param name="point">The point returned on the map.</param>
+        /// <param name="value">The value returned on the map.</param>
         /// <returns>False if the point is outside the map else returns True.</returns>
-        private bool GetValuePoint(int x, int y, ref double point)
+        private bool GetValuePoint(int x, int y, ref double value)
         {
             if (x < 0)
                 return false;
@@ -362,7 +362,7 @@ namespace Brimeto.SCS900.Map
             if (y >= mHeight)
                 return false;
 
-            point = GCCoverageMapCache.Cache[x * mHeight + y];
+            value = GCCoverageMapCache.Cache[x * mHeight + y];
             return true;
         }
 
