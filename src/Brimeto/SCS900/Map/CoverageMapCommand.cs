@@ -319,10 +319,10 @@ namespace Brimeto.SCS900.Map
             if (NLConstants.IsMissingValue(cutFillValue))
                 return;
 
-            int cutValue = IsInCutFillTolerance(cutFillValue);
-            if (cutValue != 0)
+            int toleranceResult = IsInCutFillTolerance(cutFillValue);
+            if (toleranceResult != 0)
             {
-                if (cutValue < 0)
+                if (toleranceResult < 0)
                     deltaValue = -(Math.Abs(cutFillValue) - MeasurementSettingWorkflowArgs.LowTolerance.DoubleValue);
                 else
                     deltaValue = cutFillValue - MeasurementSettingWorkflowArgs.HighTolerance.DoubleValue;
