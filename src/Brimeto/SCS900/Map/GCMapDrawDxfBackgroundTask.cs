@@ -931,7 +931,7 @@ namespace Brimeto.SCS900.Map
                 // A new bitmap means a new device context, so every task gets it again.
                 _bitmapBuffer.CreateBitmap(width + iBufferX * 2, height + iBufferY * 2);
 
-                _bitmapBuffer.SetBackgroundColor( NLWinAPI.ColorToRGB(MainMapClass.theMaps.imgDrawable) );
+                _bitmapBuffer.SetBackgroundColor( NLWinAPI.ColorToRGB(MainMapClass.theMaps.DxfBackgroundColor) );
 
                 _bitmapBuffer.Erase();
 

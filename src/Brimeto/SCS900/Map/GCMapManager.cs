@@ -386,10 +386,10 @@ namespace Brimeto.SCS900.Map
         public Color MapBackground { get { return WhiteColor; } }
         public Color ColorFromMapTemplateBGColor { get { return WhiteColor; } }
         public Color ColorInLandscape { get { return WhiteColor; } }
-        public Color imgDrawable { get { return WhiteColor; } }
-        public Color li { get { return WhiteColor; } }
+        public Color DxfBackgroundColor { get { return WhiteColor; } }
+        public Color XSectionBackgroundColor { get { return WhiteColor; } }
         public Color DesignBackgroundColor { get { return WhiteColor; } }
-        public Color ls { get { return DarkCyanColor; } }
+        public Color TangentPointColor { get { return DarkCyanColor; } }
         public Color DesignLineColor { get { return CrimsonColor; } }
         public Color InspectionLineColor { get { return DarkRedColor; } }
         public Color ColorCoverageCutBg { get { return RedColor; } }

@@ -129,7 +129,7 @@ namespace Brimeto.SCS900.Map
             _deviceRect.Height = height;
 
 
-            _bitmapBuffer.SetBackgroundColor((uint)NLWinAPI.ColorToRGB(MainMapClass.theMaps.li));
+            _bitmapBuffer.SetBackgroundColor((uint)NLWinAPI.ColorToRGB(MainMapClass.theMaps.XSectionBackgroundColor));
 
             _bitmapBuffer.Erase();
         }
@@ -349,9 +349,9 @@ namespace Brimeto.SCS900.Map
             if (_transformer.GetViewExtent().Width > 150) return false;
             if (_transformer.GetViewExtent().Height > 150) return false;
 
-            Brush brushFill = new SolidBrush(MainMapClass.theMaps.li);
+            Brush brushFill = new SolidBrush(MainMapClass.theMaps.XSectionBackgroundColor);
             Brush brushBlack = new SolidBrush(Color.Black);
-            Pen pen = new Pen(MainMapClass.theMaps.ls);
+            Pen pen = new Pen(MainMapClass.theMaps.TangentPointColor);
             NLExtents extent = _transformer.GetClipRect();
 
             bool[] bValid = new bool[tangentPoints.Count];
