@@ -363,7 +363,7 @@ namespace Brimeto.SCS900.Map
                     _bitmapBuffer = new NativeBackgroundBitmap();
                 }
                 _bitmapBuffer.CreateBitmap(width + iBufferX * 2, height + iBufferY * 2);
-                _bitmapBuffer.SetBackgroundColor((uint)NLWinAPI.ColorToRGB(MainMapClass.theMaps.ColorInLandscape));
+                _bitmapBuffer.SetBackgroundColor(NLWinAPI.ColorToRGB(MainMapClass.theMaps.ColorInLandscape));
                 _bitmapBuffer.Erase();
                 _deviceRect.Width = width;
                 _deviceRect.Height = height;

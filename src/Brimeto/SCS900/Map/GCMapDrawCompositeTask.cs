@@ -100,7 +100,7 @@ namespace Brimeto.SCS900.Map
 			_bitmapBuffer.CreateBitmap(width + iBufferX * 2, height + iBufferY * 2);
 			// The buffer is filled with the map template background colour, so the margins are not
 			// left undrawn.
-			_bitmapBuffer.SetBackgroundColor((uint)NLWinAPI.ColorToRGB(MainMapClass.theMaps.ColorFromMapTemplateBGColor));
+			_bitmapBuffer.SetBackgroundColor(NLWinAPI.ColorToRGB(MainMapClass.theMaps.ColorFromMapTemplateBGColor));
 			_bitmapBuffer.Erase();
 			_mapDrawTask._bitmapBuffer = _bitmapBuffer;
 			_mapDrawTask._control = _control;

@@ -210,7 +210,7 @@ namespace Brimeto.SCS900.Map
             if (this._bitmapBuffer == null)
                 this._bitmapBuffer = new SCS900MapUnmanaged.NativeBackgroundBitmap();
             this._bitmapBuffer.CreateBitmap(width + iBufferX * 2, height + iBufferY * 2);
-            this._bitmapBuffer.SetBackgroundColor((uint)Notelib.NLWinAPI.ColorToRGB(MainMapClass.theMaps.BackgroundColor));
+            this._bitmapBuffer.SetBackgroundColor(Notelib.NLWinAPI.ColorToRGB(MainMapClass.theMaps.BackgroundColor));
             this._bitmapBuffer.Erase();
             this._deviceRect.Width = width;
             this._deviceRect.Height = height;

@@ -129,7 +129,7 @@ namespace Brimeto.SCS900.Map
             _deviceRect.Height = height;
 
 
-            _bitmapBuffer.SetBackgroundColor((uint)NLWinAPI.ColorToRGB(MainMapClass.theMaps.XSectionBackgroundColor));
+            _bitmapBuffer.SetBackgroundColor(NLWinAPI.ColorToRGB(MainMapClass.theMaps.XSectionBackgroundColor));
 
             _bitmapBuffer.Erase();
         }
