@@ -87,7 +87,7 @@ namespace Brimeto.SCS900.Map
 
             SetBoolParamValue(MapOptionArgs.CVMap_NeedUpdateElevation, false);
 
-            BlueBerryHintManager.GetInstance().SetHint(2, null, null);
+            BlueBerryHintManager.GetInstance().SetHint((int)TDataHint.eGCDataHint_DataChanged, null, null);
             return true;
         }
 
@@ -132,7 +132,7 @@ namespace Brimeto.SCS900.Map
 
             mEvent.Reset();
             m_theCoverageMap.CancelCoverageMap();
-            BlueBerryHintManager.GetInstance().SetHint(1, null, null);
+            BlueBerryHintManager.GetInstance().SetHint((int)TDataHint.eGCDataHint_Show, null, null);
 
             if (mCoverageType == eCoverageType.eCutFill
                 && !MapOptionArgs.CVMap_NeedUpdateElevation.BoolValue
