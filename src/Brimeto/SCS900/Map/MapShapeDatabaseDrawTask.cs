@@ -450,7 +450,7 @@ namespace Brimeto.SCS900.Map
 					lines = this.GetShapeList(() => MainMapClass.theShapeObjectDB.GetPolylines().ToList());
 				}
 
-				bool bDrawInspectionObjects = OnMyScreen();
+				bool bDrawInspectionObjects = IsWideView();
 
 				_iTotalDrawnSegments = 0;
 				_iTotalCalculatedSegments = 0;
@@ -718,7 +718,7 @@ namespace Brimeto.SCS900.Map
 			}
 		}
 
-		private Boolean OnMyScreen()
+		private Boolean IsWideView()
 		{
 			if (this._transformer == null)
 			{
@@ -727,16 +727,16 @@ namespace Brimeto.SCS900.Map
 			NLExtents clipRect = this._transformer.GetClipRect();
 			double width = clipRect.Width / (1.0 + 2.0 * this._transformer.GetBuffer());
 			double height = clipRect.Height / (1.0 + 2.0 * this._transformer.GetBuffer());
-			bool bOnScreen = false;
+			bool bWideView = false;
 			if (MainMapClass.theGUISettings.IsOnCEDevice())
 			{
-				bOnScreen = width > 100.0 || height > 100.0;
+				bWideView = width > 100.0 || height > 100.0;
 			}
 			else
 			{
-				bOnScreen = width > 200.0 || height > 200.0;
+				bWideView = width > 200.0 || height > 200.0;
 			}
-			return bOnScreen;
+			return bWideView;
 		}
 
 		private bool DrawCheckPoints(Graphics g, Boolean cancel)
@@ -754,7 +754,7 @@ namespace Brimeto.SCS900.Map
 				return false;
 			}
 
-			bool bOnScreen = OnMyScreen();
+			bool bWideView = IsWideView();
 
 			List<SyncDataPoint> myPoints = null;
 			Icon checkPtIcon = null;
@@ -846,7 +846,7 @@ namespace Brimeto.SCS900.Map
 							{
 								return false;
 							}
-							if (IsDrawCheckPoint || bOnScreen == false)
+							if (IsDrawCheckPoint || bWideView == false)
 							{
 								g.DrawIcon(checkPtIcon, point.X - checkPtIcon.Width / 2, point.Y - checkPtIcon.Height / 2);
 							}
@@ -949,7 +949,7 @@ namespace Brimeto.SCS900.Map
 								{
 									return false;
 								}
-								if (IsDrawDesignPoint || bOnScreen == false)
+								if (IsDrawDesignPoint || bWideView == false)
 								{
 									g.DrawIcon(checkPtIcon, point.X - checkPtIcon.Width / 2, point.Y - checkPtIcon.Height / 2);
 								}
