@@ -664,10 +664,10 @@ namespace Brimeto.SCS900.Map
 			// Convert Rotated view information to normal view information
 			if (m_Transformer.IsRotating())
 			{
-				NLLocation tmp;
+				NLLocation locCenter;
 				// The center is mapped through the rotated transformer, so the new view keeps what
 				// is under the rect's center.
-				m_Transformer.DeviceToView(new Point((int) dCenterX + m_Transformer.GetBufferDeviceX(), (int) dCenterY + m_Transformer.GetBufferDeviceY()), out tmp);
+				m_Transformer.DeviceToView(new Point((int) dCenterX + m_Transformer.GetBufferDeviceX(), (int) dCenterY + m_Transformer.GetBufferDeviceY()), out locCenter);
 
 				IGCMapTransformer normalTransformer = m_Transformer.Clone();
 				normalTransformer.SetRotation(false);
@@ -683,10 +683,10 @@ namespace Brimeto.SCS900.Map
 				double dWidthOffset = extents.Width / 2;
 				double dHeightOffset = extents.Height / 2;
 
-				extents.m_dLeft   = tmp.x - dWidthOffset;
-				extents.m_dRight  = tmp.x + dWidthOffset;
-				extents.m_dTop    = tmp.y + dHeightOffset;
-				extents.m_dBottom = tmp.y - dHeightOffset;
+				extents.m_dLeft   = locCenter.x - dWidthOffset;
+				extents.m_dRight  = locCenter.x + dWidthOffset;
+				extents.m_dTop    = locCenter.y + dHeightOffset;
+				extents.m_dBottom = locCenter.y - dHeightOffset;
 			}
 			else
 			{
